@@ -8,6 +8,7 @@ namespace Spine
     {
         public Color color = Color.white;
         public void SetColor(Color c) { color = c; }
+        public float A { get { return color.a; } set { color.a = value; } }
     }
 }
 

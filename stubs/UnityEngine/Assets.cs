@@ -20,7 +20,14 @@ namespace UnityEngine
     public class Texture : Object { public int width, height; }
     public class Texture2D : Texture { }
     public class Font : Object { }
-    public class Material : Object { public Color color = Color.white; public Texture mainTexture; }
+    public class Material : Object
+    {
+        public Color color = Color.white;
+        public Texture mainTexture;
+        /// <summary>Shader colours set by name.</summary>
+        public readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        public void SetColor(string name, Color value) { colors[name] = value; }
+    }
 
     public class AssetBundle : Object
     {

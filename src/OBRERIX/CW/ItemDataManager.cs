@@ -122,4 +122,142 @@ namespace OBRERIX.CW
             m_UtilityList = new List<UtilityNode>();
         }
     }
+
+    /// <summary>
+    /// 道具資料管理
+    /// </summary>
+    public class ItemDataManager
+    {
+        private static readonly ItemDataManager instance = new ItemDataManager();
+
+        /// <summary>
+        /// 記錄所有 道具資料
+        /// </summary>
+        private List<ItemDataNode> m_ItemDataNodeList;
+
+        public static ItemDataManager Singleton
+        {
+            get { return instance; }
+        }
+
+        public ItemDataManager()
+        {
+            m_ItemDataNodeList = new List<ItemDataNode>();
+
+            LoadFile("ItemData");
+        }
+
+        /// <summary>
+        /// 重讀ItemData
+        /// </summary>
+        public void ReLoadData()
+        {
+            LoadFile("ItemData");
+        }
+
+        /// <summary>
+        ///  讀檔
+        /// </summary>
+        private void LoadFile(string assetName)
+        {
+            //語系
+            if (GameSetting.m_Instance.m_SettingDataNode.m_strWordStyle.Equals("zh-cn"))
+            {
+                assetName += "CN";
+            }
+
+            // Cleared before reading, so a missing file leaves no items.
+            m_ItemDataNodeList.Clear();
+
+            string[] szLine = Game.ExtractTextFile(assetName);
+
+            if (szLine == null)
+                return;
+
+            foreach (string line in szLine)
+            {
+                if (string.IsNullOrEmpty(line))
+                    continue;
+
+                if (line[0] == '#')
+                    continue;
+
+                try
+                {
+                    string[] readData;
+                    char[] splitter = { '\t' };
+                    readData = line.Split(splitter);
+
+                    // Columns: 0 ID, 1 name, 2 instructions, 3 kind, 4 buy money, 5 sell money,
+                    // 6 HP restore, 7 MP restore, 8 to 21 the fourteen utility values, 22 feeling,
+                    // 23 use type, 24 use value, 25 steal, 26 effect type. A short row or a bad
+                    // number is logged and dropped.
+                    ItemDataNode tempData = new ItemDataNode();
+
+                    tempData.m_iID = int.Parse(readData[0]);
+                    tempData.m_strName = readData[1];
+                    tempData.m_strInstructions = readData[2];
+                    tempData.m_iKind = int.Parse(readData[3]);
+                    tempData.m_iBuyMoney = int.Parse(readData[4]);
+                    tempData.m_iSellMoney = int.Parse(readData[5]);
+                    tempData.m_iHpRestore = int.Parse(readData[6]);
+                    tempData.m_iMpRestore = int.Parse(readData[7]);
+
+                    // As in KofuAddData, column 8 + n becomes type n, so the list always holds
+                    // fourteen entries whose index equals m_iType, zeros included.
+                    for (int i = 0; i < 14; i++)
+                    {
+                        UtilityNode tempUtilityData = new UtilityNode();
+
+                        tempUtilityData.m_iType = i;
+                        tempUtilityData.m_fValue = float.Parse(readData[8 + i]);
+
+                        tempData.m_UtilityList.Add(tempUtilityData);
+                    }
+
+                    tempData.m_iFeeling = int.Parse(readData[22]);
+                    tempData.m_iUseType = int.Parse(readData[23]);
+                    tempData.m_iUseValue = int.Parse(readData[24]);
+                    tempData.m_iSteal = int.Parse(readData[25]);
+                    tempData.m_iEffectType = int.Parse(readData[26]);
+
+                    m_ItemDataNodeList.Add(tempData);
+                }
+                catch (System.Exception)
+                {
+                    Debug.LogError("解析 " + assetName + " 時發生錯誤 : " + line);
+                }
+            }
+        }
+
+        /// <summary>
+        ///  取得 道具資料
+        /// </summary>
+        /// <param name="iID">道具ID</param>
+        public ItemDataNode GetItemDataNode(int iID)
+        {
+            // Linear search where the first match wins. Returns null when absent.
+            for (int i = 0; i < m_ItemDataNodeList.Count; i++)
+            {
+                if (m_ItemDataNodeList[i].m_iID == iID)
+                    return m_ItemDataNodeList[i];
+            }
+
+            //找不到回傳null
+            return null;
+        }
+
+        /// <summary>
+        ///  取得 道具名稱
+        /// </summary>
+        /// <param name="iID">道具ID</param>
+        public string GetItemName(int iID)
+        {
+            ItemDataNode tempData = GetItemDataNode(iID);
+            if (tempData == null)
+                return string.Empty;
+
+            return tempData.m_strName;
+        }
+    }
 }

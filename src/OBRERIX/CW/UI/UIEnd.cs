@@ -1,7 +1,6 @@
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections.Generic;
 
 namespace OBRERIX.CW.UI

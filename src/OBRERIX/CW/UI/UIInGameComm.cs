@@ -3,7 +3,6 @@ using OBRERIX.CW.UI;
 using JsonFx.Json;
 using System.Collections.Generic;
 using OBRERIX.CW;
-using UnityEngine.SceneManagement;
 
 namespace OBRERIX.CW.UI
 {

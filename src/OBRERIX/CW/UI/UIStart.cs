@@ -5,7 +5,6 @@ using System.IO;
 using System;
 using JsonFx.Json;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace OBRERIX.CW.UI
 {
@@ -347,7 +346,7 @@ namespace OBRERIX.CW.UI
         private IEnumerator WaitStart(float fWaitTime)
         {
             yield return new WaitForSeconds(fWaitTime);
-            Game.UI.Get<UICreatePlayer>().Show();
+            Game.UI.Get<UICreatePlayer>().Show(0, null);
 
             // Resets the hover look, so the menu shows the button unhovered when it opens again.
             m_BtnStart.SpriteName = "UIStartBtn1";

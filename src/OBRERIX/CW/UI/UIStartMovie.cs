@@ -2,7 +2,6 @@ using UnityEngine;
 using OBRERIX.CW.UI;
 using System;
 using JsonFx.Json;
-using UnityEngine.SceneManagement;
 using UnityEngine.Video;
 
 namespace OBRERIX.CW.UI

@@ -1,6 +1,4 @@
-using DG.Tweening;
 using OBRERIX.CW.UI;
-using OBRERIX.CW.XML;
 using UnityEngine;
 
 namespace OBRERIX.CW.UI

@@ -4,20 +4,20 @@ using System.Collections.Generic;
 using OBRERIX.CW.UI;
 using OBRERIX.CW;
 
-public class AudioSourceManager : MonoBehaviour
+public class AudioSourceController : MonoBehaviour
 {
     /// <summary>
     /// Built with new rather than AddComponent, so this object has no GameObject and only its plain
     /// C# members work.
     /// </summary>
-    private static readonly AudioSourceManager instance = new AudioSourceManager();
+    private static readonly AudioSourceController instance = new AudioSourceController();
 
     /// <summary>
     /// Sources added here follow the music volume in ChangeSetting.
     /// </summary>
     private System.Collections.Generic.List<AudioSource> m_LoopAudioSourceList = new System.Collections.Generic.List<AudioSource>();
 
-    public static AudioSourceManager Singleton
+    public static AudioSourceController Singleton
     {
         get { return instance; }
     }
@@ -126,6 +126,81 @@ public class AudioSourceManager : MonoBehaviour
         else
             // 使用NGUI的PlaySound播放
             NGUITools.PlaySound(clip, PlayerPrefs.GetFloat("SoundEffect", 1.0f));
+    }
+
+    /// <summary>
+    /// 撥放角色語音
+    /// </summary>
+    /// <param name="goAudioSource">AudioSource</param>
+    /// <param name="strSourceName">語音名稱</param>
+    public void PlayCharacterVoide(AudioSource goAudioSource, string strSourceName)
+    {
+        PlaySourceClip(goAudioSource, LoadClip(Game.g_CharacterVoideBundle, strSourceName));
+    }
+
+    /// <summary>
+    /// 撥放角色語音，沒有AudioSource時用NGUI的PlaySound
+    /// </summary>
+    /// <param name="strSourceName">語音名稱</param>
+    public void PlayCharacterVoide(string strSourceName)
+    {
+        AudioClip clip = LoadClip(Game.g_CharacterVoideBundle, strSourceName);
+
+        // As in PlayUISource, a missing clip is logged and nothing plays.
+        if (clip == null)
+            Debug.LogError("沒有抓到音樂 " + strSourceName);
+        else
+            NGUITools.PlaySound(clip, PlayerPrefs.GetFloat("SoundEffect", 1.0f));
+    }
+
+    /// <summary>
+    /// 撥放特效音效，音效與特效同名
+    /// </summary>
+    /// <param name="strSourceName">特效名稱</param>
+    public void PlayEffectSource(string strSourceName)
+    {
+        AudioClip clip = LoadClip(Game.g_AudioEffectBundle, strSourceName);
+
+        // Not every effect has a sound of its name, so a missing clip plays nothing and is not
+        // logged.
+        if (clip != null)
+            NGUITools.PlaySound(clip, PlayerPrefs.GetFloat("SoundEffect", 1.0f));
+    }
+
+    /// <summary>
+    /// 撥放對話語音
+    /// </summary>
+    /// <param name="goAudioSource">AudioSource</param>
+    /// <param name="strSourceName">語音名稱</param>
+    public void PlayAudioSource(AudioSource goAudioSource, string strSourceName)
+    {
+        PlaySourceClip(goAudioSource, LoadClip(Game.g_AudioBundle, strSourceName));
+    }
+
+    /// <summary>
+    /// Cuts the name at a carriage return, as PlayUISource does, and loads the clip from the
+    /// bundle; null when the bundle has no such clip.
+    /// </summary>
+    private AudioClip LoadClip(AssetBundle bundle, string strSourceName)
+    {
+        int iIndex = strSourceName.IndexOf("\r");
+        if (iIndex > -1)
+        {
+            strSourceName = strSourceName.Substring(0, iIndex);
+        }
+
+        return bundle.LoadAsset(strSourceName) as AudioClip;
+    }
+
+    /// <summary>
+    /// Plays the clip on the source at the effect volume; like PlayUISource, a null clip leaves
+    /// the source silent.
+    /// </summary>
+    private void PlaySourceClip(AudioSource goAudioSource, AudioClip clip)
+    {
+        goAudioSource.clip = clip;
+        goAudioSource.volume = PlayerPrefs.GetFloat("SoundEffect", 1.0f);
+        goAudioSource.Play();
     }
 
     /// <summary>

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+namespace OBRERIX.CW.UI
+{
+    /// <summary>
+    /// 人物介面：地圖上點選區域中的 NPC 時開啟，與該 NPC 交談。
+    /// </summary>
+    public class UIWuxia : UILayer
+    {
+        /// <summary>
+        /// Makes the NPC the one talked to and opens its own talk group, whose id is the NPC's id,
+        /// the same group UITalk's communication event uses.
+        /// </summary>
+        public void Show(int npcID)
+        {
+            PlayerStatus.m_Instance.m_iOpenWuxiaID = npcID;
+            Game.UI.Get<UITalk>().Show(npcID);
+        }
+
+        /// <summary>
+        /// 教學結束後回到目前交談 NPC 的對話。
+        /// </summary>
+        public void TeachingClose()
+        {
+            Show(PlayerStatus.m_Instance.m_iOpenWuxiaID);
+        }
+    }
+}
