@@ -20,15 +20,18 @@ public static class TestGame
     public static void Boot()
     {
         if (DataPath != null) return;
-        string repoData = null;
-        for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null && repoData == null; d = d.Parent)
-            if (Directory.Exists(Path.Combine(d.FullName, "Data", "Package"))) repoData = Path.Combine(d.FullName, "Data");
+        string repoData = Path.GetFullPath(Path.Combine(SourceFolder(), "..", "Data"));
         DataPath = Path.Combine(Path.GetTempPath(), "cw-tests-" + Guid.NewGuid().ToString("N"));
         CopyFolder(repoData, DataPath);
         Directory.CreateDirectory(Path.Combine(DataPath, "Config", "SaveData"));
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", DataPath);
         Application.logMessageReceived += (message, stack, type) => Log.Add(type + ": " + message);
         Program.BootGame();
+    }
+
+    private static string SourceFolder([System.Runtime.CompilerServices.CallerFilePath] string file = null)
+    {
+        return Path.GetDirectoryName(file);
     }
 
     private static void CopyFolder(string from, string to)

@@ -1,0 +1,105 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using OBRERIX.CW;
+using Xunit;
+
+/// <summary>Issue 2: Game's boot, the language tables and the managers' lookups.</summary>
+public class BootTests
+{
+    [Fact]
+    public void BootLoadsSettingsBundlesAndEveryTable()
+    {
+        TestGame.Boot();
+        Assert.True(File.Exists(Path.Combine(TestGame.DataPath, "Config/GameSetting/GameSetting.Save")));
+        Assert.NotNull(Game.g_TextFiles);
+        Assert.NotNull(Game.g_AudioEffectBundle);
+        Assert.NotNull(Game.g_CharacterBundle);
+        Assert.DoesNotContain(TestGame.Log, l => l.Contains("包檔讀取失敗") || l.Contains("解析") || l.Contains("Can not instantiate"));
+        Assert.Equal("金創藥", Game.ItemData.GetItemName(1001));
+        Assert.Equal(4, PlayerStatus.m_Instance.m_TalentExp.Count);
+    }
+
+    [Fact]
+    public void SettingsFileIsReadOnTheNextStart()
+    {
+        TestGame.Boot();
+        string path = Path.Combine(TestGame.DataPath, "Config/GameSetting/GameSetting.Save");
+        string saved = File.ReadAllText(path);
+        try
+        {
+            File.WriteAllText(path, "{\"m_bWindows\":true,\"m_iRectIndex\":2,\"m_strWordStyle\":\"zh-tw\"}");
+            GameSetting.m_Instance.SetGameSetting();
+            Assert.Equal(1280, Screen.width);
+            Assert.False(Screen.fullScreen);
+            Assert.True(GameSetting.m_Instance.m_SettingDataNode.m_bWindows);
+        }
+        finally
+        {
+            File.WriteAllText(path, saved);
+            GameSetting.m_Instance.SetGameSetting();
+        }
+    }
+
+    [Fact]
+    public void LanguageSwitchReloadsTheCnTables()
+    {
+        TestGame.Boot();
+        SettingDataNode setting = GameSetting.m_Instance.m_SettingDataNode;
+        try
+        {
+            setting.m_strWordStyle = "zh-cn";
+            Game.ReLoadData();
+            Assert.Equal("金创药", Game.ItemData.GetItemName(1001));
+            Assert.Equal("赵大山", Game.StringData.GetWord(1, 2));
+        }
+        finally
+        {
+            setting.m_strWordStyle = "zh-tw";
+            Game.ReLoadData();
+        }
+        Assert.Equal("趙大山", Game.StringData.GetWord(1, 2));
+    }
+
+    [Fact]
+    public void LookupsAnswerFromTheirTables()
+    {
+        TestGame.Boot();
+        ItemDataNode item = Game.ItemData.GetItemDataNode(1001);
+        Assert.Equal(0, item.m_iKind);
+        Assert.Equal(50, item.m_iBuyMoney);
+        Assert.Equal(100f, item.m_UtilityList[0].m_fValue);
+        Assert.Null(Game.ItemData.GetItemDataNode(424242));
+
+        StoreNode store = Game.StoreData.GetStoreNode(1);
+        StoreItemNode medicine = store.m_StoreItemNodeList.First(s => s.m_iItemID == 1001);
+        Assert.Same(item, medicine.m_ItemDataNode);
+        Assert.Equal(50, medicine.m_iBuyMoney);
+        Assert.Empty(Game.StoreData.GetStoreNode(5).m_StoreItemNodeList.Where(s => s.m_iLimit != 2));
+        Assert.Null(Game.StoreData.GetStoreNode(6));
+
+        Assert.Equal(new[] { 100, 200, 400, 800 }, Game.RoutineExp.GetRoutineExpNode(1).m_iExpList);
+    }
+
+    [Fact]
+    public void BadRowIsLoggedAndDroppedWhileTheOthersLoad()
+    {
+        TestGame.Boot();
+        string path = Path.Combine(TestGame.DataPath, "Package/textfiles/ItemData.txt");
+        string table = File.ReadAllText(path);
+        try
+        {
+            File.WriteAllText(path, table + "9001\t壞資料\tx\tnot-a-kind\n");
+            TestGame.Log.Clear();
+            Game.ItemData.ReLoadData();
+            Assert.Contains(TestGame.Log, l => l.StartsWith("Error") && l.Contains("9001"));
+            Assert.Null(Game.ItemData.GetItemDataNode(9001));
+            Assert.NotNull(Game.ItemData.GetItemDataNode(1002));
+        }
+        finally
+        {
+            File.WriteAllText(path, table);
+            Game.ItemData.ReLoadData();
+        }
+    }
+}
