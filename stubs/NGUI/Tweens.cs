@@ -1,5 +1,5 @@
 // Stand-in for NGUI's tweens (UITweener, TweenAlpha, TweenPosition, TweenScale, TweenRotation):
-// each keeps from/to/duration, and Play/ResetToBeginning put the end or start value on its target
+// each keeps from/to/duration, and Play(bool)/ResetToBeginning put the end or start value on its target
 // at once. No time passes and no finished callback runs: a test calls the screen's callback.
 using UnityEngine;
 
@@ -17,8 +17,6 @@ public abstract class UITweener : MonoBehaviour
         enabled = true;
         Apply(forward);
     }
-    public void PlayForward() { Play(true); }
-    public void PlayReverse() { Play(false); }
 
     /// <summary>Back to the start of the direction last played.</summary>
     public void ResetToBeginning() { Apply(!m_bForward); }
