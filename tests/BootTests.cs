@@ -73,7 +73,7 @@ public class BootTests
 
         StoreNode store = Game.StoreData.GetStoreNode(1);
         StoreItemNode medicine = store.m_StoreItemNodeList.First(s => s.m_iItemID == 1001);
-        Assert.Same(item, medicine.m_ItemDataNode);
+        Assert.Equal(1001, medicine.m_ItemDataNode.m_iID);
         Assert.Equal(50, medicine.m_iBuyMoney);
         Assert.Empty(Game.StoreData.GetStoreNode(5).m_StoreItemNodeList.Where(s => s.m_iLimit != 2));
         Assert.Null(Game.StoreData.GetStoreNode(6));

@@ -22,7 +22,8 @@ public static class TestGame
         if (DataPath != null) return;
         string repoData = Path.GetFullPath(Path.Combine(SourceFolder(), "..", "Data"));
         DataPath = Path.Combine(Path.GetTempPath(), "cw-tests-" + Guid.NewGuid().ToString("N"));
-        CopyFolder(repoData, DataPath);
+        CopyFolder(Path.Combine(repoData, "Package"), Path.Combine(DataPath, "Package"));
+        CopyFolder(Path.Combine(repoData, "Resources"), Path.Combine(DataPath, "Resources"));
         Directory.CreateDirectory(Path.Combine(DataPath, "Config", "SaveData"));
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", DataPath);
         Application.logMessageReceived += (message, stack, type) => Log.Add(type + ": " + message);
@@ -38,8 +39,7 @@ public static class TestGame
     {
         Directory.CreateDirectory(to);
         foreach (string file in Directory.GetFiles(from)) File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-        foreach (string dir in Directory.GetDirectories(from))
-            if (Path.GetFileName(dir) != "Config") CopyFolder(dir, Path.Combine(to, Path.GetFileName(dir)));
+        foreach (string dir in Directory.GetDirectories(from)) CopyFolder(dir, Path.Combine(to, Path.GetFileName(dir)));
     }
 
     /// <summary>

@@ -2195,6 +2195,15 @@ namespace OBRERIX.CW.UI
                         }
                     }
 
+                    // Talents 12 and 13 scale both items' attack or defence, as in the empty-slot
+                    // comparison above and when equipping.
+                    if ((_BackPackItemDataNode.m_iKind == 2 && iType == 2 && PlayerStatus.m_Instance.CheckTalent(12)) || (_BackPackItemDataNode.m_iKind == 3 && iType == 3 && PlayerStatus.m_Instance.CheckTalent(13)))
+                    {
+                        float fRate = Game.TalentData.GetTalentDataNode(iType == 2 ? 12 : 13).m_fValue1;
+                        fValue1 *= fRate;
+                        fValue2 *= fRate;
+                    }
+
                     // The projected value is the current stat minus what the equipped item gives
                     // plus what the candidate gives. For example, with Atk 50, an equipped +10 and
                     // a candidate +15, the result is 55, which shows as an increase.
