@@ -1,0 +1,427 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Video;
+using OBRERIX.CW;
+using OBRERIX.CW.UI;
+using Xunit;
+
+/// <summary>
+/// Issue 3: the start (GameOpen's licence check), the opening (UIStartMovie) and the title
+/// (UIStart: menu, maker menu, settings panel).
+/// </summary>
+public class TitleTests
+{
+    // ---- the start ----
+
+    [Fact]
+    public void Start_GameOpenRefusesWithoutSteamAndQuits()
+    {
+        TestGame.Boot();
+        int quits = Count("Application.Quit"), refusals = Count("Steam is not running");
+        GameObject open = new GameObject("GameOpen");
+        open.AddComponent<GameOpen>();
+
+        Assert.False(SteamManager.Initialized);
+        Assert.True(Application.isQuitRequested);
+        Assert.Equal(quits + 1, Count("Application.Quit"));
+        Assert.Equal(refusals + 1, Count("Steam is not running"));
+        UnityEngine.Object.Destroy(open);   // its Start never runs: the Player stops on the quit
+    }
+
+    // ---- the opening ----
+
+    [Fact]
+    public void Opening_WarningThenLogoThenIntroThenTitle()
+    {
+        PlayerPrefs.DeleteKey("Look");
+        UIStartMovie movie = Movie();
+        UIStart start = Title();
+        TestGame.Node(start, "Group").SetActive(false);   // the title waits for the opening
+        ShowWarning(movie, "zh-cn");   // the tweened logo and the CN intro
+
+        UIWidget warning = TestGame.Node(movie, "WarningImage").GetComponent<UIWidget>();
+        Assert.True(warning.gameObject.activeSelf);
+        TestGame.Frames(140);
+        Assert.Equal(1f, warning.alpha);   // the warning stays 3 s before it fades
+        TestGame.Frames(20);
+        Assert.Equal(0f, warning.alpha);
+
+        movie.WarningEnd();
+        GameObject logo = TestGame.Node(movie, "GameLogo");
+        Assert.True(logo.activeSelf);
+        Assert.Equal(1f, logo.GetComponent<UIWidget>().alpha);
+        movie.PlayLogoEnd();   // faded in: fade out
+        Assert.Equal(0f, logo.GetComponent<UIWidget>().alpha);
+        VideoPlayer intro = TestGame.Node(movie, "StartMovieCN").GetComponent<VideoPlayer>();
+        Assert.False(intro.isPlaying);
+        movie.PlayLogoEnd();   // faded out: the intro
+        Assert.False(logo.activeSelf);
+        Assert.True(intro.isPlaying);
+
+        TestGame.Frames(2);
+        Assert.False(TestGame.Node(start, "Group").activeSelf);
+        intro.Finish();
+        TestGame.Frames(1);
+        Assert.False(TestGame.Node(movie, "Group").activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("Look"));
+        Assert.True(TestGame.Node(start, "Group").activeSelf);
+        Assert.True(TestGame.Node(start, "BlackBaseGroup").activeSelf);
+        Assert.Equal(1f, TestGame.Node(start, "BlackBase").GetComponent<UIWidget>().alpha);
+        start.BlackOutEnd();
+        Assert.False(TestGame.Node(start, "BlackBaseGroup").activeSelf);
+    }
+
+    [Fact]
+    public void Opening_TraditionalPlaysLogoVideo_AndClickSkipsIntroOnlyOnceSeen()
+    {
+        PlayerPrefs.DeleteKey("Look");
+        UIStartMovie movie = Movie();
+        UIStart start = Title();
+        TestGame.Node(start, "Group").SetActive(false);
+        ShowWarning(movie, "zh-tw");
+        movie.WarningEnd();
+        Assert.False(TestGame.Node(movie, "GameLogo").activeSelf);
+        VideoPlayer logo = TestGame.Node(movie, "LogoMovie").GetComponent<VideoPlayer>();
+        VideoPlayer intro = TestGame.Node(movie, "StartMovie").GetComponent<VideoPlayer>();
+        Assert.True(logo.isPlaying && logo.gameObject.activeSelf);
+        TestGame.Frames(1);
+        logo.Finish();
+        TestGame.Frames(2);
+        Assert.True(intro.isPlaying);
+
+        TestGame.Click(movie, "WarningImage");   // never seen to its end: no skip
+        Assert.False(TestGame.Node(start, "Group").activeSelf);
+        Assert.True(TestGame.Node(movie, "Group").activeSelf);
+
+        PlayerPrefs.SetInt("Look", 1);
+        TestGame.Click(movie, "WarningImage");
+        Assert.True(TestGame.Node(start, "Group").activeSelf);
+        Assert.False(TestGame.Node(movie, "Group").activeSelf);
+    }
+
+    // ---- the title menu ----
+
+    [Fact]
+    public void TitleMenu_NewGameLoadMakerMenuHoverAndQuit()
+    {
+        UIStart start = Title();
+        UICreatePlayer create = CreatePlayer();
+        UISaveLoad saveLoad = SaveLoad();
+        GameObject menu = TestGame.Node(start, "Group");
+
+        foreach (string b in new[] { "Start", "Load", "System", "Leave" })
+        {
+            GameObject btn = TestGame.Node(start, "Btn" + b);
+            btn.SendMessage("OnHover", true);
+            Assert.Equal("UIStartBtn2", btn.GetComponent<UISprite>().spriteName);
+            Assert.False(TestGame.Node(start, "Label" + b + "Off").activeSelf);
+            Assert.True(TestGame.Node(start, "Label" + b + "ON").activeSelf);
+            btn.SendMessage("OnHover", false);
+            Assert.Equal("UIStartBtn1", btn.GetComponent<UISprite>().spriteName);
+            Assert.True(TestGame.Node(start, "Label" + b + "Off").activeSelf);
+            Assert.False(TestGame.Node(start, "Label" + b + "ON").activeSelf);
+        }
+
+        // New game: character creation for a fresh game, Show(0, null), after the click sound.
+        TestGame.Node(start, "BtnStart").SendMessage("OnPress", true);
+        TestGame.Node(start, "BtnStart").SendMessage("OnPress", false);
+        TestGame.Frames(10);
+        Assert.False(TestGame.Node(create, "Group").activeSelf);
+        TestGame.Frames(10);
+        Assert.True(TestGame.Node(create, "Group").activeSelf);
+        Assert.True(TestGame.Node(create, "NameGruop").activeSelf);
+        Assert.False(TestGame.Node(create, "DifficultyGroup").activeSelf);
+        Assert.Equal(new Vector3(862f, 455f, 0f), TestGame.Node(create, "BtnGoStart").transform.localPosition);
+        Assert.False(menu.activeSelf);
+        TestGame.Node(create, "Group").SetActive(false);
+
+        // Load: the save list in mode 0, whose close goes back to the title.
+        start.Show();
+        TestGame.Node(start, "BtnLoad").SendMessage("OnPress", true);
+        TestGame.Node(start, "BtnLoad").SendMessage("OnPress", false);
+        Assert.True(TestGame.Node(saveLoad, "Group").activeSelf);
+        Assert.False(menu.activeSelf);
+        TestGame.Click(saveLoad, "BtnClose");
+        Assert.False(TestGame.Node(saveLoad, "Group").activeSelf);
+        Assert.True(menu.activeSelf);
+
+        TestGame.Click(start, "BtnMakerMenu");
+        Assert.True(TestGame.Node(start, "MakerMenuGroup").activeSelf);
+        TestGame.Node(start, "BtnCloseMakerMenu").SendMessage("OnPress", false);
+        Assert.False(TestGame.Node(start, "MakerMenuGroup").activeSelf);
+
+        int quits = Count("Application.Quit");
+        TestGame.Click(start, "BtnLeave");
+        Assert.Equal(quits + 1, Count("Application.Quit"));
+        Assert.True(Application.isQuitRequested);
+    }
+
+    // ---- the title settings ----
+
+    [Fact]
+    public void TitleSettings_ShowStepChangeAndSave()
+    {
+        UIStart start = Title();
+        SettingDataNode setting = GameSetting.m_Instance.m_SettingDataNode;
+        setting.m_bWindows = true;
+        setting.m_iRectIndex = 2;
+        PlayerPrefs.SetFloat("music", 0.5f);
+        PlayerPrefs.SetFloat("SoundEffect", 0.25f);
+        TestGame.Frames(1);
+        UILabel width = Label(start, "LabelWidth"), height = Label(start, "LabelHeight");
+        UILabel title = Label(start, "Title"), startOff = Label(start, "LabelStartOff");
+        Assert.Equal("趙大山", title.text);
+        Assert.Equal("確定", startOff.text);
+        try
+        {
+            OpenSettings(start);
+            Assert.True(TestGame.Node(start, "SystemGroup").activeSelf);
+            Assert.Equal(("1280", "720"), (width.text, height.text));
+            Assert.True(height.gameObject.activeSelf);
+            Assert.Equal("UIStartBtn10", Sprite(start, "BtnWindows"));
+            Assert.Equal("UIStartBtn10", Sprite(start, "BtnTraditional"));
+            Assert.Equal("UIStartBtn9", Sprite(start, "BtnSimplified"));
+            Assert.Equal(0.5f, TestGame.Node(start, "MusicBar").GetComponent<UISlider>().value);
+            Assert.Equal(0.25f, TestGame.Node(start, "SoundEffectBar").GetComponent<UISlider>().value);
+
+            Press(start, "BtnRight");
+            Assert.Equal(("1366", "768"), (width.text, height.text));
+            Press(start, "BtnLeft");
+            Press(start, "BtnLeft");
+            Assert.Equal(("854", "480"), (width.text, height.text));
+            TestGame.Click(start, "BtnWindows");
+            Assert.False(height.gameObject.activeSelf);
+            Assert.Equal("UIStartBtn9", Sprite(start, "BtnWindows"));
+            TestGame.Click(start, "BtnSimplified");
+            Assert.Equal("UIStartBtn9", Sprite(start, "BtnTraditional"));
+            Assert.Equal("UIStartBtn10", Sprite(start, "BtnSimplified"));
+
+            TestGame.Node(start, "MusicBar").GetComponent<UISlider>().value = 0.3f;
+            TestGame.Node(start, "MusicBar").SendMessage("OnDrag", Vector2.zero);
+            Assert.Equal(0.3f, PlayerPrefs.GetFloat("music"));
+            Assert.Equal(0.3f, Camera.main.GetComponent<AudioSource>().volume);
+            TestGame.Node(start, "SoundEffectBar").GetComponent<UISlider>().value = 0.7f;
+            TestGame.Node(start, "SoundEffectBar").SendMessage("OnDrag", Vector2.zero);
+            Assert.Equal(0.7f, PlayerPrefs.GetFloat("SoundEffect"));
+            Assert.Equal(0.7f, NGUITools.soundVolume);
+
+            string file = Path.Combine(TestGame.DataPath, "Config", "GameSetting", "GameSetting.Save");
+            File.Delete(file);
+            Press(start, "BtnSaveSystem");
+            Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));   // full screen is always 1920 x 1080
+            Assert.Equal((false, 1, "zh-cn"), (setting.m_bWindows, setting.m_iRectIndex, setting.m_strWordStyle));
+            string saved = File.ReadAllText(file);
+            Assert.Contains("\"m_iRectIndex\":1", saved.Replace(" ", ""));
+            Assert.Contains("zh-cn", saved);
+            Assert.Equal("赵大山", Game.StringData.GetWord(1, 2));   // the data was reloaded
+            Assert.Equal("赵大山", title.text);
+            Assert.Equal("确定", startOff.text);
+        }
+        finally
+        {
+            ToTraditional();
+            setting.m_iRectIndex = 5;
+            PlayerPrefs.SetFloat("music", 1f);
+            PlayerPrefs.SetFloat("SoundEffect", 1f);
+            NGUITools.soundVolume = 1f;
+        }
+    }
+
+    // ---- the rules ----
+
+    [Fact]
+    public void Settings_ResolutionStaysWithinItsSixSizes()
+    {
+        UIStart start = Title();
+        SettingDataNode setting = GameSetting.m_Instance.m_SettingDataNode;
+        setting.m_bWindows = true;
+        setting.m_iRectIndex = 0;
+        OpenSettings(start);
+        Press(start, "BtnLeft");
+        Assert.Equal(("640", "360"), (Label(start, "LabelWidth").text, Label(start, "LabelHeight").text));
+        Press(start, "BtnSaveSystem");
+        Assert.Equal((640, 360, false), (Screen.width, Screen.height, Screen.fullScreen));
+        Assert.Equal(0, setting.m_iRectIndex);
+
+        setting.m_iRectIndex = 5;
+        OpenSettings(start);
+        Press(start, "BtnRight");
+        Assert.Equal(("1920", "1080"), (Label(start, "LabelWidth").text, Label(start, "LabelHeight").text));
+        Press(start, "BtnSaveSystem");
+        Assert.Equal(5, setting.m_iRectIndex);
+        setting.m_bWindows = false;
+    }
+
+    [Fact]
+    public void Settings_LanguageSwitchesBothWaysAndReloadsOnlyOnAChange()
+    {
+        UIStart start = Title();
+        GameSetting gs = GameSetting.m_Instance;
+        TestGame.Frames(1);
+        UILabel title = Label(start, "Title"), startOff = Label(start, "LabelStartOff");
+        try
+        {
+            OpenSettings(start);
+            TestGame.Click(start, "BtnSimplified");
+            Press(start, "BtnSaveSystem");
+            Assert.Equal("zh-cn", gs.m_SettingDataNode.m_strWordStyle);
+            Assert.Same(gs.m_CnFont, gs.m_wt064Font.dynamicFont);
+            Assert.Equal(("赵大山", "确定"), (title.text, startOff.text));
+
+            OpenSettings(start);   // the panel shows the saved Simplified
+            Assert.Equal("UIStartBtn10", Sprite(start, "BtnSimplified"));
+            TestGame.Click(start, "BtnTraditional");
+            Press(start, "BtnSaveSystem");
+            Assert.Equal("zh-tw", gs.m_SettingDataNode.m_strWordStyle);
+            Assert.Same(gs.m_Tw064Font, gs.m_wt064Font.dynamicFont);
+            Assert.Equal("趙大山", Game.StringData.GetWord(1, 2));
+            Assert.Equal(("趙大山", "確定"), (title.text, startOff.text));
+
+            title.text = startOff.text = "-";
+            OpenSettings(start);
+            TestGame.Click(start, "BtnTraditional");   // already chosen: nothing changes
+            Press(start, "BtnSaveSystem");
+            Assert.Equal(("-", "-"), (title.text, startOff.text));
+        }
+        finally
+        {
+            ToTraditional();
+        }
+    }
+
+    // ---- helpers ----
+
+    private static int Count(string text) { return TestGame.Log.Count(l => l.Contains(text)); }
+    private static UILabel Label(Component layer, string name) { return TestGame.Node(layer, name).GetComponent<UILabel>(); }
+    private static string Sprite(Component layer, string name) { return TestGame.Node(layer, name).GetComponent<UISprite>().spriteName; }
+
+    private static void Press(Component layer, string name)
+    {
+        TestGame.Node(layer, name).SendMessage("OnPress", true);
+        TestGame.Node(layer, name).SendMessage("OnPress", false);
+    }
+
+    /// <summary>The warning under that saved language, which picks the opening's branch.</summary>
+    private static void ShowWarning(UIStartMovie movie, string wordStyle)
+    {
+        SettingDataNode setting = GameSetting.m_Instance.m_SettingDataNode;
+        string saved = setting.m_strWordStyle;
+        setting.m_strWordStyle = wordStyle;
+        try { movie.ShowWarning(); } finally { setting.m_strWordStyle = saved; }
+    }
+
+    private static void OpenSettings(UIStart start) { Press(start, "BtnSystem"); }
+
+    private static void ToTraditional()
+    {
+        if (GameSetting.m_Instance.m_SettingDataNode.m_strWordStyle == "zh-tw") return;
+        GameSetting.m_Instance.m_SettingDataNode.m_strWordStyle = "zh-tw";
+        GameSetting.m_Instance.SetWordStyle();
+        Game.ReLoadData();
+    }
+
+    /// <summary>
+    /// As TestGame.Layer, but "ImageIndex=2" also sets the index component's m_iIndex, which the
+    /// scene sets and AssignControl reads while the layer wakes.
+    /// </summary>
+    private static T Build<T>(params string[] nodes) where T : UILayer
+    {
+        TestGame.Boot();
+        GameObject root = new GameObject(typeof(T).Name);
+        root.SetActive(false);
+        root.AddComponent<UIPanel>();
+        foreach (string spec in nodes)
+        {
+            string[] parts = spec.Split(':');
+            Transform node = root.transform;
+            foreach (string name in parts[0].Split('/'))
+            {
+                Transform child = node.Find(name);
+                if (child == null)
+                {
+                    child = new GameObject(name).transform;
+                    child.SetParent(node);
+                }
+                node = child;
+            }
+            if (parts.Length < 2) continue;
+            foreach (string type in parts[1].Split(','))
+            {
+                string[] t = type.Split('=');
+                Type found = new[] { typeof(Game).Assembly, typeof(UILabel).Assembly }.SelectMany(a => a.GetTypes()).First(x => x.Name == t[0]);
+                Component c = node.gameObject.AddComponent(found);
+                if (t.Length > 1) found.GetField("m_iIndex").SetValue(c, int.Parse(t[1]));
+            }
+        }
+        T layer = root.AddComponent<T>();
+        root.SetActive(true);
+        return layer;
+    }
+
+    private static UIStartMovie Movie()
+    {
+        UIStartMovie movie = Build<UIStartMovie>("Group/WarningImage:UISprite,TweenAlpha", "Group/GameLogo:UISprite,TweenAlpha",
+            "Group/LogoMovie:VideoPlayer", "Group/StartMovie:VideoPlayer", "Group/StartMovieCN:VideoPlayer");
+        TweenAlpha warning = TestGame.Node(movie, "WarningImage").GetComponent<TweenAlpha>();
+        warning.from = 1f;
+        warning.to = 0f;
+        TestGame.Node(movie, "GameLogo").GetComponent<TweenAlpha>().from = 0f;
+        foreach (string n in new[] { "WarningImage", "GameLogo", "LogoMovie" }) TestGame.Node(movie, n).SetActive(false);
+        return movie;
+    }
+
+    /// <summary>The title, with a SetLabelWord label (word 1/2) and Start's off label on pre-string 2.</summary>
+    private static UIStart Title()
+    {
+        List<string> n = new List<string> { "Group/BtnMakerMenu", "Group/Title:UILabel,SetLabelWord", "MakerMenuGroup/BtnCloseMakerMenu",
+            "BlackBaseGroup/BlackBase:UISprite,TweenAlpha", "SystemGroup/BtnSaveSystem:UISprite", "SystemGroup/BtnSaveSystem/LabelSaveSystem:UILabel",
+            "SystemGroup/BtnSystemClose", "SystemGroup/MusicBar:UISlider", "SystemGroup/SoundEffectBar:UISlider" };
+        foreach (string b in new[] { "Start", "Load", "System", "Leave" })
+            n.AddRange(new[] { "Group/Btn" + b + ":UISprite", "Group/Btn" + b + "/Label" + b + "Off:UILabel,SetPreLabelWord", "Group/Btn" + b + "/Label" + b + "ON:UILabel,SetPreLabelWord" });
+        foreach (string s in new[] { "LabelWidth", "LabelHeight", "LabelTraditional", "LabelSimplified" }) n.Add("SystemGroup/" + s + ":UILabel");
+        foreach (string s in new[] { "BtnLeft", "BtnRight", "BtnWindows", "BtnTraditional", "BtnSimplified" }) n.Add("SystemGroup/" + s + ":UISprite");
+        UIStart start = Build<UIStart>(n.ToArray());
+        SetLabelWord word = TestGame.Node(start, "Title").GetComponent<SetLabelWord>();
+        word.m_iKind = 1;
+        word.m_iID = 2;
+        TestGame.Node(start, "LabelStartOff").GetComponent<SetPreLabelWord>().m_iID = 2;
+        foreach (string g in new[] { "Group", "MakerMenuGroup", "BlackBaseGroup", "SystemGroup" }) TestGame.Node(start, g).SetActive(g == "Group");
+        TestGame.Node(start, "BlackBase").GetComponent<TweenAlpha>().from = 0f;
+        return start;
+    }
+
+    /// <summary>Character creation with what Show(0, null) reaches: the name step, three heads, the stats.</summary>
+    private static UICreatePlayer CreatePlayer()
+    {
+        List<string> n = new List<string> { "Group/PlayerModel:SkeletonAnimator,AudioSource", "Group/NameGruop/LabelName:UILabel", "Group/NameGruop/BtnGoStart",
+            "Group/DifficultyGroup", "Group/GoodScrollView", "Group/BadScrollView", "Group/OnPlayerImage", "Group/UnderPlayerImage", "Group/ConfirmGroup" };
+        for (int i = 0; i < 3; i++)
+            foreach (string s in new[] { "UserIcon:UITexture,ImageIndex", "SelectUserIcon:UITexture,ImageIndex", "LockImage:ImageIndex", "LabelLock:UILabel,LabelIndex", "SelectUserBtn:BtnIndex" })
+                n.Add("Group/NameGruop/Head" + i + "/" + s + "=" + i);
+        for (int i = 0; i < 5; i++) n.Add("Group/Status/R" + i + "/LabelResistance:UILabel,LabelIndex=" + i);
+        foreach (string s in "Hp Mp Atk Def ViolentP ViolentM Dodg Hit Speed Savvy Smart Courage Dingli Charm SavvyLv SmartLv CourageLv DingliLv CharmLv".Split(' '))
+            n.Add("Group/Status/Label" + s + ":UILabel");
+        UICreatePlayer create = Build<UICreatePlayer>(n.ToArray());
+        TestGame.Node(create, "Group").SetActive(false);
+        return create;
+    }
+
+    /// <summary>The save list: four slots with what Show and a slot summary reach.</summary>
+    private static UISaveLoad SaveLoad()
+    {
+        List<string> n = new List<string> { "Group/BtnClose", "Group/PromptGroup/LabelMsg:UILabel" };
+        for (int i = 0; i < 4; i++)
+        {
+            string slot = "Group/Slot" + i + "/";
+            n.AddRange(new[] { slot + "DataBox:UISprite,UIButtonScale,ImageIndex=" + i, slot + "PlayerImage:UITexture,ImageIndex=" + i, slot + "PassImage:UISprite,ImageIndex=" + i });
+            foreach (string s in new[] { "Name", "Turn", "Day", "Round", "Place", "Time" }) n.Add(slot + "Label" + s + ":UILabel,LabelIndex=" + i);
+        }
+        UISaveLoad saveLoad = Build<UISaveLoad>(n.ToArray());
+        TestGame.Node(saveLoad, "Group").SetActive(false);
+        TestGame.Node(saveLoad, "PromptGroup").SetActive(false);
+        return saveLoad;
+    }
+}
