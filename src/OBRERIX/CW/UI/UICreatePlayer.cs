@@ -1831,10 +1831,10 @@ namespace OBRERIX.CW.UI
 
                 // Giving a point back can make the selected talent affordable again. Here the
                 // button is re-enabled only when the total equals the cost exactly, the point
-                // where it first becomes affordable.
+                // where it first becomes affordable, and the good side stays within its cap of 10.
                 if (m_bOnGood)
                 {
-                    if (!m_GoodTalentList[m_iSelectTalentIndex].m_bUse && m_iTotalPoint == m_GoodTalentList[m_iSelectTalentIndex].m_TalentDataNode.m_iPoint)
+                    if (!m_GoodTalentList[m_iSelectTalentIndex].m_bUse && m_iTotalPoint == m_GoodTalentList[m_iSelectTalentIndex].m_TalentDataNode.m_iPoint && m_iGoodPoint + m_iTotalPoint <= 10)
                     {
                         SetBtnUseColor(true);
                     }
@@ -1924,7 +1924,7 @@ namespace OBRERIX.CW.UI
 
                 if (m_bOnGood)
                 {
-                    if (!m_GoodTalentList[m_iSelectTalentIndex].m_bUse && m_iTotalPoint == m_GoodTalentList[m_iSelectTalentIndex].m_TalentDataNode.m_iPoint)
+                    if (!m_GoodTalentList[m_iSelectTalentIndex].m_bUse && m_iTotalPoint == m_GoodTalentList[m_iSelectTalentIndex].m_TalentDataNode.m_iPoint && m_iGoodPoint + m_iTotalPoint <= 10)
                     {
                         SetBtnUseColor(true);
                     }
@@ -2058,7 +2058,7 @@ namespace OBRERIX.CW.UI
 
                 if (m_bOnGood)
                 {
-                    if (!m_GoodTalentList[m_iSelectTalentIndex].m_bUse && m_iTotalPoint == m_GoodTalentList[m_iSelectTalentIndex].m_TalentDataNode.m_iPoint)
+                    if (!m_GoodTalentList[m_iSelectTalentIndex].m_bUse && m_iTotalPoint == m_GoodTalentList[m_iSelectTalentIndex].m_TalentDataNode.m_iPoint && m_iGoodPoint + m_iTotalPoint <= 10)
                     {
                         SetBtnUseColor(true);
                     }
