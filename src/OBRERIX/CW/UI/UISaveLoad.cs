@@ -629,9 +629,8 @@ namespace OBRERIX.CW.UI
             }
         }
         /// <summary>
-        /// AutoSave always writes slot 0, the slot that can't be chosen by hand for writing. It
-        /// uses the current m_iOpenType, so a screen last opened in mode 3 would mark the autosave
-        /// as ended.
+        /// AutoSave always writes slot 0, the slot that can't be chosen by hand for writing, so
+        /// it is never marked as ended.
         /// </summary>
         public void AutoSave()
         {
@@ -689,9 +688,9 @@ namespace OBRERIX.CW.UI
             _SaveDataTitleNode.m_strTrueYear = System.DateTime.Now.ToString("yyyy/MM/dd");
             // The time uses a full-width colon, for example 14：05, and is only shown as text.
             _SaveDataTitleNode.m_strTrueTime = System.DateTime.Now.ToString("HH：mm");
-            // Only a save made in mode 3 marks the slot as ended. Loading such a slot later goes
-            // to UICreatePlayer instead of the game.
-            if (m_iOpenType == 3)
+            // Only a save made in mode 3 marks the slot as ended; the autosave slot 0 never is.
+            // Loading such a slot later goes to UICreatePlayer instead of the game.
+            if (m_iOpenType == 3 && m_iSelectIndex != 0)
             {
                 _SaveDataTitleNode.m_bEnd = true;
             }
