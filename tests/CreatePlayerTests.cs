@@ -12,44 +12,6 @@ using Xunit;
 /// </summary>
 public class CreatePlayerTests
 {
-    /// <summary>
-    /// A flat screen: one child of the root per spec "Name#index:Comp,Comp"; the index goes into
-    /// the node's index component (m_iIndex, or m_iRowIndex of TalentIndex), as the scene sets it.
-    /// </summary>
-    public static T Build<T>(params string[] specs) where T : UILayer
-    {
-        TestGame.Boot();
-        GameObject root = new GameObject(typeof(T).Name);
-        root.SetActive(false);
-        root.AddComponent<UIPanel>();
-        foreach (string spec in specs)
-        {
-            string[] parts = spec.Split(':');
-            string[] name = parts[0].Split('#');
-            GameObject go = new GameObject(name[0]);
-            go.transform.SetParent(root.transform);
-            if (parts.Length < 2) continue;
-            foreach (string type in parts[1].Split(','))
-            {
-                Component c = go.AddComponent(FindType(type));
-                if (name.Length > 1 && IndexField(c) != null) IndexField(c).SetValue(c, int.Parse(name[1]));
-            }
-        }
-        T layer = root.AddComponent<T>();
-        root.SetActive(true);
-        return layer;
-    }
-
-    public static IEnumerable<string> Many(string name, int count, string comps)
-    {
-        return Enumerable.Range(0, count).Select(i => name + "#" + i + ":" + comps);
-    }
-
-    private static Type FindType(string name)
-    {
-        return new[] { typeof(Game).Assembly, typeof(UILabel).Assembly }.SelectMany(a => a.GetTypes()).First(t => t.Name == name);
-    }
-
     /// <summary>The child of that name (and index, for indexed nodes).</summary>
     public static GameObject N(Component layer, string name, int index = 0)
     {
@@ -81,20 +43,25 @@ public class CreatePlayerTests
     /// </summary>
     public static UICreatePlayer BuildScreens()
     {
-        UITeaching teaching = Build<UITeaching>(new[] { "Group:Control", "TeachingBackground:Control,UITexture", "Teaching2Group:Control" }
-            .Concat(Many("TeachingImage", 6, "Control,UISprite,ImageIndex")).Concat(Many("LabelTeaching", 4, "Control,UILabel,LabelIndex")).ToArray());
+        UITeaching teaching = TestGame.Layer<UITeaching>(new[] { "Group", "TeachingBackground:UITexture", "Teaching2Group" }
+            .Append("TeachingImage*6:UISprite,ImageIndex").Append("LabelTeaching*4:UILabel,LabelIndex").ToArray());
         N(teaching, "Group").SetActive(false);
-        N(Build<UIStore>("Group"), "Group").SetActive(false);
-        UISaveLoad save = Build<UISaveLoad>("Group", "PromptGroup", "PlayerImage:UITexture,ImageIndex", "LabelName:UILabel,LabelIndex", "LabelTurn:UILabel,LabelIndex",
+        N(TestGame.Layer<UIStore>("Group"), "Group").SetActive(false);
+        UISaveLoad save = TestGame.Layer<UISaveLoad>("Group", "PromptGroup", "PlayerImage:UITexture,ImageIndex", "LabelName:UILabel,LabelIndex", "LabelTurn:UILabel,LabelIndex",
             "LabelDay:UILabel,LabelIndex", "LabelRound:UILabel,LabelIndex", "LabelPlace:UILabel,LabelIndex", "LabelTime:UILabel,LabelIndex", "PassImage:UISprite,ImageIndex");
         N(save, "Group").SetActive(false);
-        UIMap map = Build<UIMap>(new[] { "Group", "MapImage:UISprite,TweenPosition,TweenAlpha", "BigMapPart", "LabelDay:UILabel", "LabelReciprocal:UILabel",
+        UIMap map = TestGame.Layer<UIMap>(new[] { "Group", "MapImage:UISprite,TweenPosition,TweenAlpha", "BigMapPart", "LabelDay:UILabel", "LabelReciprocal:UILabel",
             "BtnPractice:UIButton,SphereCollider", "LabelMoney:UILabel", "LabelEssenceExp:UILabel", "BtnBreak:TweenPosition,TweenAlpha", "MapBackground:UITexture",
             "BigMapGroup", "ImperialCity", "ChapterGroup", "ChapterTitleGroup:TweenAlpha", "LabelChapter:UILabel", "LabelChapterName:UILabel" }
-            .Concat(Many("AdventureBtn", 4, "BtnIndex,UISprite")).Concat(Many("MapGroup", 6, "BtnIndex")).Concat(Many("MapBtn", 6, "BtnIndex"))
-            .Concat(Many("NameBase", 6, "ImageIndex")).ToArray());
+            .Append("AdventureBtn*4:BtnIndex,UISprite").Append("MapGroup*6:BtnIndex").Append("MapBtn*6:BtnIndex")
+            .Append("NameBase*6:ImageIndex").ToArray());
         N(map, "Group").SetActive(false);
+        return Screen();
+    }
 
+    /// <summary>UICreatePlayer alone.</summary>
+    public static UICreatePlayer Screen()
+    {
         List<string> specs = new List<string> { "Group", "PlayerModel:SkeletonAnimator,AudioSource", "OnPlayerImage", "UnderPlayerImage", "BtnStart",
             "NameGruop", "LabelName:UILabel,UIInput", "BtnNext", "BtnGoStart", "DifficultyGroup", "LabelDifficultyTip:UILabel",
             "GoodScrollView:UIPanel", "GoodWrapContent:UIWrapContent,UIGrid,UIScrollWrapBounds", "GoodScrollBar:UISlider",
@@ -106,15 +73,15 @@ public class CreatePlayerTests
             "LabelDodg", "LabelHit", "LabelSpeed", "LabelSavvy", "LabelSmart", "LabelCourage", "LabelDingli", "LabelCharm",
             "LabelSavvyLv", "LabelSmartLv", "LabelCourageLv", "LabelDingliLv", "LabelCharmLv" }.Select(n => n + ":UILabel"));
         specs.AddRange(new[] { "BtnAddAtk", "BtnLessAtk", "BtnAddDef", "BtnLessDef", "BtnAddResistance", "BtnLessResistance" }.Select(n => n + ":UISprite,SphereCollider"));
-        specs.AddRange(Many("UserIcon", 3, "UITexture,ImageIndex").Concat(Many("SelectUserIcon", 3, "UITexture,ImageIndex"))
-            .Concat(Many("SelectUserBtn", 3, "BtnIndex")).Concat(Many("LockImage", 3, "ImageIndex")).Concat(Many("LabelLock", 3, "UILabel,LabelIndex"))
-            .Concat(Many("DifficultyImage", 4, "ImageIndex")).Concat(Many("DifficultyBase", 4, "UISprite,ImageIndex")).Concat(Many("LabelDifficulty", 4, "UILabel,LabelIndex"))
-            .Concat(Many("GoodTalentRow", 6, "TalentIndex,UIDragScrollView")).Concat(Many("SelectBox", 6, "ImageIndex"))
-            .Concat(Many("LabelTalentName", 6, "UILabel,LabelIndex")).Concat(Many("TalentImage", 6, "UITexture,ImageIndex"))
-            .Concat(Many("BadTalentRow", 6, "TalentIndex,UIDragScrollView")).Concat(Many("BadSelectBox", 6, "ImageIndex"))
-            .Concat(Many("LabelBTalentName", 6, "UILabel,LabelIndex")).Concat(Many("BadTalentImage", 6, "UITexture,ImageIndex"))
-            .Concat(Many("LabelResistance", 5, "UILabel,LabelIndex")));
-        return Build<UICreatePlayer>(specs.ToArray());
+        specs.AddRange(new[] { "UserIcon*3:UITexture,ImageIndex" }.Append("SelectUserIcon*3:UITexture,ImageIndex")
+            .Append("SelectUserBtn*3:BtnIndex").Append("LockImage*3:ImageIndex").Append("LabelLock*3:UILabel,LabelIndex")
+            .Append("DifficultyImage*4:ImageIndex").Append("DifficultyBase*4:UISprite,ImageIndex").Append("LabelDifficulty*4:UILabel,LabelIndex")
+            .Append("GoodTalentRow*6%1:TalentIndex,UIDragScrollView").Append("SelectBox*6:ImageIndex")
+            .Append("LabelTalentName*6:UILabel,LabelIndex").Append("TalentImage*6:UITexture,ImageIndex")
+            .Append("BadTalentRow*6%1:TalentIndex,UIDragScrollView").Append("BadSelectBox*6:ImageIndex")
+            .Append("LabelBTalentName*6:UILabel,LabelIndex").Append("BadTalentImage*6:UITexture,ImageIndex")
+            .Append("LabelResistance*5:UILabel,LabelIndex"));
+        return TestGame.Layer<UICreatePlayer>(specs.ToArray());
     }
 
     private static void UseTalent(UICreatePlayer ui, string row, int index)

@@ -20,47 +20,13 @@ public class SaveLoadEndTests
     static UIStore Store;
     static UIStart Title;
     static UIEnd End;
-    static readonly List<GameObject> Roots = new List<GameObject>();
     static string SaveDir { get { return Path.Combine(TestGame.DataPath, "Config", "SaveData"); } }
-
-    /// <summary>
-    /// A screen flat under its root: "Name*n:A,B" makes n nodes with components A and B (and the
-    /// Control every scene node has), index components numbered 0..n-1; a leading '!' starts them hidden.
-    /// </summary>
-    static T Screen<T>(params string[] specs) where T : UILayer
-    {
-        GameObject root = new GameObject(typeof(T).Name);
-        root.SetActive(false);
-        root.AddComponent<UIPanel>();
-        foreach (string spec in specs)
-        {
-            string[] parts = spec.Split(':');
-            string[] name = parts[0].TrimStart('!').Split('*');
-            for (int i = 0; i < (name.Length > 1 ? int.Parse(name[1]) : 1); i++)
-            {
-                GameObject go = new GameObject(name[0]);
-                go.transform.SetParent(root.transform);
-                go.SetActive(!spec.StartsWith("!"));
-                go.AddComponent<Control>();
-                foreach (string type in parts.Length > 1 ? parts[1].Split(',') : new string[0])
-                {
-                    Component c = go.AddComponent(typeof(Game).Assembly.GetTypes().Concat(typeof(UILabel).Assembly.GetTypes()).First(t => t.Name == type));
-                    c.GetType().GetField("m_iIndex")?.SetValue(c, i);
-                }
-            }
-        }
-        T layer = root.AddComponent<T>();
-        root.SetActive(true);
-        Roots.Add(root);
-        return layer;
-    }
 
     /// <summary>A run at round 2 on the world map (no save files yet) with the screens save, load and the endings reach.</summary>
     static PlayerStatus NewRun()
     {
         TestGame.Boot();
-        foreach (GameObject root in Roots) UnityEngine.Object.Destroy(root);
-        Roots.Clear();
+        TestGame.ClearScreens();
         foreach (string file in Directory.GetFiles(SaveDir)) File.Delete(file);
         if (AchievementManager.instance == null) new GameObject("Steam").AddComponent<AchievementManager>();
         UnityEngine.Random.InitState(3);
@@ -71,20 +37,20 @@ public class SaveLoadEndTests
         ps.m_iTurnAmount = 1;
         ps.m_strMonth = "三月初二";
         ps.CheckMainAndAdventure();
-        Map = Screen<UIMap>("!Group", "MapImage:UISprite,TweenPosition,TweenAlpha", "BigMapPart", "LabelDay:UILabel", "LabelReciprocal:UILabel",
+        Map = TestGame.Layer<UIMap>("!Group", "MapImage:UISprite,TweenPosition,TweenAlpha", "BigMapPart", "LabelDay:UILabel", "LabelReciprocal:UILabel",
             "BtnPractice:UIButton,SphereCollider", "LabelMoney:UILabel", "LabelEssenceExp:UILabel", "BtnStatus:TweenPosition,TweenAlpha",
             "BtnBreak:TweenPosition,TweenAlpha", "MainGroup", "MapBackground:UITexture", "BigMapGroup", "ImperialCity", "AdventureBtn*4:UISprite,BtnIndex",
             "NameBase*6:ImageIndex", "MapBtn*6:BtnIndex", "MapGroup*6:BtnIndex", "Map1TalkBubbie*4:CartoonBalloonsIndex",
             "Map1WuxiaBtn*6:UISprite,WuxiaBtnIndex,TweenAlpha", "Socialize1Image*6:ImageIndex", "Map1FacilityImage*4:ImageIndex",
             "Map1FacilityBtn*4:FacilityIndex", "!ChapterGroup", "!ChapterTitleGroup:TweenAlpha", "LabelChapter:UILabel", "LabelChapterName:UILabel");
-        Save = Screen<UISaveLoad>("!Group", "BtnClose", "GoMap:UISprite,TweenAlpha", "!BlackBase", "DataBox*4:UISprite,UIButtonScale,ImageIndex",
+        Save = TestGame.Layer<UISaveLoad>("!Group", "BtnClose", "GoMap:UISprite,TweenAlpha", "!BlackBase", "DataBox*4:UISprite,UIButtonScale,ImageIndex",
             "PlayerImage*4:UITexture,ImageIndex", "LabelName*4:UILabel,LabelIndex", "LabelTurn*4:UILabel,LabelIndex", "LabelDay*4:UILabel,LabelIndex",
             "LabelRound*4:UILabel,LabelIndex", "LabelPlace*4:UILabel,LabelIndex", "LabelTime*4:UILabel,LabelIndex", "!PassImage*4:UISprite,ImageIndex",
             "!PromptGroup", "BtnYes:UISprite", "BtnNo:UISprite", "LabelYes:UILabel", "LabelNo:UILabel", "LabelMsg:UILabel");
-        Store = Screen<UIStore>("!Group");
-        Title = Screen<UIStart>("!Group", "!SystemGroup", "BtnLoad:UISprite", "LabelLoadOff", "LabelLoadON");
-        Screen<UIBattle>();
-        End = Screen<UIEnd>("!Group", "!EndImage:UITexture", "!BlackBase:UISprite,TweenAlpha", "!EndBlackBase:UISprite,TweenAlpha",
+        Store = TestGame.Layer<UIStore>("!Group");
+        Title = TestGame.Layer<UIStart>("!Group", "!SystemGroup", "BtnLoad:UISprite", "LabelLoadOff", "LabelLoadON");
+        TestGame.Layer<UIBattle>();
+        End = TestGame.Layer<UIEnd>("!Group", "!EndImage:UITexture", "!BlackBase:UISprite,TweenAlpha", "!EndBlackBase:UISprite,TweenAlpha",
             "!BranchBlackBase:UISprite,TweenAlpha", "!LabelMsg*11:UILabel,LabelIndex,TweenAlpha", "!LabelExplanation:UILabel,TweenAlpha");
         TestGame.Frames(1);
         return ps;
@@ -224,8 +190,8 @@ public class SaveLoadEndTests
     [Fact]
     public void NewGamePlus_LoadingAnEndedSlotOpensCharacterCreationWithThatSave()
     {
-        UICreatePlayer create = CreatePlayerTests.BuildScreens();
         PlayerStatus ps = NewRun();
+        UICreatePlayer create = CreatePlayerTests.Screen();
         Map.ChangeBackground(6, 0);
         ps.m_iTurnAmount = 4;
         SaveTo(3, 2);
@@ -385,7 +351,7 @@ public class SaveLoadEndTests
 
         PlayerStatus.m_Instance = new PlayerStatus();
         UnityEngine.Object.Destroy(Store.gameObject);
-        Store = Screen<UIStore>("!Group");
+        Store = TestGame.Layer<UIStore>("!Group");
         Map.m_AdventureID = new int[4];
         Map.m_AdventureType = new int[5];
         Map.ChangeBackground(6, 0);

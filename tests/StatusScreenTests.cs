@@ -15,7 +15,6 @@ using Xunit;
 /// </summary>
 public class StatusScreenTests : IDisposable
 {
-    static readonly List<GameObject> Roots = new List<GameObject>();
     UIStatus Status;
     UIMap Map;
     UITeaching Teach;
@@ -64,8 +63,7 @@ public class StatusScreenTests : IDisposable
 
     public void Dispose()
     {
-        foreach (GameObject root in Roots) UnityEngine.Object.Destroy(root);
-        Roots.Clear();
+        TestGame.ClearScreens();
     }
 
     /// <summary>A fresh run (hero 1, attribute levels 1, stats as below) with the map, the tutorials and the status screen.</summary>
@@ -80,12 +78,12 @@ public class StatusScreenTests : IDisposable
         Ps.m_iTurnAmount = turn;
         Ps.m_iHp = 500; Ps.m_iMp = 100; Ps.m_iAtk = 50; Ps.m_iDef = 30;
         Ps.m_fViolentProbability = 5; Ps.m_fViolentMagnification = 150; Ps.m_fDodge = 5; Ps.m_fHit = 90; Ps.m_fSpeed = 10;
-        Map = Screen<UIMap>(null, "Group", "MapImage:UISprite,TweenPosition,TweenAlpha", "BtnStatus:TweenPosition,TweenAlpha",
+        Map = TestGame.Layer<UIMap>("Group", "MapImage:UISprite,TweenPosition,TweenAlpha", "BtnStatus:TweenPosition,TweenAlpha",
             "!PromptGroup", "BtnOk:UISprite", "BtnClose:UISprite", "BtnConfirm:UISprite", "LabelMsg:UILabel", "BigMapGroup");
         N(Map, "MapImage").GetComponent<TweenPosition>().to = new Vector3(0f, -300f, 0f);
-        Teach = Screen<UITeaching>(null, "!Group", "!TeachingBackground:UITexture", "TeachingImage*6:UISprite,ImageIndex",
+        Teach = TestGame.Layer<UITeaching>("!Group", "!TeachingBackground:UITexture", "TeachingImage*6:UISprite,ImageIndex",
             "LabelTeaching*4:UILabel,LabelIndex", "!Teaching2Group", "BtnRead:UISprite", "LabelRead:UILabel");
-        Status = Screen<UIStatus>(StatusRows, StatusNodes);
+        Status = TestGame.Layer<UIStatus>(StatusRows, StatusNodes);
         TestGame.Frames(1);
     }
 
@@ -148,7 +146,7 @@ public class StatusScreenTests : IDisposable
     public void Open_FromBattle_GearTabOnly_CloseHandsTheNewStatsBackToTheBattle()
     {
         NewRun();
-        UIBattle battle = Screen<UIBattle>(null, "!Group", "PlayerItemIcon:UITexture");
+        UIBattle battle = TestGame.Layer<UIBattle>("!Group", "PlayerItemIcon:UITexture");
         TestGame.Frames(1);   // its Start reads the talent table
         BattleUseData use = new BattleUseData();
         Field<UIBattle>("m_PlayerUseData").SetValue(battle, use);   // a battle under way (UIBattle.Show makes it)
@@ -346,10 +344,10 @@ public class StatusScreenTests : IDisposable
     public void System_SaveAndLoadOpenSaveLoad_FieldSaveTalks_BackToTitleAsksFirst()
     {
         NewRun();
-        UISaveLoad saveLoad = Screen<UISaveLoad>(null, "!Group", "BtnClose", "!PromptGroup", "LabelMsg:UILabel", "DataBox*4:UISprite,UIButtonScale,ImageIndex",
+        UISaveLoad saveLoad = TestGame.Layer<UISaveLoad>("!Group", "BtnClose", "!PromptGroup", "LabelMsg:UILabel", "DataBox*4:UISprite,UIButtonScale,ImageIndex",
             "PlayerImage*4:UITexture,ImageIndex", "LabelName*4:UILabel,LabelIndex", "LabelTurn*4:UILabel,LabelIndex", "LabelDay*4:UILabel,LabelIndex",
             "LabelRound*4:UILabel,LabelIndex", "LabelPlace*4:UILabel,LabelIndex", "LabelTime*4:UILabel,LabelIndex", "PassImage*4:UISprite,ImageIndex");
-        UITalk talk = Screen<UITalk>(null, "!Group", "MemoryBtnGroup", "MemoryGroup", "DrinkTalkGroup", "YizhuangBtnGroup", "YizhuangBackground",
+        UITalk talk = TestGame.Layer<UITalk>("!Group", "MemoryBtnGroup", "MemoryGroup", "DrinkTalkGroup", "YizhuangBtnGroup", "YizhuangBackground",
             "SelectBtnGroup", "TalkGroup", "LabelName:UILabel", "LabelMsg:UILabel", "MsgBackground:UISprite,TweenAlpha,AudioSource",
             "NextImage", "TalkHead*3:SkeletonAnimator,ImageIndex", "TalkBackground");
         Ps.m_SaveDataTitleList[2] = new SaveDataTitleNode { m_bHaveData = true, m_strPlayerName = "小明", m_iRound = 3 };
@@ -386,7 +384,7 @@ public class StatusScreenTests : IDisposable
     public void System_SettingsAsOnTheTitle_SaveWritesTheFile_LanguageReloadsDataAndLabels()
     {
         NewRun();
-        Screen<UIStart>(null, "Group", "!SystemGroup");
+        TestGame.Layer<UIStart>("Group", "!SystemGroup");
         SettingDataNode setting = GameSetting.m_Instance.m_SettingDataNode;
         (bool windows, int rect) = (setting.m_bWindows, setting.m_iRectIndex);
         setting.m_bWindows = true;
@@ -635,61 +633,20 @@ public class StatusScreenTests : IDisposable
         Click(layer, name, i);
     }
 
-    /// <summary>
-    /// Builds a screen flat under its root: "Name*n:A,B" makes n nodes with components A and B,
-    /// each index component (m_iIndex) numbered 0..n-1; '!' starts them hidden. extra adds nested
-    /// parts before the layer wakes and binds them.
-    /// </summary>
-    static T Screen<T>(Action<Transform> extra, params string[] specs) where T : UILayer
-    {
-        TestGame.Boot();
-        GameObject root = new GameObject(typeof(T).Name);
-        root.SetActive(false);
-        root.AddComponent<UIPanel>();
-        foreach (string spec in specs)
-        {
-            string[] parts = spec.Split(':');
-            string[] name = parts[0].Split('*');
-            for (int i = 0; i < (name.Length > 1 ? int.Parse(name[1]) : 1); i++)
-                Make(root.transform, name[0], parts.Length > 1 ? parts[1] : "", i, 0);
-        }
-        if (extra != null) extra(root.transform);
-        T layer = root.AddComponent<T>();
-        root.SetActive(true);
-        Roots.Add(root);
-        return layer;
-    }
-
     /// <summary>Five rows (RowIndex 0..4) of four cells; the cell and the nodes in it carry BackpackData (slot, row).</summary>
     static void Rows(Transform root, string row, string cell, params string[] inner)
     {
         for (int r = 0; r < 5; r++)
         {
-            Transform rowNode = Make(root, row, "RowIndex,UIDragScrollView", r, 0).transform;
+            Transform rowNode = TestGame.Make(root, row + ":RowIndex,UIDragScrollView", r, 0).transform;
             for (int s = 0; s < 4; s++)
             {
-                Transform cellNode = Make(rowNode, cell, "UISprite,BackpackData", s, r).transform;
+                Transform cellNode = TestGame.Make(rowNode, cell + ":UISprite,BackpackData", s, r).transform;
                 foreach (string spec in inner)
                 {
-                    string[] parts = spec.Split(':');
-                    Make(cellNode, parts[0], (parts.Length > 1 ? parts[1] + "," : "") + "BackpackData", s, r);
+                    TestGame.Make(cellNode, spec + (spec.Contains(':') ? "," : ":") + "BackpackData", s, r);
                 }
             }
         }
-    }
-
-    static GameObject Make(Transform parent, string name, string types, int index, int row)
-    {
-        GameObject go = new GameObject(name.TrimStart('!'));
-        go.transform.SetParent(parent);
-        go.SetActive(!name.StartsWith("!"));
-        go.AddComponent<Control>();   // every scene node has one
-        foreach (string type in types.Split(',', StringSplitOptions.RemoveEmptyEntries))
-        {
-            Component c = go.AddComponent(typeof(Game).Assembly.GetTypes().Concat(typeof(UILabel).Assembly.GetTypes()).First(t => t.Name == type));
-            c.GetType().GetField("m_iIndex")?.SetValue(c, index);
-            if (c is BackpackData data) data.m_iRowIndex = row;
-        }
-        return go;
     }
 }

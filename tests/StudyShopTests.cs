@@ -18,68 +18,31 @@ public class StudyShopTests
     static UIStudy Study;
     static UIStore Store;
     static UITeaching Teaching;
-    static readonly List<GameObject> Roots = new List<GameObject>();
-
-    /// <summary>
-    /// Builds a screen flat under its root: "Name*n:A,B" makes n nodes with components A and B, each
-    /// index component numbered 0..n-1 ("Name*n%m": m_iIndex = i % m, m_iRowIndex = i / m); a
-    /// leading '!' starts them hidden.
-    /// </summary>
-    static T Screen<T>(params string[] specs) where T : UILayer
-    {
-        GameObject root = new GameObject(typeof(T).Name);
-        root.SetActive(false);
-        root.AddComponent<UIPanel>();
-        foreach (string spec in specs)
-        {
-            string[] parts = spec.Split(':');
-            string[] name = parts[0].TrimStart('!').Split('*', '%');
-            int count = name.Length > 1 ? int.Parse(name[1]) : 1, mod = name.Length > 2 ? int.Parse(name[2]) : count;
-            for (int i = 0; i < count; i++)
-            {
-                GameObject go = new GameObject(name[0]);
-                go.transform.SetParent(root.transform);
-                go.SetActive(!spec.StartsWith("!"));
-                go.AddComponent<Control>();
-                foreach (string type in parts.Length > 1 ? parts[1].Split(',') : new string[0])
-                {
-                    Component c = go.AddComponent(typeof(Game).Assembly.GetTypes().Concat(typeof(UILabel).Assembly.GetTypes()).First(t => t.Name == type));
-                    c.GetType().GetField("m_iIndex")?.SetValue(c, i % mod);
-                    c.GetType().GetField("m_iRowIndex")?.SetValue(c, i / mod);
-                }
-            }
-        }
-        T layer = root.AddComponent<T>();
-        root.SetActive(true);
-        Roots.Add(root);
-        return layer;
-    }
 
     /// <summary>A fresh run at round 1 with the screens; the shop reads its random threshold (ParameterData 16) as it starts.</summary>
     static PlayerStatus NewRun(float threshold = 50)
     {
         TestGame.Boot();
-        foreach (GameObject root in Roots) UnityEngine.Object.Destroy(root);
-        Roots.Clear();
+        TestGame.ClearScreens();
         PlayerStatus ps = PlayerStatus.m_Instance = new PlayerStatus();
         ps.m_iSmart = ps.m_iSavvy = ps.m_iCourage = ps.m_iDingli = ps.m_iCharm = 1;     // as character creation sets them
         ps.NewGameStart(Game.UserData.m_UserDataNodeList[0], null);
-        Map = Screen<UIMap>("Group", "BigMapGroup", "!PromptGroup", "BtnOk:UISprite", "BtnClose:UISprite", "LabelMsg:UILabel",
+        Map = TestGame.Layer<UIMap>("Group", "BigMapGroup", "!PromptGroup", "BtnOk:UISprite", "BtnClose:UISprite", "LabelMsg:UILabel",
             "BtnConfirm:UISprite", "!ObtainGroup", "ItemBase:UISprite,TweenPosition", "ItemIcon:UITexture", "LabelTitel:UILabel",
             "LabelItemName:UILabel", "LabelAmount:UILabel", "!ObtainBase");
-        Talk = Screen<UITalk>("!Group", "MemoryBtnGroup", "MemoryGroup", "DrinkTalkGroup", "YizhuangBtnGroup", "YizhuangBackground",
+        Talk = TestGame.Layer<UITalk>("!Group", "MemoryBtnGroup", "MemoryGroup", "DrinkTalkGroup", "YizhuangBtnGroup", "YizhuangBackground",
             "SelectBtnGroup", "TalkGroup", "LabelName:UILabel", "LabelMsg:UILabel", "MsgBackground:UISprite,TweenAlpha,AudioSource",
             "NextImage", "TalkHead*3:SkeletonAnimator,ImageIndex", "TalkBackground");
-        Study = Screen<UIStudy>("!Group", "BtnClose", "BtnStudy:UISprite,BoxCollider", "LabelStudy:UILabel", "LabelAdd:UILabel",
+        Study = TestGame.Layer<UIStudy>("!Group", "BtnClose", "BtnStudy:UISprite,BoxCollider", "LabelStudy:UILabel", "LabelAdd:UILabel",
             "BookScrollBar:UISlider", "BookScrollView:UIPanel", "BookWrapContent:UIWrapContent,UIGrid,UIScrollWrapBounds",
             "BookRowBtn*6:UISprite,BackpackData,UIDragScrollView", "LabelBookName*6:UILabel,LabelIndex", "StudyIcon*24%4:UISprite,BackpackData");
-        Store = Screen<UIStore>("!Group", "LabelPlayerMoney:UILabel", "ItemScrollBar:UISlider", "ItemScrollView:UIPanel",
+        Store = TestGame.Layer<UIStore>("!Group", "LabelPlayerMoney:UILabel", "ItemScrollBar:UISlider", "ItemScrollView:UIPanel",
             "ItemWrapContent:UIWrapContent,UIGrid,UIScrollWrapBounds", "ItemRow*5:RowIndex,UIDragScrollView",
             "BtnBuy*5:BackpackData,UISprite", "LabelBuy*5:UILabel,LabelIndex", "LabelBuyMoney*5:UILabel,LabelIndex",
             "LabeltemName*5:UILabel,LabelIndex", "ItemIcon*5:UITexture,BackpackData", "!PromptGroup", "BtnYes:UISprite",
             "BtnNo:UISprite", "LabelClose:UILabel", "LabelYes:UILabel", "BtnClose", "!TooltipGroup", "LabelTooltip:UILabel",
             "TooltipBackgroud:UISprite", "LabelEffect", "AddIcon*14:UISprite,ImageIndex", "LabelItemAdd*14:UILabel,LabelIndex");
-        Teaching = Screen<UITeaching>("!Group", "TeachingBackground:UITexture", "TeachingImage*6:UISprite,ImageIndex",
+        Teaching = TestGame.Layer<UITeaching>("!Group", "TeachingBackground:UITexture", "TeachingImage*6:UISprite,ImageIndex",
             "LabelTeaching*4:UILabel,LabelIndex", "!Teaching2Group", "BtnRead:UISprite", "LabelRead:UILabel");
         List<float> parameter = Game.ParameterData.GetParameterDataNode(16).m_ParameterList;
         float shipped = parameter[0];
@@ -224,7 +187,7 @@ public class StudyShopTests
     public void Teaching_StepsOneClickAtATime_ThenClosesIntoTheScreenItNames()
     {
         PlayerStatus ps = NewRun();
-        Screen<UIWuxia>();
+        TestGame.Layer<UIWuxia>();
         ps.m_iOpenWuxiaID = 2;
         Teaching.Show(0, 0);
         Assert.True(On(Teaching, "Group"));
@@ -254,7 +217,7 @@ public class StudyShopTests
     public void Teaching_BattleStepsCallUIBattle_StatusGetsTeachingClose_SinglePageClosesOnRead()
     {
         NewRun();
-        UIBattle battle = Screen<UIBattle>("TargetWugongEffect:UISprite", "!WugongEffectTooltip", "LabelWugongEffect:UILabel");
+        UIBattle battle = TestGame.Layer<UIBattle>("TargetWugongEffect:UISprite", "!WugongEffectTooltip", "LabelWugongEffect:UILabel");
         TestGame.Frames(1);
         Teaching.Show(2, 0);
         for (int i = 0; i < 6; i++) Click(Teaching, "TeachingBackground");
@@ -265,7 +228,7 @@ public class StudyShopTests
         Assert.Equal(Game.StringData.GetWord(5, 201), Text(battle, "LabelWugongEffect"));
 
         NewRun();
-        UIStatus status = Screen<UIStatus>();
+        UIStatus status = TestGame.Layer<UIStatus>();
         FieldInfo teaching = typeof(UIStatus).GetField("m_bTeaching", BindingFlags.NonPublic | BindingFlags.Instance);
         teaching.SetValue(status, true);    // as UIStatus.Show sets it when it opens tutorial 3
         Teaching.Show(3, 0);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using OBRERIX.CW;
 using Xunit;
@@ -43,37 +44,76 @@ public static class TestGame
     }
 
     /// <summary>
-    /// Builds a screen: a root with the layer and a UIPanel, and one child per path
-    /// ("Parent/Child:UILabel,BtnIndex" nests and adds components by type name). Activating the
-    /// root runs UILayer.Awake, which registers the layer and binds the controls.
+    /// Builds a screen: a root with the layer and a UIPanel, and nodes by spec
+    /// "Parent/!Child#2:UILabel,BtnIndex*4%2": a path (parents found or made, the last node always
+    /// made; '!' starts a node hidden; "{i}" is the copy's number), the components by type name
+    /// (each node also has the Control every scene node has), and "*n" copies whose index
+    /// components are numbered as the scene does: m_iIndex = i % m, m_iRowIndex = i / m ("#k" sets
+    /// k instead). extra adds nested parts before the layer wakes. Activating the root runs
+    /// UILayer.Awake, which registers the layer and binds the controls; the last screen of that
+    /// type is destroyed first.
     /// </summary>
-    public static T Layer<T>(params string[] nodes) where T : UILayer
+    public static T Layer<T>(params string[] nodes) where T : UILayer { return Layer<T>(null, nodes); }
+
+    public static T Layer<T>(Action<Transform> extra, params string[] nodes) where T : UILayer
     {
         Boot();
+        T old = Game.UI.Get<T>();
+        if (old) UnityEngine.Object.Destroy(old.gameObject);
         GameObject root = new GameObject(typeof(T).Name);
         root.SetActive(false);
         root.AddComponent<UIPanel>();
         foreach (string spec in nodes)
         {
-            string[] parts = spec.Split(':');
-            Transform parent = root.transform;
-            foreach (string name in parts[0].Split('/'))
-            {
-                Transform child = parent.Find(name);
-                if (child == null)
-                {
-                    child = new GameObject(name).transform;
-                    child.SetParent(parent);
-                }
-                parent = child;
-            }
-            if (parts.Length > 1)
-                foreach (string type in parts[1].Split(','))
-                    parent.gameObject.AddComponent(FindType(type));
+            Match m = Regex.Match(spec, @"\*(\d+)(?:%(\d+))?");
+            int count = m.Success ? int.Parse(m.Groups[1].Value) : 1;
+            int mod = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : count;
+            for (int i = 0; i < count; i++)
+                Make(root.transform, spec.Remove(m.Index, m.Length).Replace("{i}", i.ToString()), i % mod, i / mod);
         }
+        if (extra != null) extra(root.transform);
         T layer = root.AddComponent<T>();
         root.SetActive(true);
+        Screens.Add(root);
         return layer;
+    }
+
+    private static readonly List<GameObject> Screens = new List<GameObject>();
+
+    /// <summary>Destroys every screen Layer built, so none of them runs in a later test's frames.</summary>
+    public static void ClearScreens()
+    {
+        foreach (GameObject root in Screens) UnityEngine.Object.Destroy(root);
+        Screens.Clear();
+    }
+
+    /// <summary>Makes one node of a spec (as Layer reads it) under parent, with index and row in its index components.</summary>
+    public static GameObject Make(Transform parent, string spec, int index, int row)
+    {
+        string[] parts = spec.Split(':');
+        string[] path = parts[0].Split('/');
+        for (int p = 0; p < path.Length; p++)
+        {
+            string[] name = path[p].TrimStart('!').Split('#');
+            Transform child = p < path.Length - 1 ? parent.Find(name[0]) : null;
+            if (child == null)
+            {
+                child = new GameObject(name[0]).transform;
+                child.SetParent(parent);
+                child.gameObject.AddComponent<Control>();
+            }
+            child.gameObject.SetActive(!path[p].StartsWith("!"));
+            if (name.Length > 1) index = int.Parse(name[1]);
+            parent = child;
+        }
+        if (parts.Length > 1)
+            foreach (string type in parts[1].Split(','))
+            {
+                Component c = parent.gameObject.AddComponent(FindType(type));
+                c.GetType().GetField("m_iIndex")?.SetValue(c, index);
+                c.GetType().GetField("m_iRowIndex")?.SetValue(c, row);
+            }
+        return parent.gameObject;
     }
 
     private static Type FindType(string name)

@@ -323,47 +323,9 @@ public class TitleTests
         Game.ReLoadData();
     }
 
-    /// <summary>
-    /// As TestGame.Layer, but "ImageIndex=2" also sets the index component's m_iIndex, which the
-    /// scene sets and AssignControl reads while the layer wakes.
-    /// </summary>
-    private static T Build<T>(params string[] nodes) where T : UILayer
-    {
-        TestGame.Boot();
-        GameObject root = new GameObject(typeof(T).Name);
-        root.SetActive(false);
-        root.AddComponent<UIPanel>();
-        foreach (string spec in nodes)
-        {
-            string[] parts = spec.Split(':');
-            Transform node = root.transform;
-            foreach (string name in parts[0].Split('/'))
-            {
-                Transform child = node.Find(name);
-                if (child == null)
-                {
-                    child = new GameObject(name).transform;
-                    child.SetParent(node);
-                }
-                node = child;
-            }
-            if (parts.Length < 2) continue;
-            foreach (string type in parts[1].Split(','))
-            {
-                string[] t = type.Split('=');
-                Type found = new[] { typeof(Game).Assembly, typeof(UILabel).Assembly }.SelectMany(a => a.GetTypes()).First(x => x.Name == t[0]);
-                Component c = node.gameObject.AddComponent(found);
-                if (t.Length > 1) found.GetField("m_iIndex").SetValue(c, int.Parse(t[1]));
-            }
-        }
-        T layer = root.AddComponent<T>();
-        root.SetActive(true);
-        return layer;
-    }
-
     private static UIStartMovie Movie()
     {
-        UIStartMovie movie = Build<UIStartMovie>("Group/WarningImage:UISprite,TweenAlpha", "Group/GameLogo:UISprite,TweenAlpha",
+        UIStartMovie movie = TestGame.Layer<UIStartMovie>("Group/WarningImage:UISprite,TweenAlpha", "Group/GameLogo:UISprite,TweenAlpha",
             "Group/LogoMovie:VideoPlayer", "Group/StartMovie:VideoPlayer", "Group/StartMovieCN:VideoPlayer");
         TweenAlpha warning = TestGame.Node(movie, "WarningImage").GetComponent<TweenAlpha>();
         warning.from = 1f;
@@ -383,7 +345,7 @@ public class TitleTests
             n.AddRange(new[] { "Group/Btn" + b + ":UISprite", "Group/Btn" + b + "/Label" + b + "Off:UILabel,SetPreLabelWord", "Group/Btn" + b + "/Label" + b + "ON:UILabel,SetPreLabelWord" });
         foreach (string s in new[] { "LabelWidth", "LabelHeight", "LabelTraditional", "LabelSimplified" }) n.Add("SystemGroup/" + s + ":UILabel");
         foreach (string s in new[] { "BtnLeft", "BtnRight", "BtnWindows", "BtnTraditional", "BtnSimplified" }) n.Add("SystemGroup/" + s + ":UISprite");
-        UIStart start = Build<UIStart>(n.ToArray());
+        UIStart start = TestGame.Layer<UIStart>(n.ToArray());
         SetLabelWord word = TestGame.Node(start, "Title").GetComponent<SetLabelWord>();
         word.m_iKind = 1;
         word.m_iID = 2;
@@ -398,13 +360,12 @@ public class TitleTests
     {
         List<string> n = new List<string> { "Group/PlayerModel:SkeletonAnimator,AudioSource", "Group/NameGruop/LabelName:UILabel", "Group/NameGruop/BtnGoStart",
             "Group/DifficultyGroup", "Group/GoodScrollView", "Group/BadScrollView", "Group/OnPlayerImage", "Group/UnderPlayerImage", "Group/ConfirmGroup" };
-        for (int i = 0; i < 3; i++)
-            foreach (string s in new[] { "UserIcon:UITexture,ImageIndex", "SelectUserIcon:UITexture,ImageIndex", "LockImage:ImageIndex", "LabelLock:UILabel,LabelIndex", "SelectUserBtn:BtnIndex" })
-                n.Add("Group/NameGruop/Head" + i + "/" + s + "=" + i);
-        for (int i = 0; i < 5; i++) n.Add("Group/Status/R" + i + "/LabelResistance:UILabel,LabelIndex=" + i);
+        foreach (string s in new[] { "UserIcon:UITexture,ImageIndex", "SelectUserIcon:UITexture,ImageIndex", "LockImage:ImageIndex", "LabelLock:UILabel,LabelIndex", "SelectUserBtn:BtnIndex" })
+            n.Add("Group/NameGruop/Head{i}/" + s + "*3");
+        n.Add("Group/Status/R{i}/LabelResistance:UILabel,LabelIndex*5");
         foreach (string s in "Hp Mp Atk Def ViolentP ViolentM Dodg Hit Speed Savvy Smart Courage Dingli Charm SavvyLv SmartLv CourageLv DingliLv CharmLv".Split(' '))
             n.Add("Group/Status/Label" + s + ":UILabel");
-        UICreatePlayer create = Build<UICreatePlayer>(n.ToArray());
+        UICreatePlayer create = TestGame.Layer<UICreatePlayer>(n.ToArray());
         TestGame.Node(create, "Group").SetActive(false);
         return create;
     }
@@ -413,13 +374,9 @@ public class TitleTests
     private static UISaveLoad SaveLoad()
     {
         List<string> n = new List<string> { "Group/BtnClose", "Group/PromptGroup/LabelMsg:UILabel" };
-        for (int i = 0; i < 4; i++)
-        {
-            string slot = "Group/Slot" + i + "/";
-            n.AddRange(new[] { slot + "DataBox:UISprite,UIButtonScale,ImageIndex=" + i, slot + "PlayerImage:UITexture,ImageIndex=" + i, slot + "PassImage:UISprite,ImageIndex=" + i });
-            foreach (string s in new[] { "Name", "Turn", "Day", "Round", "Place", "Time" }) n.Add(slot + "Label" + s + ":UILabel,LabelIndex=" + i);
-        }
-        UISaveLoad saveLoad = Build<UISaveLoad>(n.ToArray());
+        n.AddRange(new[] { "Group/Slot{i}/DataBox:UISprite,UIButtonScale,ImageIndex*4", "Group/Slot{i}/PlayerImage:UITexture,ImageIndex*4", "Group/Slot{i}/PassImage:UISprite,ImageIndex*4" });
+        foreach (string s in new[] { "Name", "Turn", "Day", "Round", "Place", "Time" }) n.Add("Group/Slot{i}/Label" + s + ":UILabel,LabelIndex*4");
+        UISaveLoad saveLoad = TestGame.Layer<UISaveLoad>(n.ToArray());
         TestGame.Node(saveLoad, "Group").SetActive(false);
         TestGame.Node(saveLoad, "PromptGroup").SetActive(false);
         return saveLoad;

@@ -73,6 +73,8 @@ namespace UnityEngine
 
         internal void DestroyHierarchy()
         {
+            if (m_bDestroyed) return;
+            if (transform.parent != null) transform.parent.Children.Remove(transform);
             foreach (Transform child in transform.Children.ToArray()) child.gameObject.DestroyHierarchy();
             foreach (Component c in Components) Engine.DestroyComponent(c);
             m_Components.Clear();
