@@ -297,11 +297,11 @@ public class PlayerStatus : SavePlayerDataNode
     /// <summary>
     /// A field mission (a BattleMissionData row on field map 4 or 5) first waits in that field's
     /// list; UIMap gives it again when the field's boss falls, and then it is held. Any other
-    /// mission is held at once.
+    /// mission is held at once. Mission 0 is none (a MainData event without a mission).
     /// </summary>
     private void AddMission(int iID)
     {
-        if (m_MissionIDList.Contains(iID))
+        if (iID == 0 || m_MissionIDList.Contains(iID))
         {
             return;
         }

@@ -80,11 +80,13 @@ public static class TestGame
 
     private static readonly List<GameObject> Screens = new List<GameObject>();
 
-    /// <summary>Destroys every screen Layer built, so none of them runs in a later test's frames.</summary>
+    /// <summary>Destroys every screen Layer built and lets go of them in Game.UI, so none of them runs in a later test.</summary>
     public static void ClearScreens()
     {
         foreach (GameObject root in Screens) UnityEngine.Object.Destroy(root);
         Screens.Clear();
+        foreach (Type type in Game.UI.Keys.ToList())
+            if (!Game.UI[type]) Game.UI.Remove(type);
     }
 
     /// <summary>Makes one node of a spec (as Layer reads it) under parent, with index and row in its index components.</summary>
