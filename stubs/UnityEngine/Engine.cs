@@ -12,6 +12,7 @@ namespace UnityEngine
         public const float FrameStep = 0.02f;
 
         private static readonly List<MonoBehaviour> s_Live = new List<MonoBehaviour>();
+        private static float s_fFixedTime;
 
         internal static void AwakeComponent(Component c)
         {
@@ -47,7 +48,9 @@ namespace UnityEngine
             {
                 if (!mb.m_bStarted && Runs(mb)) { mb.m_bStarted = true; mb.CallMessage("Start"); }
             }
-            if (Time.timeScale > 0)
+            // FixedUpdate runs once for each FrameStep of scaled time, as Unity's fixed step does.
+            s_fFixedTime += Time.deltaTime;
+            for (; s_fFixedTime >= FrameStep * 0.999f; s_fFixedTime -= FrameStep)
                 foreach (MonoBehaviour mb in live) if (mb.m_bStarted && Runs(mb)) mb.CallMessage("FixedUpdate");
             foreach (MonoBehaviour mb in live) if (mb.m_bStarted && Runs(mb)) mb.CallMessage("Update");
             foreach (MonoBehaviour mb in live)

@@ -131,9 +131,16 @@ namespace UnityEngine
         /// <summary>Calls a Unity message method (Awake, Start, Update...) by name when the class has one.</summary>
         internal void CallMessage(string method)
         {
-            MethodInfo m = FindMethod(GetType(), method, Type.EmptyTypes);
+            MethodInfo m;
+            lock (s_Messages)
+            {
+                if (!s_Messages.TryGetValue((GetType(), method), out m))
+                    s_Messages[(GetType(), method)] = m = FindMethod(GetType(), method, Type.EmptyTypes);
+            }
             if (m != null) Invoke(m, this, null);
         }
+
+        private static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>Invokes by reflection and lets the callee's own exception through.</summary>
         internal static object Invoke(MethodInfo m, object target, object[] args)

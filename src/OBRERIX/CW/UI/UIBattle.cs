@@ -1945,9 +1945,10 @@ namespace OBRERIX.CW.UI
             {
                 if (m_TargetSkillList.Count == 0)
                 {
-                    // With no damage skills unlocked, a skill roll turns back into a plain attack.
-                    // The cost set earlier in this call then stays on the gauge.
+                    // With no damage skills unlocked, a skill roll turns back into a plain attack,
+                    // at the plain attack's cost.
                     m_iTragetAtkType = 0;
+                    m_fTargetAtkValue = 0.3f;
                 }
                 else
                 {
@@ -2198,7 +2199,7 @@ namespace OBRERIX.CW.UI
                     {
                         if (m_KofuDataNode.m_iKofuOneEffect == 4)
                         {
-                            float fXmul = 1 + ((m_TargetUseData.m_iHp - m_TargetUseData.m_iNowHp) / m_TargetUseData.m_iHp / _KofuAttachNode.m_fValue1) * _KofuAttachNode.m_fValue2;
+                            float fXmul = 1 + ((float)(m_TargetUseData.m_iHp - m_TargetUseData.m_iNowHp) / m_TargetUseData.m_iHp / _KofuAttachNode.m_fValue1) * _KofuAttachNode.m_fValue2;
                             iAtkValue = (int)(iAtkValue * fXmul);
                         }
                         else if (m_KofuDataNode.m_iKofuOneEffect == 5)
@@ -2968,7 +2969,7 @@ namespace OBRERIX.CW.UI
                     {
                         if (m_WuGongNode.m_iKofuAttachData == 4)
                         {
-                            float fXmul = 1 + ((m_PlayerUseData.m_iHp - m_PlayerUseData.m_iNowHp) / m_PlayerUseData.m_iHp / _KofuAttachNode.m_fValue1) * _KofuAttachNode.m_fValue2;
+                            float fXmul = 1 + ((float)(m_PlayerUseData.m_iHp - m_PlayerUseData.m_iNowHp) / m_PlayerUseData.m_iHp / _KofuAttachNode.m_fValue1) * _KofuAttachNode.m_fValue2;
                             iAtkValue = (int)(iAtkValue * fXmul);
                         }
                         else if (m_WuGongNode.m_iKofuAttachData == 5)

@@ -1073,7 +1073,7 @@ namespace OBRERIX.CW.UI
                 {
                     talkId = thisNode.m_iSuccessTalk;
                 }
-                else if (PlayerStatus.m_Instance.m_iPlayerIndex == 1)
+                else
                 {
                     talkId = thisNode.m_iFailTalk;
                 }
