@@ -726,7 +726,7 @@ public class BattleTests : IDisposable
     private static GameObject N(Component layer, string path)
     {
         string[] p = path.Split('/');
-        Transform t = TestGame.Node(layer, p[0]).transform;
+        Transform t = TestGame.N(layer, p[0]).transform;
         return p.Length > 1 ? t.Find(p[1]).gameObject : t.gameObject;
     }
     private static T C<T>(Component layer, string path) { return N(layer, path).GetComponent<T>(); }

@@ -6,6 +6,7 @@ using OBRERIX.CW;
 using OBRERIX.CW.UI;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The map (UIMap, UITransitions, UIWuxia): rounds, travel, practice, facilities, adventures,
@@ -106,15 +107,7 @@ public class MapTests : IDisposable
         TestGame.ClearScreens();
     }
 
-    static GameObject N(Component layer, string name, int i = 0)
-    {
-        return layer.transform.Cast<Transform>().Where(t => t.name == name).ElementAt(i).gameObject;
-    }
 
-    static string Text(Component layer, string name, int i = 0) { return N(layer, name, i).GetComponent<UILabel>().text; }
-    static bool On(Component layer, string name, int i = 0) { return N(layer, name, i).activeSelf; }
-    static void Press(Component layer, string name, int i = 0) { N(layer, name, i).SendMessage("OnPress", false); }
-    static void Click(Component layer, string name, int i = 0) { N(layer, name, i).SendMessage("OnClick"); }
     static string Word(int id) { return Game.StringData.GetWord(5, id); }
 
     /// <summary>The talk now on screen is the first line of group id.</summary>

@@ -8,6 +8,7 @@ using OBRERIX.CW;
 using OBRERIX.CW.UI;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Save, load, new game+ and the endings (issue 10): UISaveLoad and UIEnd driven through their
@@ -56,13 +57,7 @@ public class SaveLoadEndTests
         return ps;
     }
 
-    static GameObject N(Component layer, string name, int i = 0)
-    {
-        return layer.transform.Cast<Transform>().Where(t => t.name == name).ElementAt(i).gameObject;
-    }
 
-    static string Text(Component layer, string name, int i = 0) { return N(layer, name, i).GetComponent<UILabel>().text; }
-    static bool On(Component layer, string name, int i = 0) { return N(layer, name, i).activeSelf; }
     static string Word(int id) { return Game.StringData.GetWord(5, id); }
     static string SaveFile(string name) { return Path.Combine(SaveDir, name + ".Save"); }
     static List<string> Lines(int id) { return Game.EndWordData.GetEndWordDataNode(id).m_strWordList; }

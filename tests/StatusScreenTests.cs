@@ -8,6 +8,7 @@ using OBRERIX.CW.UI;
 using Spine.Unity;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Issue 8: the status screen (UIStatus) opened from the map or from battle: gear and items,
@@ -606,27 +607,9 @@ public class StatusScreenTests : IDisposable
 
     static FieldInfo Field<T>(string name) { return typeof(T).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance); }
     static string Word(int kind, int id) { return Game.StringData.GetWord(kind, id); }
-    static IEnumerable<Transform> All(Transform t)
-    {
-        foreach (Transform c in t)
-        {
-            yield return c;
-            foreach (Transform d in All(c)) yield return d;
-        }
-    }
-    /// <summary>The i-th node of that name under the screen, depth first (pooled cells: row x 4 + slot).</summary>
-    static GameObject N(Component layer, string name, int i = 0) { return All(layer.transform).Where(t => t.name == name).ElementAt(i).gameObject; }
     static UILabel Label(Component layer, string name, int i = 0) { return N(layer, name, i).GetComponent<UILabel>(); }
-    static string Text(Component layer, string name, int i = 0) { return Label(layer, name, i).text; }
     static string Sprite(Component layer, string name, int i = 0) { return N(layer, name, i).GetComponent<UISprite>().spriteName; }
-    static bool On(Component layer, string name, int i = 0) { return N(layer, name, i).activeSelf; }
-    static void Click(Component layer, string name, int i = 0) { N(layer, name, i).SendMessage("OnClick"); }
     static void Hover(Component layer, string name, int i = 0) { N(layer, name, i).SendMessage("OnHover", true); }
-    static void Press(Component layer, string name, int i = 0)
-    {
-        N(layer, name, i).SendMessage("OnPress", true);
-        N(layer, name, i).SendMessage("OnPress", false);
-    }
     static void PressClick(Component layer, string name, int i = 0)
     {
         Press(layer, name, i);

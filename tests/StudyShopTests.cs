@@ -6,6 +6,7 @@ using OBRERIX.CW;
 using OBRERIX.CW.UI;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Study (UIStudy), tutorials (UITeaching) and the shop (UIStore), driven through their handlers
@@ -52,15 +53,7 @@ public class StudyShopTests
         return ps;
     }
 
-    static GameObject N(Component layer, string name, int i = 0)
-    {
-        return layer.transform.Cast<Transform>().Where(t => t.name == name).ElementAt(i).gameObject;
-    }
 
-    static string Text(Component layer, string name, int i = 0) { return N(layer, name, i).GetComponent<UILabel>().text; }
-    static bool On(Component layer, string name, int i = 0) { return N(layer, name, i).activeSelf; }
-    static void Press(Component layer, string name, int i = 0) { N(layer, name, i).SendMessage("OnPress", false); }
-    static void Click(Component layer, string name, int i = 0) { N(layer, name, i).SendMessage("OnClick"); }
     static string ItemName(int id) { return Game.ItemData.GetItemDataNode(id).m_strName; }
 
     static void AssertTalk(int id)

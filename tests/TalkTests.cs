@@ -6,6 +6,7 @@ using OBRERIX.CW.UI;
 using Spine.Unity;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// UITalk (issue 6): dialogue, choices, the endings of a talk, the memory game, the drink chat, the
@@ -115,18 +116,11 @@ public class TalkTests : IDisposable
 
     private static PlayerStatus Player { get { return PlayerStatus.m_Instance; } }
 
-    private static GameObject Node(Component layer, string name, int index = 0)
-    {
-        return layer.transform.Cast<Transform>().Where(t => t.name == name).ElementAt(index).gameObject;
-    }
 
-    private static string Text(Component layer, string name, int index = 0) { return Node(layer, name, index).GetComponent<UILabel>().text; }
 
-    private static bool Shown(Component layer, string name, int index = 0) { return Node(layer, name, index).activeSelf; }
 
-    private static bool Open<T>() where T : UILayer { return Shown(Game.UI.Get<T>(), "Group"); }
+    private static bool Open<T>() where T : UILayer { return On(Game.UI.Get<T>(), "Group"); }
 
-    private static void Click(Component layer, string name, int index = 0) { Node(layer, name, index).SendMessage("OnClick"); }
 
     private static string Msg(UITalk talk) { return Text(talk, "LabelMsg"); }
 
@@ -171,8 +165,8 @@ public class TalkTests : IDisposable
     /// </summary>
     private static void PlayMemory(UITalk talk, int topic, params bool[] right)
     {
-        Assert.True(Shown(talk, "MemoryGroup"));
-        Assert.False(Shown(talk, "TalkGroup"));
+        Assert.True(On(talk, "MemoryGroup"));
+        Assert.False(On(talk, "TalkGroup"));
         string shown = Msg(talk);
         string[] answers = shown.Substring(8, shown.Length - 11).Split('、');
         Assert.Equal(5, answers.Length);
@@ -182,14 +176,14 @@ public class TalkTests : IDisposable
         Assert.Equal(Line(Game.StringData.GetWord(4, topic == 1 ? 1 : 3)), Msg(talk));
         TestGame.Frames(40);
         Click(talk, "MemoryBackground");
-        Assert.True(Shown(talk, "MemoryBtnGroup"));
+        Assert.True(On(talk, "MemoryBtnGroup"));
         for (int q = 0; q < 5; q++)
         {
             Assert.Equal(Line(string.Format(Game.StringData.GetWord(4, topic == 1 ? 2 : 4), "一二三四五"[q])), Msg(talk));
             int answer = Enumerable.Range(0, 4).Single(i => Text(talk, "LabelSelect", i) == answers[q]);
             Click(talk, "MemorySelectBase", right[q] ? answer : (answer + 1) % 4);
         }
-        Assert.False(Shown(talk, "MemoryGroup"));
+        Assert.False(On(talk, "MemoryGroup"));
     }
 
     /// <summary>Plays the Yizhuang quiz just opened: three different questions, answered right where right[q].</summary>
@@ -198,11 +192,11 @@ public class TalkTests : IDisposable
         HashSet<string> asked = new HashSet<string>();
         for (int q = 0; q < 3; q++)
         {
-            Assert.True(Shown(talk, "YizhuangBackground") && !Shown(talk, "YizhuangBtnGroup"));
+            Assert.True(On(talk, "YizhuangBackground") && !On(talk, "YizhuangBtnGroup"));
             asked.Add(Msg(talk));
             Click(talk, "YizhuangBackground");                        // reveals the answers
-            Assert.True(Shown(talk, "YizhuangBtnGroup"));
-            int answer = Enumerable.Range(0, 4).Single(i => Node(talk, "YizhuangSelectBase", i).GetComponent<QuestionIndex>().m_iAnswerType == 1);
+            Assert.True(On(talk, "YizhuangBtnGroup"));
+            int answer = Enumerable.Range(0, 4).Single(i => N(talk, "YizhuangSelectBase", i).GetComponent<QuestionIndex>().m_iAnswerType == 1);
             Click(talk, "YizhuangSelectBase", right[q] ? answer : (answer + 1) % 4);
             Assert.Equal(Line(right[q] ? "答對了！" : "答錯了。"), Msg(talk));
             Next(talk);
@@ -218,12 +212,12 @@ public class TalkTests : IDisposable
         Assert.True(talk.CheckOpen());
         Assert.Equal("小明", Text(talk, "LabelName"));
         Assert.Equal(Line("小明向林小芸問好，林小芸點了點頭。"), Msg(talk));
-        AudioSource voice = Node(talk, "MsgBackground").GetComponent<AudioSource>();
+        AudioSource voice = N(talk, "MsgBackground").GetComponent<AudioSource>();
         Assert.True(voice.isPlaying && voice.clip.name == "talk60001");
         Assert.Equal(new[] { "hero1_SkeletonData", "char1_SkeletonData", "char2_SkeletonData" },
-            Enumerable.Range(0, 3).Select(i => Node(talk, "TalkHead", i).GetComponent<SkeletonAnimator>().skeletonDataAsset.name));
-        Assert.Equal(new[] { 112f, 100f, 100f }, Enumerable.Range(0, 3).Select(i => Node(talk, "TalkHead", i).transform.localScale.x));
-        GameObject effect = Node(talk, "TalkHead", 0).transform.Find("skill1").gameObject;
+            Enumerable.Range(0, 3).Select(i => N(talk, "TalkHead", i).GetComponent<SkeletonAnimator>().skeletonDataAsset.name));
+        Assert.Equal(new[] { 112f, 100f, 100f }, Enumerable.Range(0, 3).Select(i => N(talk, "TalkHead", i).transform.localScale.x));
+        GameObject effect = N(talk, "TalkHead", 0).transform.Find("skill1").gameObject;
         Assert.True(effect.activeSelf);
         Click(talk, "TalkBackground");                                // before the 0.7 s delay: ignored
         Assert.Equal("小明", Text(talk, "LabelName"));
@@ -238,26 +232,26 @@ public class TalkTests : IDisposable
         Assert.Equal(10, Player.m_fSmartExp);
 
         Next(talk);                                                   // hidden speaker, no heads
-        Assert.False(Shown(talk, "LabelName") || Shown(talk, "TalkHead") || effect.activeSelf);
+        Assert.False(On(talk, "LabelName") || On(talk, "TalkHead") || effect.activeSelf);
         string line = "城裡的茶館一早就坐滿了人，說書先生拍了一下醒木，開始講起昨夜城外的怪事。";
         Assert.Equal(Line(line), Msg(talk));
         TestGame.Frames(40);
         Input.PressKey(KeyCode.Space);
         TestGame.Frames(1);
         Assert.Equal("林小芸", Text(talk, "LabelName"));              // the NPC talked to
-        Assert.True(Shown(talk, "NextImage"));
+        Assert.True(On(talk, "NextImage"));
         Next(talk);
         Assert.Equal("孫青竹", Text(talk, "LabelName"));              // StringData kind 1, id 3
-        Assert.Equal(new[] { 112f, 112f, 112f }, Enumerable.Range(0, 3).Select(i => Node(talk, "TalkHead", i).transform.localScale.x));
-        Assert.False(Shown(talk, "NextImage"));
+        Assert.Equal(new[] { 112f, 112f, 112f }, Enumerable.Range(0, 3).Select(i => N(talk, "TalkHead", i).transform.localScale.x));
+        Assert.False(On(talk, "NextImage"));
 
-        Node(talk, "BtnReview").SendMessage("OnPress", false);
-        Assert.True(Shown(talk, "ReviewGroup") && !Shown(talk, "BaseGroup"));
+        N(talk, "BtnReview").SendMessage("OnPress", false);
+        Assert.True(On(talk, "ReviewGroup") && !On(talk, "BaseGroup"));
         Assert.Contains("\n\n  [FFF3D6]" + line.Substring(0, 33) + "\n  " + line.Substring(33) + "[-]\n\n林小芸\n\n", Text(talk, "LabelReview"));
         Next(talk);                                                   // ignored while the log is open
         Assert.Equal("孫青竹", Text(talk, "LabelName"));
-        Node(talk, "BtnReviewClose").SendMessage("OnPress", false);
-        Assert.True(!Shown(talk, "ReviewGroup") && Shown(talk, "BaseGroup"));
+        N(talk, "BtnReviewClose").SendMessage("OnPress", false);
+        Assert.True(!On(talk, "ReviewGroup") && On(talk, "BaseGroup"));
 
         Next(talk);
         talk.TalkEnd();
@@ -272,13 +266,13 @@ public class TalkTests : IDisposable
         foreach (var (group, shown) in new[] { (60005, "0110"), (60004, "1110"), (60002, "1111") })
         {
             talk.Show(group);
-            Assert.True(Shown(talk, "SelectBtnGroup"));
-            Assert.Equal(shown, string.Concat(Enumerable.Range(0, 4).Select(i => Shown(talk, "TalkSelectBase", i) ? "1" : "0")));
+            Assert.True(On(talk, "SelectBtnGroup"));
+            Assert.Equal(shown, string.Concat(Enumerable.Range(0, 4).Select(i => On(talk, "TalkSelectBase", i) ? "1" : "0")));
         }
         Assert.Equal(new[] { "聊天", "吃饅頭", "讀書", "買東西" }, Enumerable.Range(0, 4).Select(i => Text(talk, "LabelTalkSelect", i)));
-        Assert.Equal(3 * 37 + 247, Node(talk, "TalkSelectBase").GetComponent<UISprite>().width);
+        Assert.Equal(3 * 37 + 247, N(talk, "TalkSelectBase").GetComponent<UISprite>().width);
         Click(talk, "TalkSelectBase", 0);
-        Assert.False(Shown(talk, "SelectBtnGroup"));
+        Assert.False(On(talk, "SelectBtnGroup"));
         Assert.Equal(Line("你們聊了一會兒。"), Msg(talk));
     }
 
@@ -331,23 +325,23 @@ public class TalkTests : IDisposable
         Assert.Equal(Line("你們聊了一會兒。"), end(1));
         foreach (int t in new[] { 2, 13, 19 })                       // battles open at TalkEnd
         {
-            Node(Game.UI.Get<UIBattle>(), "Group").SetActive(false);
+            N(Game.UI.Get<UIBattle>(), "Group").SetActive(false);
             end(t);
             Assert.False(Open<UIBattle>());
             talk.TalkEnd();
             Assert.True(Open<UIBattle>());
         }
         end(3);
-        Assert.True(Open<UITransitions>() && Shown(Game.UI.Get<UITransitions>(), "TransitionsImage") && talk.m_bAfterTalk);
+        Assert.True(Open<UITransitions>() && On(Game.UI.Get<UITransitions>(), "TransitionsImage") && talk.m_bAfterTalk);
         talk.SetDelayClickTime();                                     // as the transition does when it ends
         Assert.NotEqual(Line("（結束方式4）"), end(4));
         end(5);
-        Assert.True(Shown(talk, "MemoryGroup"));
+        Assert.True(On(talk, "MemoryGroup"));
         TestGame.Frames(210);                                         // lets the answers' time run out
         end(6);
-        Assert.True(Shown(talk, "DrinkTalkGroup"));
+        Assert.True(On(talk, "DrinkTalkGroup"));
         end(7);
-        Assert.True(Shown(talk, "YizhuangBackground"));
+        Assert.True(On(talk, "YizhuangBackground"));
         Assert.Equal(Fail, end(8));
         Assert.Equal(Line("（結束方式9）"), end(9));                // stays as it is, even after TalkEnd
         talk.TalkEnd();
@@ -358,7 +352,7 @@ public class TalkTests : IDisposable
         talk.TalkEnd();
         Assert.Equal(2, Player.m_iNowRound);
         end(11);
-        Assert.True(Shown(talk, "YizhuangBackground"));
+        Assert.True(On(talk, "YizhuangBackground"));
         end(12);
         talk.TalkEnd();
         Assert.True(Open<UIEnd>());
@@ -373,13 +367,13 @@ public class TalkTests : IDisposable
         End(talk, 60117, 0, 5, 2);
         Assert.Equal(Line("江湖28302"), Msg(talk));
         end(18);
-        Assert.False(Shown(m_Map, "Map6WuxiaBtn"));
+        Assert.False(On(m_Map, "Map6WuxiaBtn"));
         End(talk, 60120, 0, 6, 4);
         Assert.Equal(Line("客棧200016"), Msg(talk));
         End(talk, 60121, 0, 5, 4);
         Assert.Equal(Line("江湖28304"), Msg(talk));
         end(22);
-        Assert.True(Open<UITeaching>() && Shown(Game.UI.Get<UITeaching>(), "Teaching2Group"));
+        Assert.True(Open<UITeaching>() && On(Game.UI.Get<UITeaching>(), "Teaching2Group"));
     }
 
     [Fact]
@@ -435,14 +429,14 @@ public class TalkTests : IDisposable
         UITalk talk = Talk();
         End(talk, 60106);
         Assert.Equal(Line("想找誰喝一杯？"), Msg(talk));
-        Assert.False(Shown(talk, "TalkGroup"));
+        Assert.False(On(talk, "TalkGroup"));
         // Buttons 0..3: individualities 3, 1, 2 and 0 (words 14, 12, 13, 11): NPCs 4, 2, 3 and 1, 5 or 6.
         Assert.Equal(new[] { "找溫柔的人", "找沉穩的人", "找機靈的人", "找豪爽的人" }, Enumerable.Range(0, 4).Select(i => Text(talk, "TalkSelect", i)));
-        int[] talks = Enumerable.Range(0, 4).Select(i => Node(talk, "DrinkSelectBase", i).GetComponent<DrinkTalkBtn>().m_iTalkID).ToArray();
+        int[] talks = Enumerable.Range(0, 4).Select(i => N(talk, "DrinkSelectBase", i).GetComponent<DrinkTalkBtn>().m_iTalkID).ToArray();
         Assert.Equal(new[] { 26004, 26002, 26003 }, talks.Take(3));
         Assert.Contains(talks[3], new[] { 26001, 26005, 26006 });
         Click(talk, "DrinkSelectBase", 0);
-        Assert.False(Shown(talk, "DrinkTalkGroup"));
+        Assert.False(On(talk, "DrinkTalkGroup"));
         Assert.Equal("周白石", Text(talk, "LabelName"));
         Assert.Equal(Line("乾杯！今天喝個痛快。"), Msg(talk));
     }

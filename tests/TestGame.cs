@@ -126,21 +126,32 @@ public static class TestGame
         throw new ArgumentException("no component type " + name);
     }
 
-    /// <summary>The first node of that name under the root, depth first.</summary>
-    public static GameObject Node(Component layer, string name)
+    /// <summary>The i-th node of that name under the screen, depth first.</summary>
+    public static GameObject N(Component layer, string name, int i = 0)
     {
-        Stack<Transform> open = new Stack<Transform>();
-        open.Push(layer.transform);
-        while (open.Count > 0)
-        {
-            Transform t = open.Pop();
-            if (t.name == name) return t.gameObject;
-            foreach (Transform c in t.Cast<Transform>().Reverse()) open.Push(c);
-        }
-        throw new ArgumentException("no node " + name);
+        GameObject found = Under(layer.transform).Where(t => t.name == name).Skip(i).FirstOrDefault()?.gameObject;
+        if (found == null) throw new ArgumentException("no node " + name + " " + i);
+        return found;
     }
 
-    public static void Click(Component layer, string name) { Node(layer, name).SendMessage("OnClick"); }
+    private static IEnumerable<Transform> Under(Transform t)
+    {
+        foreach (Transform c in t)
+        {
+            yield return c;
+            foreach (Transform d in Under(c)) yield return d;
+        }
+    }
+
+    public static string Text(Component layer, string name, int i = 0) { return N(layer, name, i).GetComponent<UILabel>().text; }
+    public static bool On(Component layer, string name, int i = 0) { return N(layer, name, i).activeSelf; }
+    public static void Click(Component layer, string name, int i = 0) { N(layer, name, i).SendMessage("OnClick"); }
+    /// <summary>A button pressed and released, as NGUI sends it.</summary>
+    public static void Press(Component layer, string name, int i = 0)
+    {
+        N(layer, name, i).SendMessage("OnPress", true);
+        N(layer, name, i).SendMessage("OnPress", false);
+    }
 
     public static void Frames(int count)
     {

@@ -39,10 +39,10 @@ public class TitleTests
         PlayerPrefs.DeleteKey("Look");
         UIStartMovie movie = Movie();
         UIStart start = Title();
-        TestGame.Node(start, "Group").SetActive(false);   // the title waits for the opening
+        TestGame.N(start, "Group").SetActive(false);   // the title waits for the opening
         ShowWarning(movie, "zh-cn");   // the tweened logo and the CN intro
 
-        UIWidget warning = TestGame.Node(movie, "WarningImage").GetComponent<UIWidget>();
+        UIWidget warning = TestGame.N(movie, "WarningImage").GetComponent<UIWidget>();
         Assert.True(warning.gameObject.activeSelf);
         TestGame.Frames(140);
         Assert.Equal(1f, warning.alpha);   // the warning stays 3 s before it fades
@@ -50,28 +50,28 @@ public class TitleTests
         Assert.Equal(0f, warning.alpha);
 
         movie.WarningEnd();
-        GameObject logo = TestGame.Node(movie, "GameLogo");
+        GameObject logo = TestGame.N(movie, "GameLogo");
         Assert.True(logo.activeSelf);
         Assert.Equal(1f, logo.GetComponent<UIWidget>().alpha);
         movie.PlayLogoEnd();   // faded in: fade out
         Assert.Equal(0f, logo.GetComponent<UIWidget>().alpha);
-        VideoPlayer intro = TestGame.Node(movie, "StartMovieCN").GetComponent<VideoPlayer>();
+        VideoPlayer intro = TestGame.N(movie, "StartMovieCN").GetComponent<VideoPlayer>();
         Assert.False(intro.isPlaying);
         movie.PlayLogoEnd();   // faded out: the intro
         Assert.False(logo.activeSelf);
         Assert.True(intro.isPlaying);
 
         TestGame.Frames(2);
-        Assert.False(TestGame.Node(start, "Group").activeSelf);
+        Assert.False(TestGame.N(start, "Group").activeSelf);
         intro.Finish();
         TestGame.Frames(1);
-        Assert.False(TestGame.Node(movie, "Group").activeSelf);
+        Assert.False(TestGame.N(movie, "Group").activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("Look"));
-        Assert.True(TestGame.Node(start, "Group").activeSelf);
-        Assert.True(TestGame.Node(start, "BlackBaseGroup").activeSelf);
-        Assert.Equal(1f, TestGame.Node(start, "BlackBase").GetComponent<UIWidget>().alpha);
+        Assert.True(TestGame.N(start, "Group").activeSelf);
+        Assert.True(TestGame.N(start, "BlackBaseGroup").activeSelf);
+        Assert.Equal(1f, TestGame.N(start, "BlackBase").GetComponent<UIWidget>().alpha);
         start.BlackOutEnd();
-        Assert.False(TestGame.Node(start, "BlackBaseGroup").activeSelf);
+        Assert.False(TestGame.N(start, "BlackBaseGroup").activeSelf);
     }
 
     [Fact]
@@ -80,12 +80,12 @@ public class TitleTests
         PlayerPrefs.DeleteKey("Look");
         UIStartMovie movie = Movie();
         UIStart start = Title();
-        TestGame.Node(start, "Group").SetActive(false);
+        TestGame.N(start, "Group").SetActive(false);
         ShowWarning(movie, "zh-tw");
         movie.WarningEnd();
-        Assert.False(TestGame.Node(movie, "GameLogo").activeSelf);
-        VideoPlayer logo = TestGame.Node(movie, "LogoMovie").GetComponent<VideoPlayer>();
-        VideoPlayer intro = TestGame.Node(movie, "StartMovie").GetComponent<VideoPlayer>();
+        Assert.False(TestGame.N(movie, "GameLogo").activeSelf);
+        VideoPlayer logo = TestGame.N(movie, "LogoMovie").GetComponent<VideoPlayer>();
+        VideoPlayer intro = TestGame.N(movie, "StartMovie").GetComponent<VideoPlayer>();
         Assert.True(logo.isPlaying && logo.gameObject.activeSelf);
         TestGame.Frames(1);
         logo.Finish();
@@ -93,13 +93,13 @@ public class TitleTests
         Assert.True(intro.isPlaying);
 
         TestGame.Click(movie, "WarningImage");   // never seen to its end: no skip
-        Assert.False(TestGame.Node(start, "Group").activeSelf);
-        Assert.True(TestGame.Node(movie, "Group").activeSelf);
+        Assert.False(TestGame.N(start, "Group").activeSelf);
+        Assert.True(TestGame.N(movie, "Group").activeSelf);
 
         PlayerPrefs.SetInt("Look", 1);
         TestGame.Click(movie, "WarningImage");
-        Assert.True(TestGame.Node(start, "Group").activeSelf);
-        Assert.False(TestGame.Node(movie, "Group").activeSelf);
+        Assert.True(TestGame.N(start, "Group").activeSelf);
+        Assert.False(TestGame.N(movie, "Group").activeSelf);
     }
 
     // ---- the title menu ----
@@ -110,48 +110,48 @@ public class TitleTests
         UIStart start = Title();
         UICreatePlayer create = CreatePlayer();
         UISaveLoad saveLoad = SaveLoad();
-        GameObject menu = TestGame.Node(start, "Group");
+        GameObject menu = TestGame.N(start, "Group");
 
         foreach (string b in new[] { "Start", "Load", "System", "Leave" })
         {
-            GameObject btn = TestGame.Node(start, "Btn" + b);
+            GameObject btn = TestGame.N(start, "Btn" + b);
             btn.SendMessage("OnHover", true);
             Assert.Equal("UIStartBtn2", btn.GetComponent<UISprite>().spriteName);
-            Assert.False(TestGame.Node(start, "Label" + b + "Off").activeSelf);
-            Assert.True(TestGame.Node(start, "Label" + b + "ON").activeSelf);
+            Assert.False(TestGame.N(start, "Label" + b + "Off").activeSelf);
+            Assert.True(TestGame.N(start, "Label" + b + "ON").activeSelf);
             btn.SendMessage("OnHover", false);
             Assert.Equal("UIStartBtn1", btn.GetComponent<UISprite>().spriteName);
-            Assert.True(TestGame.Node(start, "Label" + b + "Off").activeSelf);
-            Assert.False(TestGame.Node(start, "Label" + b + "ON").activeSelf);
+            Assert.True(TestGame.N(start, "Label" + b + "Off").activeSelf);
+            Assert.False(TestGame.N(start, "Label" + b + "ON").activeSelf);
         }
 
         // New game: character creation for a fresh game, Show(0, null), after the click sound.
-        TestGame.Node(start, "BtnStart").SendMessage("OnPress", true);
-        TestGame.Node(start, "BtnStart").SendMessage("OnPress", false);
+        TestGame.N(start, "BtnStart").SendMessage("OnPress", true);
+        TestGame.N(start, "BtnStart").SendMessage("OnPress", false);
         TestGame.Frames(10);
-        Assert.False(TestGame.Node(create, "Group").activeSelf);
+        Assert.False(TestGame.N(create, "Group").activeSelf);
         TestGame.Frames(10);
-        Assert.True(TestGame.Node(create, "Group").activeSelf);
-        Assert.True(TestGame.Node(create, "NameGruop").activeSelf);
-        Assert.False(TestGame.Node(create, "DifficultyGroup").activeSelf);
-        Assert.Equal(new Vector3(862f, 455f, 0f), TestGame.Node(create, "BtnGoStart").transform.localPosition);
+        Assert.True(TestGame.N(create, "Group").activeSelf);
+        Assert.True(TestGame.N(create, "NameGruop").activeSelf);
+        Assert.False(TestGame.N(create, "DifficultyGroup").activeSelf);
+        Assert.Equal(new Vector3(862f, 455f, 0f), TestGame.N(create, "BtnGoStart").transform.localPosition);
         Assert.False(menu.activeSelf);
-        TestGame.Node(create, "Group").SetActive(false);
+        TestGame.N(create, "Group").SetActive(false);
 
         // Load: the save list in mode 0, whose close goes back to the title.
         start.Show();
-        TestGame.Node(start, "BtnLoad").SendMessage("OnPress", true);
-        TestGame.Node(start, "BtnLoad").SendMessage("OnPress", false);
-        Assert.True(TestGame.Node(saveLoad, "Group").activeSelf);
+        TestGame.N(start, "BtnLoad").SendMessage("OnPress", true);
+        TestGame.N(start, "BtnLoad").SendMessage("OnPress", false);
+        Assert.True(TestGame.N(saveLoad, "Group").activeSelf);
         Assert.False(menu.activeSelf);
         TestGame.Click(saveLoad, "BtnClose");
-        Assert.False(TestGame.Node(saveLoad, "Group").activeSelf);
+        Assert.False(TestGame.N(saveLoad, "Group").activeSelf);
         Assert.True(menu.activeSelf);
 
         TestGame.Click(start, "BtnMakerMenu");
-        Assert.True(TestGame.Node(start, "MakerMenuGroup").activeSelf);
-        TestGame.Node(start, "BtnCloseMakerMenu").SendMessage("OnPress", false);
-        Assert.False(TestGame.Node(start, "MakerMenuGroup").activeSelf);
+        Assert.True(TestGame.N(start, "MakerMenuGroup").activeSelf);
+        TestGame.N(start, "BtnCloseMakerMenu").SendMessage("OnPress", false);
+        Assert.False(TestGame.N(start, "MakerMenuGroup").activeSelf);
 
         int quits = Count("Application.Quit");
         TestGame.Click(start, "BtnLeave");
@@ -178,19 +178,19 @@ public class TitleTests
         try
         {
             OpenSettings(start);
-            Assert.True(TestGame.Node(start, "SystemGroup").activeSelf);
+            Assert.True(TestGame.N(start, "SystemGroup").activeSelf);
             Assert.Equal(("1280", "720"), (width.text, height.text));
             Assert.True(height.gameObject.activeSelf);
             Assert.Equal("UIStartBtn10", Sprite(start, "BtnWindows"));
             Assert.Equal("UIStartBtn10", Sprite(start, "BtnTraditional"));
             Assert.Equal("UIStartBtn9", Sprite(start, "BtnSimplified"));
-            Assert.Equal(0.5f, TestGame.Node(start, "MusicBar").GetComponent<UISlider>().value);
-            Assert.Equal(0.25f, TestGame.Node(start, "SoundEffectBar").GetComponent<UISlider>().value);
+            Assert.Equal(0.5f, TestGame.N(start, "MusicBar").GetComponent<UISlider>().value);
+            Assert.Equal(0.25f, TestGame.N(start, "SoundEffectBar").GetComponent<UISlider>().value);
 
-            Press(start, "BtnRight");
+            TestGame.Press(start, "BtnRight");
             Assert.Equal(("1366", "768"), (width.text, height.text));
-            Press(start, "BtnLeft");
-            Press(start, "BtnLeft");
+            TestGame.Press(start, "BtnLeft");
+            TestGame.Press(start, "BtnLeft");
             Assert.Equal(("854", "480"), (width.text, height.text));
             TestGame.Click(start, "BtnWindows");
             Assert.False(height.gameObject.activeSelf);
@@ -199,18 +199,18 @@ public class TitleTests
             Assert.Equal("UIStartBtn9", Sprite(start, "BtnTraditional"));
             Assert.Equal("UIStartBtn10", Sprite(start, "BtnSimplified"));
 
-            TestGame.Node(start, "MusicBar").GetComponent<UISlider>().value = 0.3f;
-            TestGame.Node(start, "MusicBar").SendMessage("OnDrag", Vector2.zero);
+            TestGame.N(start, "MusicBar").GetComponent<UISlider>().value = 0.3f;
+            TestGame.N(start, "MusicBar").SendMessage("OnDrag", Vector2.zero);
             Assert.Equal(0.3f, PlayerPrefs.GetFloat("music"));
             Assert.Equal(0.3f, Camera.main.GetComponent<AudioSource>().volume);
-            TestGame.Node(start, "SoundEffectBar").GetComponent<UISlider>().value = 0.7f;
-            TestGame.Node(start, "SoundEffectBar").SendMessage("OnDrag", Vector2.zero);
+            TestGame.N(start, "SoundEffectBar").GetComponent<UISlider>().value = 0.7f;
+            TestGame.N(start, "SoundEffectBar").SendMessage("OnDrag", Vector2.zero);
             Assert.Equal(0.7f, PlayerPrefs.GetFloat("SoundEffect"));
             Assert.Equal(0.7f, NGUITools.soundVolume);
 
             string file = Path.Combine(TestGame.DataPath, "Config", "GameSetting", "GameSetting.Save");
             File.Delete(file);
-            Press(start, "BtnSaveSystem");
+            TestGame.Press(start, "BtnSaveSystem");
             Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));   // full screen is always 1920 x 1080
             Assert.Equal((false, 1, "zh-cn"), (setting.m_bWindows, setting.m_iRectIndex, setting.m_strWordStyle));
             string saved = File.ReadAllText(file);
@@ -240,17 +240,17 @@ public class TitleTests
         setting.m_bWindows = true;
         setting.m_iRectIndex = 0;
         OpenSettings(start);
-        Press(start, "BtnLeft");
+        TestGame.Press(start, "BtnLeft");
         Assert.Equal(("640", "360"), (Label(start, "LabelWidth").text, Label(start, "LabelHeight").text));
-        Press(start, "BtnSaveSystem");
+        TestGame.Press(start, "BtnSaveSystem");
         Assert.Equal((640, 360, false), (Screen.width, Screen.height, Screen.fullScreen));
         Assert.Equal(0, setting.m_iRectIndex);
 
         setting.m_iRectIndex = 5;
         OpenSettings(start);
-        Press(start, "BtnRight");
+        TestGame.Press(start, "BtnRight");
         Assert.Equal(("1920", "1080"), (Label(start, "LabelWidth").text, Label(start, "LabelHeight").text));
-        Press(start, "BtnSaveSystem");
+        TestGame.Press(start, "BtnSaveSystem");
         Assert.Equal(5, setting.m_iRectIndex);
         setting.m_bWindows = false;
     }
@@ -266,7 +266,7 @@ public class TitleTests
         {
             OpenSettings(start);
             TestGame.Click(start, "BtnSimplified");
-            Press(start, "BtnSaveSystem");
+            TestGame.Press(start, "BtnSaveSystem");
             Assert.Equal("zh-cn", gs.m_SettingDataNode.m_strWordStyle);
             Assert.Same(gs.m_CnFont, gs.m_wt064Font.dynamicFont);
             Assert.Equal(("赵大山", "确定"), (title.text, startOff.text));
@@ -274,7 +274,7 @@ public class TitleTests
             OpenSettings(start);   // the panel shows the saved Simplified
             Assert.Equal("UIStartBtn10", Sprite(start, "BtnSimplified"));
             TestGame.Click(start, "BtnTraditional");
-            Press(start, "BtnSaveSystem");
+            TestGame.Press(start, "BtnSaveSystem");
             Assert.Equal("zh-tw", gs.m_SettingDataNode.m_strWordStyle);
             Assert.Same(gs.m_Tw064Font, gs.m_wt064Font.dynamicFont);
             Assert.Equal("趙大山", Game.StringData.GetWord(1, 2));
@@ -283,7 +283,7 @@ public class TitleTests
             title.text = startOff.text = "-";
             OpenSettings(start);
             TestGame.Click(start, "BtnTraditional");   // already chosen: nothing changes
-            Press(start, "BtnSaveSystem");
+            TestGame.Press(start, "BtnSaveSystem");
             Assert.Equal(("-", "-"), (title.text, startOff.text));
         }
         finally
@@ -295,14 +295,9 @@ public class TitleTests
     // ---- helpers ----
 
     private static int Count(string text) { return TestGame.Log.Count(l => l.Contains(text)); }
-    private static UILabel Label(Component layer, string name) { return TestGame.Node(layer, name).GetComponent<UILabel>(); }
-    private static string Sprite(Component layer, string name) { return TestGame.Node(layer, name).GetComponent<UISprite>().spriteName; }
+    private static UILabel Label(Component layer, string name) { return TestGame.N(layer, name).GetComponent<UILabel>(); }
+    private static string Sprite(Component layer, string name) { return TestGame.N(layer, name).GetComponent<UISprite>().spriteName; }
 
-    private static void Press(Component layer, string name)
-    {
-        TestGame.Node(layer, name).SendMessage("OnPress", true);
-        TestGame.Node(layer, name).SendMessage("OnPress", false);
-    }
 
     /// <summary>The warning under that saved language, which picks the opening's branch.</summary>
     private static void ShowWarning(UIStartMovie movie, string wordStyle)
@@ -313,7 +308,7 @@ public class TitleTests
         try { movie.ShowWarning(); } finally { setting.m_strWordStyle = saved; }
     }
 
-    private static void OpenSettings(UIStart start) { Press(start, "BtnSystem"); }
+    private static void OpenSettings(UIStart start) { TestGame.Press(start, "BtnSystem"); }
 
     private static void ToTraditional()
     {
@@ -327,11 +322,11 @@ public class TitleTests
     {
         UIStartMovie movie = TestGame.Layer<UIStartMovie>("Group/WarningImage:UISprite,TweenAlpha", "Group/GameLogo:UISprite,TweenAlpha",
             "Group/LogoMovie:VideoPlayer", "Group/StartMovie:VideoPlayer", "Group/StartMovieCN:VideoPlayer");
-        TweenAlpha warning = TestGame.Node(movie, "WarningImage").GetComponent<TweenAlpha>();
+        TweenAlpha warning = TestGame.N(movie, "WarningImage").GetComponent<TweenAlpha>();
         warning.from = 1f;
         warning.to = 0f;
-        TestGame.Node(movie, "GameLogo").GetComponent<TweenAlpha>().from = 0f;
-        foreach (string n in new[] { "WarningImage", "GameLogo", "LogoMovie" }) TestGame.Node(movie, n).SetActive(false);
+        TestGame.N(movie, "GameLogo").GetComponent<TweenAlpha>().from = 0f;
+        foreach (string n in new[] { "WarningImage", "GameLogo", "LogoMovie" }) TestGame.N(movie, n).SetActive(false);
         return movie;
     }
 
@@ -346,12 +341,12 @@ public class TitleTests
         foreach (string s in new[] { "LabelWidth", "LabelHeight", "LabelTraditional", "LabelSimplified" }) n.Add("SystemGroup/" + s + ":UILabel");
         foreach (string s in new[] { "BtnLeft", "BtnRight", "BtnWindows", "BtnTraditional", "BtnSimplified" }) n.Add("SystemGroup/" + s + ":UISprite");
         UIStart start = TestGame.Layer<UIStart>(n.ToArray());
-        SetLabelWord word = TestGame.Node(start, "Title").GetComponent<SetLabelWord>();
+        SetLabelWord word = TestGame.N(start, "Title").GetComponent<SetLabelWord>();
         word.m_iKind = 1;
         word.m_iID = 2;
-        TestGame.Node(start, "LabelStartOff").GetComponent<SetPreLabelWord>().m_iID = 2;
-        foreach (string g in new[] { "Group", "MakerMenuGroup", "BlackBaseGroup", "SystemGroup" }) TestGame.Node(start, g).SetActive(g == "Group");
-        TestGame.Node(start, "BlackBase").GetComponent<TweenAlpha>().from = 0f;
+        TestGame.N(start, "LabelStartOff").GetComponent<SetPreLabelWord>().m_iID = 2;
+        foreach (string g in new[] { "Group", "MakerMenuGroup", "BlackBaseGroup", "SystemGroup" }) TestGame.N(start, g).SetActive(g == "Group");
+        TestGame.N(start, "BlackBase").GetComponent<TweenAlpha>().from = 0f;
         return start;
     }
 
@@ -366,7 +361,7 @@ public class TitleTests
         foreach (string s in "Hp Mp Atk Def ViolentP ViolentM Dodg Hit Speed Savvy Smart Courage Dingli Charm SavvyLv SmartLv CourageLv DingliLv CharmLv".Split(' '))
             n.Add("Group/Status/Label" + s + ":UILabel");
         UICreatePlayer create = TestGame.Layer<UICreatePlayer>(n.ToArray());
-        TestGame.Node(create, "Group").SetActive(false);
+        TestGame.N(create, "Group").SetActive(false);
         return create;
     }
 
@@ -377,8 +372,8 @@ public class TitleTests
         n.AddRange(new[] { "Group/Slot{i}/DataBox:UISprite,UIButtonScale,ImageIndex*4", "Group/Slot{i}/PlayerImage:UITexture,ImageIndex*4", "Group/Slot{i}/PassImage:UISprite,ImageIndex*4" });
         foreach (string s in new[] { "Name", "Turn", "Day", "Round", "Place", "Time" }) n.Add("Group/Slot{i}/Label" + s + ":UILabel,LabelIndex*4");
         UISaveLoad saveLoad = TestGame.Layer<UISaveLoad>(n.ToArray());
-        TestGame.Node(saveLoad, "Group").SetActive(false);
-        TestGame.Node(saveLoad, "PromptGroup").SetActive(false);
+        TestGame.N(saveLoad, "Group").SetActive(false);
+        TestGame.N(saveLoad, "PromptGroup").SetActive(false);
         return saveLoad;
     }
 }
