@@ -26,6 +26,9 @@ public static class TestGame
         CopyFolder(Path.Combine(repoData, "Package"), Path.Combine(DataPath, "Package"));
         CopyFolder(Path.Combine(repoData, "Resources"), Path.Combine(DataPath, "Resources"));
         Directory.CreateDirectory(Path.Combine(DataPath, "Config", "SaveData"));
+        // Rows only the tests need: tests/Rows/<Table>.txt is added to the end of that table in the copy.
+        foreach (string rows in Directory.GetFiles(Path.Combine(SourceFolder(), "Rows")))
+            File.AppendAllText(Path.Combine(DataPath, "Package", "textfiles", Path.GetFileName(rows)), File.ReadAllText(rows));
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", DataPath);
         Application.logMessageReceived += (message, stack, type) => Log.Add(type + ": " + message);
         Program.BootGame();
