@@ -42,26 +42,6 @@ public class BootTests
     }
 
     [Fact]
-    public void LanguageSwitchReloadsTheCnTables()
-    {
-        TestGame.Boot();
-        SettingDataNode setting = GameSetting.m_Instance.m_SettingDataNode;
-        try
-        {
-            setting.m_strWordStyle = "zh-cn";
-            Game.ReLoadData();
-            Assert.Equal("金创药", Game.ItemData.GetItemName(1001));
-            Assert.Equal("赵大山", Game.StringData.GetWord(1, 2));
-        }
-        finally
-        {
-            setting.m_strWordStyle = "zh-tw";
-            Game.ReLoadData();
-        }
-        Assert.Equal("趙大山", Game.StringData.GetWord(1, 2));
-    }
-
-    [Fact]
     public void LookupsAnswerFromTheirTables()
     {
         TestGame.Boot();

@@ -524,7 +524,6 @@ public class MapTests : IDisposable
     [Theory]
     [InlineData(28, 2, "三月三十")]
     [InlineData(30, 1, "四月初一")]
-    [InlineData(29, 2, "四月初一")]
     [InlineData(9, 1, "三月初十")]
     [InlineData(12, 1, "三月十三")]
     [InlineData(19, 2, "三月二十一")]

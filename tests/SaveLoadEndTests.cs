@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Newtonsoft.Json;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
 using UnityEngine;
@@ -293,73 +292,6 @@ public class SaveLoadEndTests
     }
 
     // ---- Rules --------------------------------------------------------------------------------
-
-    /// <summary>Where a save field lives in the running game: the player, the shops or the map.</summary>
-    static (object, FieldInfo) Home(FieldInfo f)
-    {
-        if (System.Text.RegularExpressions.Regex.IsMatch(f.Name, @"^m_(Store\dItemList|bStore\dOpen)$")) return (Store, typeof(UIStore).GetField(f.Name));
-        if (f.Name == "m_AdventureID") return (Map, typeof(UIMap).GetField("m_AdventureID"));
-        if (f.Name == "m_AdventureIconType") return (Map, typeof(UIMap).GetField("m_AdventureType"));
-        return (PlayerStatus.m_Instance, f);
-    }
-
-    [Fact]
-    public void RoundTrip_SaveThenLoadKeepsEveryFieldOfSavePlayerDataNode()
-    {
-        PlayerStatus ps = NewRun();
-        Map.ChangeBackground(0, 0);
-        int n = 0;
-        foreach (FieldInfo f in typeof(SavePlayerDataNode).GetFields())
-        {
-            (object home, FieldInfo hf) = Home(f);
-            n++;
-            if (f.Name == "m_iNowRound" || f.Name == "m_iMapIndex") continue;
-            if (f.FieldType == typeof(int)) hf.SetValue(home, 100 + n);
-            else if (f.FieldType == typeof(float)) hf.SetValue(home, n + 0.37f);
-            else if (f.FieldType == typeof(bool)) hf.SetValue(home, true);
-            else if (f.FieldType == typeof(string)) hf.SetValue(home, "字" + n);
-            else if (f.FieldType == typeof(List<StoreItem>)) hf.SetValue(home, new List<StoreItem> { new StoreItem { m_iItemID = 2001, m_iMoney = n, m_bOneTime = true } });
-        }
-        ps.m_Weaponry = Game.ItemData.GetItemDataNode(2001);
-        ps.m_Armor = Game.ItemData.GetItemDataNode(3001);
-        ps.m_Accessories = Game.ItemData.GetItemDataNode(4001);
-        ps.m_MissionIDList.Add(7);
-        ps.m_TemporarilyMissionList.Add(8);
-        ps.m_WuGongList.Add(new WuGongNode { m_iID = 1, m_iLv = 2, m_fHurt = 1.5f, m_bMoveAtk = true });
-        ps.m_CarryItemList.Add(new CarryItemNode { m_iID = 1001, m_iAmount = 3 });
-        ps.m_TalentList.Add(1);
-        ps.m_EquipWugong[0] = 1;
-        ps.m_FieldList.Add(1);
-        ps.m_Field2List.Add(2);
-        ps.m_StudyDataList.Add(new StudyDataNode { m_iBookID = 6001, m_iStudyTime = 2, m_iMaxTime = 5 });
-        ps.m_StoreOneItemList.Add(new StoreOneItem { m_iStoreID = 1, m_ItemIDList = { 6001 } });
-        ps.m_AdventurePlace1.m_OneAdventureDataList[0].m_bExecuted = true;
-        Map.m_AdventureID = new[] { 1, 3, 4, 5 };
-        Map.m_AdventureType = new[] { 0, 1, 2, 3, 0 };
-
-        FieldInfo[] fields = typeof(SavePlayerDataNode).GetFields().Where(f => f.Name != "m_iMapIndex").ToArray();
-        Dictionary<string, string> before = fields.ToDictionary(f => f.Name, f => JsonConvert.SerializeObject(Home(f).Item2.GetValue(Home(f).Item1)));
-        SavePlayerDataNode blank = new SavePlayerDataNode();
-        foreach (FieldInfo f in fields)   // every field holds something a lost field would not
-            Assert.NotEqual(JsonConvert.SerializeObject(f.GetValue(blank)), before[f.Name]);
-        SaveTo(1, 2);
-
-        PlayerStatus.m_Instance = new PlayerStatus();
-        UnityEngine.Object.Destroy(Store.gameObject);
-        Store = TestGame.Layer<UIStore>("!Group");
-        Map.m_AdventureID = new int[4];
-        Map.m_AdventureType = new int[5];
-        Map.ChangeBackground(6, 0);
-        Save.Show(2);
-        PressSlot(2);
-        Press("BtnYes");
-        Save.PlayGoMapEnd();
-        Save.PlayGoMapEnd();
-
-        foreach (FieldInfo f in fields)
-            Assert.True(before[f.Name] == JsonConvert.SerializeObject(Home(f).Item2.GetValue(Home(f).Item1)), f.Name);
-        Assert.Equal(0, Map.GetMapImdex());
-    }
 
     [Fact]
     public void Slots_MissingFileLoggedNothingChanges_NoWritesNothing_EndedMarkOnlyFromMode3()

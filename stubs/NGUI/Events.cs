@@ -34,13 +34,11 @@ public static class NGUITools
 {
     public static float soundVolume = 1f;
 
-    /// <summary>The clip last asked for and its volume; there is no sound device.</summary>
+    /// <summary>The clip last asked for; there is no sound device.</summary>
     public static AudioClip lastClip;
-    public static float lastVolume;
 
     public static void PlaySound(AudioClip clip, float volume)
     {
         lastClip = clip;
-        lastVolume = volume * soundVolume;
     }
 }

@@ -29,7 +29,7 @@ public class UIScrollWrapBounds : MonoBehaviour
 
 public class UIButtonColor : MonoBehaviour
 {
-    public enum State { Normal, Hover, Pressed, Disabled }
+    public enum State { Normal, Disabled }
     public State state = State.Normal;
 }
 

@@ -1,5 +1,5 @@
 // Stand-in for ProCamera2D's camera shake (Com.LuisPedroFonseca.ProCamera2D.ProCamera2DShake):
-// it records the preset last asked for and whether it is shaking; no camera moves.
+// there is no camera to move, so a shake asked for does nothing.
 using UnityEngine;
 
 namespace Com.LuisPedroFonseca.ProCamera2D
@@ -22,10 +22,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             }
         }
 
-        public bool isShaking { get; private set; }
-        public int lastPreset { get; private set; } = -1;
-
-        public void ShakeUsingPreset(int index) { lastPreset = index; isShaking = true; }
-        public void StopShaking() { isShaking = false; }
+        public void ShakeUsingPreset(int index) { }
+        public void StopShaking() { }
     }
 }

@@ -16,15 +16,13 @@ namespace Spine.Unity
 {
     public class SkeletonDataAsset : ScriptableObject
     {
-        public bool cleared;
-        public void Clear() { cleared = true; }
+        public void Clear() { }
     }
 
     public class SkeletonAnimator : MonoBehaviour
     {
         public SkeletonDataAsset skeletonDataAsset;
         public Skeleton skeleton = new Skeleton();
-        public bool valid { get; private set; }
-        public void Initialize(bool overwrite) { valid = skeletonDataAsset != null; skeleton = new Skeleton(); }
+        public void Initialize(bool overwrite) { skeleton = new Skeleton(); }
     }
 }

@@ -16,14 +16,12 @@ namespace UnityEngine
         public override string ToString() { return m_Text; }
     }
 
-    public class AudioClip : Object { public float length; }
-    public class Texture : Object { public int width, height; }
+    public class AudioClip : Object { }
+    public class Texture : Object { }
     public class Texture2D : Texture { }
     public class Font : Object { }
     public class Material : Object
     {
-        public Color color = Color.white;
-        public Texture mainTexture;
         /// <summary>Shader colours set by name.</summary>
         public readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public void SetColor(string name, Color value) { colors[name] = value; }
@@ -62,8 +60,6 @@ namespace UnityEngine
             asset.name = name;
             return asset;
         }
-        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name) as T; }
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     public static class Resources

@@ -39,41 +39,27 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
         public float spatialBlend;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material = new Material();
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-        public int sortingOrder;
     }
 
     public class Collider : Component { public bool enabled = true; }
-    public class BoxCollider : Collider { public Vector3 size = Vector3.one; public Vector3 center; }
-    public class SphereCollider : Collider { public float radius = 0.5f; public Vector3 center; }
+    public class BoxCollider : Collider { }
+    public class SphereCollider : Collider { }
 
     public class Animator : Behaviour
     {
-        public float speed = 1f;
-        public string lastPlayed;
-        public void Play(string stateName) { lastPlayed = stateName; }
-        public void Play(string stateName, int layer, float normalizedTime) { lastPlayed = stateName; }
-        public void SetTrigger(string name) { lastPlayed = name; }
         /// <summary>The bool parameters set so far; Rebind puts the animator back to its defaults.</summary>
         public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public void Rebind() { bools.Clear(); lastPlayed = null; }
+        public void Rebind() { bools.Clear(); }
     }
 }
 
@@ -84,8 +70,6 @@ namespace UnityEngine.Video
     {
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void Finish() { isPlaying = false; }
     }
 }

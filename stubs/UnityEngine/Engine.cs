@@ -62,17 +62,6 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Runs frames until the predicate holds or the count runs out; true when it holds.</summary>
-        public static bool StepUntil(System.Func<bool> done, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (done()) return true;
-                Step();
-            }
-            return done();
-        }
-
         /// <summary>Resumes a coroutine when what it waits on is over, up to its next yield; a plain yield waits for the next call.</summary>
         internal static void StepCoroutine(Coroutine co)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
         private readonly List<Component> m_Components = new List<Component>();
         private bool m_bActiveSelf = true;
         public string tag = "Untagged";
-        public int layer;
 
         internal IEnumerable<Component> Components { get { return m_Components.ToArray(); } }
 
@@ -101,23 +100,6 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return m_Components.OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>(false);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            Collect(this, includeInactive, list);
-            return list.ToArray();
-        }
-        private static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
-        {
-            if (!includeInactive && !go.activeInHierarchy) return;
-            list.AddRange(go.m_Components.OfType<T>());
-            foreach (Transform child in go.transform.Children) Collect(child.gameObject, includeInactive, list);
-        }
 
         /// <summary>Calls the named method on every component of this object that has it, as NGUI's input does.</summary>
         public void SendMessage(string methodName) { Send(methodName, null, false); }
@@ -139,12 +121,6 @@ namespace UnityEngine
                 if (best == null) continue;
                 MonoBehaviour.Invoke(best, c, best.GetParameters().Length == 1 ? new object[] { value } : null);
             }
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in All) if (go.name == name && go.activeInHierarchy) return go;
-            return null;
         }
     }
 
@@ -170,8 +146,6 @@ namespace UnityEngine
             }
         }
         public int childCount { get { return Children.Count; } }
-        public Transform GetChild(int index) { return Children[index]; }
-        public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
         public Transform Find(string path)
         {
             Transform cur = this;
@@ -195,8 +169,6 @@ namespace UnityEngine
             get { return m_Parent == null ? localRotation : m_Parent.rotation * localRotation; }
             set { localRotation = value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 lossyScale { get { return localScale; } }
     }
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
         }
         public static void DontDestroyOnLoad(Object obj) { }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
@@ -82,7 +81,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
         public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
         internal bool m_bAwoken;
         internal bool m_bStarted;
@@ -91,8 +89,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
     }
@@ -101,7 +97,6 @@ namespace UnityEngine
     {
         private bool m_bEnabled = true;
         public bool enabled { get { return m_bEnabled; } set { m_bEnabled = value; } }
-        public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class Coroutine
@@ -124,9 +119,7 @@ namespace UnityEngine
             Engine.StepCoroutine(co);
             return co;
         }
-        public void StopCoroutine(Coroutine co) { if (co != null) { co.m_bDone = true; m_Coroutines.Remove(co); } }
         public void StopAllCoroutines() { foreach (Coroutine co in m_Coroutines) co.m_bDone = true; m_Coroutines.Clear(); }
-        public static void print(object message) { Debug.Log(message); }
 
         /// <summary>Calls a Unity message method (Awake, Start, Update...) by name when the class has one.</summary>
         internal void CallMessage(string method)

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace OBRERIX.CW
 {
     /// <summary>
-    /// 介面節點的包裝: the wrapper every screen binds its children to. It sits on the node as a
+    /// The wrapper of a screen node, which every screen binds its children to. It sits on the node as a
     /// component and reaches the node's NGUI widgets (UILabel, UIInput, UISprite, UITexture) and its
     /// UIEventListener, whose delegates raise the events below.
     /// </summary>
@@ -39,7 +39,7 @@ namespace OBRERIX.CW
         }
 
         /// <summary>
-        /// 文字: the UIInput value where the node has an input field, else the UILabel text.
+        /// The node's text: the UIInput value where the node has an input field, else the UILabel text.
         /// </summary>
         public string Text
         {

@@ -6,7 +6,7 @@ namespace OBRERIX.CW
     /// <summary>
     /// 狀態介面中可拖曳的物品與武功圖示。放開在裝備格 (WeaponryBox, ArmorBox, AccessoriesBox) 上時
     /// 交給 UIStatus.CheckEquipment，放開在武功格 (KofuBox) 上時交給 UIStatus.CheckWugong。
-    /// UIStatus turns the component off for item kinds that cannot be dragged.
+    /// 不能拖曳的物品種類由 UIStatus 關掉這個元件。
     /// </summary>
     public class DragDropItem : MonoBehaviour
     {

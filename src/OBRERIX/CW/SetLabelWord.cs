@@ -4,8 +4,7 @@ namespace OBRERIX.CW
 {
     /// <summary>
     /// 文字標籤：在場景中設定 StringData 的類型與編號，ReLoad 時把該字串放到同一物件的 UILabel 上。
-    /// Each one adds itself to GameSetting's list, which UIStart and UIStatus reload after a
-    /// language change.
+    /// 每個標籤把自己加進 GameSetting 的清單，UIStart 與 UIStatus 在切換語言後重新讀取這份清單。
     /// </summary>
     public class SetLabelWord : MonoBehaviour
     {

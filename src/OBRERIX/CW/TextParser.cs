@@ -6,7 +6,7 @@ namespace OBRERIX.CW
     /// <summary>
     /// 文字替換。文字中的 {編號} 換成名字，編號的意義與 TalkData 說話者編號相同：
     /// {0} 是玩家名字，{8888} 是目前交談的 NPC (m_iOpenWuxiaID)，其他編號是 StringData 類型 1 的
-    /// NPC 名字。For example "{0}向{12}行禮。" becomes "小明向王大哥行禮。".
+    /// NPC 名字。例如 "{0}向{12}行禮。" 會變成 "小明向王大哥行禮。"。
     /// </summary>
     public static class TextParser
     {
