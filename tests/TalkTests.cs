@@ -213,7 +213,7 @@ public class TalkTests : IDisposable
         Assert.Equal("小明", Text(talk, "LabelName"));
         Assert.Equal(Line("小明向林小芸問好，林小芸點了點頭。"), Msg(talk));
         AudioSource voice = N(talk, "MsgBackground").GetComponent<AudioSource>();
-        Assert.True(voice.isPlaying && voice.clip.name == "talk60001");
+        Assert.True(voice.isPlaying && voice.clip.name == "talk10001");
         Assert.Equal(new[] { "hero1_SkeletonData", "char1_SkeletonData", "char2_SkeletonData" },
             Enumerable.Range(0, 3).Select(i => N(talk, "TalkHead", i).GetComponent<SkeletonAnimator>().skeletonDataAsset.name));
         Assert.Equal(new[] { 112f, 100f, 100f }, Enumerable.Range(0, 3).Select(i => N(talk, "TalkHead", i).transform.localScale.x));
