@@ -379,9 +379,19 @@ public class MapTests : IDisposable
         Click(Map, "Map1WuxiaBtn", Game.MapData.GetMapDataNode(0, 2).m_PlaceList[0]);
         Assert.Equal(npc, ps.m_iOpenWuxiaID);
         AssertTalk(npc);
+    }
 
-        EndTalk();
-        Click(Map, "Map1WuxiaBtn", 5);               // the notice board of district 0
+    [Fact]
+    public void NoticeBoard_ShowsInDistrict0AndPlaysItsTalk()
+    {
+        PlayerStatus ps = NewRun(2);
+        OpenAllMainEvents(ps);
+        Map.ChangeRound("三月初二", false);
+        Press(Map, "MapBtn", 0);
+        Trans.TransitionsMapEnd();
+        Assert.True(On(Map, "Map1WuxiaBtn", 5));
+        Assert.False(On(Map, "Socialize1Image", 5));
+        Click(Map, "Map1WuxiaBtn", 5);
         AssertTalk(32801);
     }
 
