@@ -117,6 +117,13 @@ public class MapTests : IDisposable
         Assert.Equal("[FFF3D6]" + Game.TalkData.GetTalkGroupNode(id).m_TalkNodeList[0].m_strMsg + "[-]", Text(Talk, "LabelMsg"));
     }
 
+    /// <summary>Waits out the talk's click delay and clicks on to its next line or its end.</summary>
+    static void NextLine()
+    {
+        TestGame.Frames(40);
+        Click(Talk, "TalkBackground");
+    }
+
     /// <summary>The talk ends: its screen closes, as UITalk does once its heads have faded.</summary>
     static void EndTalk() { N(Talk, "Group").SetActive(false); }
 
@@ -502,7 +509,7 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void RoundFlow_PlotEventTalksAtOnce_NoEventRollsAdventures_PastRound141EndTalk()
+    public void RoundFlow_PlotEventTalksAtOnce_NoEventRollsAdventures()
     {
         PlayerStatus ps = NewRun(6);
         MainDataNode plot = ps.m_FixedMainData.First(m => m.m_iEventType == 4);
@@ -522,11 +529,41 @@ public class MapTests : IDisposable
             Assert.NotEqual(0, Map.m_AdventureID[i]);
             Assert.True(On(Map, "AdventureBtn", i));
         }
+    }
 
-        ps.m_iNowRound = 142;
-        Map.ChangeRound("八月初一", false);
-        Assert.False(On(Map, "BigMapGroup"));
-        AssertTalk(40033);
+    [Fact]
+    public void LastRound_ItsTalkLeadsToEnding3AndItsBranchesWithTheFieldMissionsHeld_ElseEnding2()
+    {
+        if (AchievementManager.instance == null) new GameObject("Steam").AddComponent<AchievementManager>();
+        foreach (bool held in new[] { true, false })
+        {
+            PlayerStatus ps = NewRun(142);
+            if (held) ps.m_MissionIDList.AddRange(new[] { 1, 2 });   // both field bosses beaten
+            UIEnd end = TestGame.Layer<UIEnd>("!Group", "!EndImage:UITexture", "!BlackBase:UISprite,TweenAlpha",
+                "!EndBlackBase:UISprite,TweenAlpha", "!BranchBlackBase:UISprite,TweenAlpha", "!LabelMsg*11:UILabel,LabelIndex,TweenAlpha");
+            Map.ChangeRound("八月初一", false);
+            Assert.False(On(Map, "BigMapGroup"));
+            AssertTalk(40033);
+            NextLine();
+            NextLine();
+            Talk.TalkEnd();
+            Assert.Equal(held ? "End3" : "End2", N(end, "EndImage").GetComponent<UITexture>().mainTexture.name);
+            end.BlackBaseTweenEnd();
+            for (int i = 0; i < Game.EndWordData.GetEndWordDataNode(held ? 3 : 2).m_strWordList.Count; i++) end.ShowMsgEnd();
+            TestGame.Frames(180);
+            end.BlackBaseTweenEnd();
+            foreach (string branch in held ? new[] { "End10", "End19" } : new string[0])
+            {
+                TestGame.Frames(160);
+                end.BranchBlackBasePlayEnd();
+                Assert.Equal(branch, N(end, "EndImage").GetComponent<UITexture>().mainTexture.name);
+                end.ShowMsgEnd();
+                TestGame.Frames(180);
+                end.BranchBlackBasePlayEnd();
+            }
+            TestGame.Frames(160);
+            Assert.True(On(end, "EndBlackBase"));
+        }
     }
 
     // ---- Rules --------------------------------------------------------------------------------

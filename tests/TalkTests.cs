@@ -342,7 +342,7 @@ public class TalkTests : IDisposable
         Assert.True(On(talk, "DrinkTalkGroup"));
         end(7);
         Assert.True(On(talk, "YizhuangBackground"));
-        Assert.Equal(Fail, end(8));
+        Assert.Equal(Line("你在城裡住慣了，決定就此安頓下來。"), Check(talk, 40033));   // 8: mission 1 not held
         Assert.Equal(Line("（結束方式9）"), end(9));                // stays as it is, even after TalkEnd
         talk.TalkEnd();
         TestGame.Frames(1);
@@ -353,7 +353,7 @@ public class TalkTests : IDisposable
         Assert.Equal(2, Player.m_iNowRound);
         end(11);
         Assert.True(On(talk, "YizhuangBackground"));
-        end(12);
+        End(talk, 40035);
         talk.TalkEnd();
         Assert.True(Open<UIEnd>());
         end(14);
@@ -467,15 +467,6 @@ public class TalkTests : IDisposable
         Assert.Equal(Line("全答對了，了不起！"), Msg(talk));
         Assert.Equal(10 + 10 + 3 * (5 + Game.TalentData.GetTalentDataNode(28).m_fValue2), Player.m_fCourageExp);
         Assert.Equal(20 + 50, Player.m_iMoney);
-    }
-
-    [Fact]
-    public void ConditionCheck_OpensSuccessOrFailTalk()
-    {
-        UITalk talk = Talk();
-        Assert.Equal(Fail, Check(talk, 60108));                       // mission 3 not held
-        Player.AddPlayerValue(26, 3);
-        Assert.Equal(Pass, Check(talk, 60108));
     }
 
     [Fact]
