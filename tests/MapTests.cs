@@ -430,15 +430,25 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void Field_EncountersThenTheBossAfterFiveWins_BossWinGivesTheFieldMissionAndReward()
+    public void Field_Round5NoticeGivesTheFieldMissions_TheBossAfterFiveWinsHandsOneOverWithAReward()
     {
         PlayerStatus ps = NewRun(5);
-        OpenAllMainEvents(ps);
-        ps.AddPlayerValue(26, 14002);                // field 4 is open
-        ps.AddPlayerValue(26, 1);                    // a field-4 mission waits for the boss
         UIBattle battle = Battle();
         TestGame.Frames(1);
         Map.ChangeRound("三月初五", false);
+        Map.RoundStart();                            // round 5's notice: field 4 opens, missions 1 and 2 wait for their bosses
+        AssertTalk(10003);
+        Assert.Equal(new[] { 1, 2 }, ps.m_FieldList.Concat(ps.m_Field2List));
+        Assert.False(ps.CheckMissionID(1));
+        NextLine();
+        Talk.TalkEnd();
+        TestGame.Frames(1);
+        Press(Map, "MapBtn", 0);                     // the world map shows the field after a trip
+        Trans.TransitionsMapEnd();
+        Trans.TransitionsMapEnd();
+        Click(Map, "BtnBreak");
+        Trans.TransitionsMapEnd();
+        Trans.TransitionsMapEnd();
         Assert.True(On(Map, "MapBtn", 4));
         Press(Map, "MapBtn", 4);
         Assert.Equal(Word(84), Text(Map, "LabelMsg"));
@@ -468,7 +478,7 @@ public class MapTests : IDisposable
         Map.WildBattleWin();
         Assert.True(ps.CheckMissionID(1));
         Assert.Empty(ps.m_FieldList);
-        AssertTalk(Game.BattleMissionData.GetBattleMissionNode(1).m_iTalkID);
+        AssertTalk(40007);
         Assert.True(On(Map, "ObtainBase"));
         Assert.True(ps.m_iMoney >= 100);
     }
