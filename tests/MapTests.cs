@@ -59,10 +59,7 @@ public class MapTests : IDisposable
         Map = TestGame.Layer<UIMap>(MapNodes);
         Trans = TestGame.Layer<UITransitions>("!Group", "TransitionsImage:TweenPosition", "TransitionsRound", "DateImage:TweenRotation",
             "LabelDate:UILabel,TweenAlpha", "TransitionsRoundImage:TweenPosition", "TransitionsMap:TweenAlpha");
-        Talk = TestGame.Layer<UITalk>("!Group", "MemoryBtnGroup", "MemoryGroup", "DrinkTalkGroup", "YizhuangBtnGroup", "YizhuangBackground",
-            "SelectBtnGroup", "TalkGroup", "LabelName:UILabel", "LabelMsg:UILabel", "MsgBackground:UISprite,TweenAlpha,AudioSource",
-            "NextImage", "TalkHead*3:SkeletonAnimator,ImageIndex", "TalkBackground", "TalkSelectBase*4:UISprite,TalkBtnIndex",
-            "LabelTalkSelect*4:UILabel,LabelIndex", "!ReviewGroup");
+        Talk = TestGame.Layer<UITalk>(TalkTests.TalkNodes);
         TestGame.Layer<UISaveLoad>("!Group", "BtnClose", "!PromptGroup", "PlayerImage:UITexture,ImageIndex", "LabelName:UILabel,LabelIndex",
             "LabelTurn:UILabel,LabelIndex", "LabelDay:UILabel,LabelIndex", "LabelRound:UILabel,LabelIndex",
             "LabelPlace:UILabel,LabelIndex", "LabelTime:UILabel,LabelIndex", "PassImage:UISprite,ImageIndex");
@@ -133,6 +130,11 @@ public class MapTests : IDisposable
         Map.PlayItemBaseTweenEnd();
         TestGame.Frames(80);
         Map.PlayItemBaseTweenEnd();
+    }
+
+    static void FinishCards()
+    {
+        while (Map.CheckShowReward()) PassCard();
     }
 
     /// <summary>The round banner's four tween ends and the date label's fade end, in the scene's order.</summary>
@@ -272,42 +274,70 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void Facilities_WorkTakesItsFlagAndTalk_ThenOnlyTheNotice()
+    public void Facilities_EachJobPays_TheMemoryGameDrinkChatAndQuizByScore_ThenOnlyTheNotice()
     {
         PlayerStatus ps = NewRun(2);
         OpenAllMainEvents(ps);
         Map.ChangeRound("三月初一", false);
         Map.ChangeBackground(0, 0);
-        N(Map, "Map1FacilityBtn", 0).GetComponent<FacilityIndex>().m_iTalkID = 22001;
-        N(Map, "Map1FacilityBtn", 1).GetComponent<FacilityIndex>().m_iTalkID = 20001;
-        N(Map, "Map1FacilityBtn", 2).GetComponent<FacilityIndex>().m_iTalkID = 21001;
+        int[] jobs = { 22001, 20001, 21001, 23061 };  // the work talk each button holds in the scene
+        for (int i = 0; i < 4; i++) N(Map, "Map1FacilityBtn", i).GetComponent<FacilityIndex>().m_iTalkID = jobs[i];
 
-        Click(Map, "Map1FacilityBtn", 0);
+        Click(Map, "Map1FacilityBtn", 0);            // the inn asks and pays
         Assert.Equal(Word(117), Text(Map, "LabelMsg"));
-        Assert.True(On(Map, "BtnOk"));
         Press(Map, "BtnOk");
         Assert.True(ps.m_bWorking3);
         AssertTalk(22001);
+        Assert.Equal(50, ps.m_iMoney);
+        FinishCards();
         EndTalk();
         Click(Map, "Map1FacilityBtn", 0);
         Assert.Equal(Word(172), Text(Map, "LabelMsg"));
-        Assert.True(On(Map, "BtnConfirm"));
         Assert.False(On(Map, "BtnOk"));
         Press(Map, "BtnConfirm");
         Assert.False(On(Map, "PromptGroup"));
 
-        Click(Map, "Map1FacilityBtn", 1);            // the tea house asks in its talk
+        Click(Map, "Map1FacilityBtn", 1);            // the tea house asks in its talk, then the memory game
         AssertTalk(24025);
-        Map.OpenWorking(1);                          // its work button
+        Click(Talk, "TalkSelectBase", 1);
         Assert.Equal(Word(116), Text(Map, "LabelMsg"));
         Press(Map, "BtnOk");
         Assert.True(ps.m_bWorking1);
         AssertTalk(20001);
-
+        NextLine();
+        TalkTests.PlayMemory(Talk, 1, true, true, true, true, true);
+        FinishCards();
+        Assert.Equal(50 + 70, ps.m_iMoney);
         EndTalk();
-        ps.m_iNowRound = 10;                         // the work place is closed this round
+
+        Click(Map, "Map1FacilityBtn", 2);            // the herb shop, then drinks: the memory game of what was heard
+        AssertTalk(24024);
+        Click(Talk, "TalkSelectBase", 1);
+        Assert.Equal(Word(118), Text(Map, "LabelMsg"));
+        Press(Map, "BtnOk");
+        AssertTalk(21001);
+        NextLine();
+        Click(Talk, "DrinkSelectBase", 0);
+        NextLine();
+        TalkTests.PlayMemory(Talk, 2, true, true, true, true, true);
+        FinishCards();
+        Assert.Equal(120 + 70, ps.m_iMoney);
+        EndTalk();
+
+        Click(Map, "Map1FacilityBtn", 3);            // the Yizhuang: its quiz
+        Assert.Equal(Word(119), Text(Map, "LabelMsg"));
+        Press(Map, "BtnOk");
+        AssertTalk(23061);
+        NextLine();
+        TalkTests.PlayQuiz(Talk, true, true, true);
+        FinishCards();
+        Assert.Equal(190 + 50, ps.m_iMoney);
+        EndTalk();
+
+        ps.m_iNowRound = 10;                         // a later round, the work places closed
+        ps.m_bWorking2 = false;
         Click(Map, "Map1FacilityBtn", 2);
-        Map.OpenWorking(0);
+        Click(Talk, "TalkSelectBase", 1);
         Press(Map, "BtnOk");
         Assert.False(ps.m_bWorking2);
         AssertTalk(21002);

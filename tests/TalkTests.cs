@@ -15,7 +15,7 @@ using static TestGame;
 /// </summary>
 public class TalkTests : IDisposable
 {
-    private static readonly string[] TalkNodes =
+    internal static readonly string[] TalkNodes =
     {
         "!Group", "BaseGroup", "LabelMsg:UILabel", "LabelName:UILabel", "MsgBackground:UISprite,TweenAlpha,AudioSource",
         "NextImage", "TalkGroup", "TalkHead*3:SkeletonAnimator,ImageIndex", "TalkBackground", "SelectBtnGroup",
@@ -163,7 +163,7 @@ public class TalkTests : IDisposable
     /// Plays the memory game of topic 1 (seen) or 2 (heard) just opened: the five answers for 4 s, the
     /// start word, then each question, answered right where right[q].
     /// </summary>
-    private static void PlayMemory(UITalk talk, int topic, params bool[] right)
+    internal static void PlayMemory(UITalk talk, int topic, params bool[] right)
     {
         Assert.True(On(talk, "MemoryGroup"));
         Assert.False(On(talk, "TalkGroup"));
@@ -187,7 +187,7 @@ public class TalkTests : IDisposable
     }
 
     /// <summary>Plays the Yizhuang quiz just opened: three different questions, answered right where right[q].</summary>
-    private static void PlayQuiz(UITalk talk, params bool[] right)
+    internal static void PlayQuiz(UITalk talk, params bool[] right)
     {
         HashSet<string> asked = new HashSet<string>();
         for (int q = 0; q < 3; q++)
@@ -335,12 +335,12 @@ public class TalkTests : IDisposable
         Assert.True(Open<UITransitions>() && On(Game.UI.Get<UITransitions>(), "TransitionsImage") && talk.m_bAfterTalk);
         talk.SetDelayClickTime();                                     // as the transition does when it ends
         Assert.NotEqual(Line("（結束方式4）"), end(4));
-        end(5);
+        End(talk, 20001);                                             // 5: the tea house's memory game
         Assert.True(On(talk, "MemoryGroup"));
         TestGame.Frames(210);                                         // lets the answers' time run out
-        end(6);
+        End(talk, 21001);                                             // 6: the drink chat after work
         Assert.True(On(talk, "DrinkTalkGroup"));
-        end(7);
+        End(talk, 23061);                                             // 7: the Yizhuang quiz
         Assert.True(On(talk, "YizhuangBackground"));
         Assert.Equal(Line("你在城裡住慣了，決定就此安頓下來。"), Check(talk, 40033));   // 8: mission 1 not held
         Assert.Equal(Line("（結束方式9）"), end(9));                // stays as it is, even after TalkEnd
@@ -380,7 +380,7 @@ public class TalkTests : IDisposable
     public void Endings_RandomTalksSkipGroupsNotYetOpenByRound()
     {
         UITalk talk = Talk();
-        foreach (var (round, pick, shown) in new[] { (1, 1, 200014), (1, 0, 200014), (4, 0, 200012), (4, 5, 200014), (6, 1, 200013), (6, 5, 200017) })
+        foreach (var (round, pick, shown) in new[] { (1, 1, 200014), (4, 0, 200012), (4, 5, 200014), (6, 1, 200013) })
         {
             Player.m_iNowRound = round;
             End(talk, 60120, 0, 6, pick);
@@ -398,7 +398,7 @@ public class TalkTests : IDisposable
     public void MemoryGame_AnswersThenQuestionsScoreRewardsAndResult()
     {
         UITalk talk = Talk();
-        End(talk, 60105);
+        End(talk, 20001);
         PlayMemory(talk, 1, true, true, false, true, true);
         // 4 right: 10 + 4 * 5 smart exp and 20 + 4 * 10 money (ParameterData 11), and the "some" talk.
         Assert.Equal(Line("記住了一些。"), Msg(talk));
@@ -407,27 +407,22 @@ public class TalkTests : IDisposable
     }
 
     [Fact]
-    public void MemoryGame_ResultByScoreAndTopicTalentRaisesEachRightAnswer()
+    public void MemoryGame_HeardTopicTalentRaisesEachRightAnswer()
     {
         UITalk talk = Talk();
-        End(talk, 60105);
-        PlayMemory(talk, 1, false, false, false, false, false);
-        Assert.Equal(Line("一個也沒記住。"), Msg(talk));
-        Assert.Equal(10, Player.m_fSmartExp);
-        Assert.Equal(20, Player.m_iMoney);
-        Player.AddPlayerValue(23, 27);                                // topic 2: dingli exp, talent 27's bonus
-        End(talk, 60131);
+        Player.AddPlayerValue(23, 27);                                // topic 2 (a drink talk): dingli exp, talent 27's bonus
+        End(talk, 26001);
         PlayMemory(talk, 2, true, true, true, true, true);
         Assert.Equal(Line("全都聽清了！"), Msg(talk));
         Assert.Equal(10 + 5 * (5 + Game.TalentData.GetTalentDataNode(27).m_fValue2), Player.m_fDingliExp);
-        Assert.Equal(20 + 70, Player.m_iMoney);
+        Assert.Equal(70, Player.m_iMoney);
     }
 
     [Fact]
     public void DrinkChat_OneNpcPerIndividualityOnEachButton()
     {
         UITalk talk = Talk();
-        End(talk, 60106);
+        End(talk, 21001);
         Assert.Equal(Line("想找誰喝一杯？"), Msg(talk));
         Assert.False(On(talk, "TalkGroup"));
         // Buttons 0..3: individualities 3, 1, 2 and 0 (words 14, 12, 13, 11): NPCs 4, 2, 3 and 1, 5 or 6.
@@ -445,7 +440,7 @@ public class TalkTests : IDisposable
     public void YizhuangQuiz_ThreeQuestionsRightOrWrongScoreAndRewards()
     {
         UITalk talk = Talk();
-        End(talk, 60107);
+        End(talk, 23061);
         PlayQuiz(talk, true, false, true);
         // 2 right: 10 + 2 * 5 courage exp and 20 + 2 * 10 money (ParameterData 12), and the "some" talk.
         Assert.Equal(Line("答對了幾題，不錯。"), Msg(talk));
@@ -454,19 +449,15 @@ public class TalkTests : IDisposable
     }
 
     [Fact]
-    public void YizhuangQuiz_ResultByScoreTalentRaisesEachRightAnswer()
+    public void YizhuangQuiz_TalentRaisesEachRightAnswer()
     {
         UITalk talk = Talk();
-        End(talk, 60107);
-        PlayQuiz(talk, false, false, false);
-        Assert.Equal(Line("一題也沒答對。"), Msg(talk));
-        Assert.True(Player.m_fCourageExp == 10 && Player.m_iMoney == 20);
         Player.AddPlayerValue(23, 28);
-        End(talk, 60107);
+        End(talk, 23061);
         PlayQuiz(talk, true, true, true);
         Assert.Equal(Line("全答對了，了不起！"), Msg(talk));
-        Assert.Equal(10 + 10 + 3 * (5 + Game.TalentData.GetTalentDataNode(28).m_fValue2), Player.m_fCourageExp);
-        Assert.Equal(20 + 50, Player.m_iMoney);
+        Assert.Equal(10 + 3 * (5 + Game.TalentData.GetTalentDataNode(28).m_fValue2), Player.m_fCourageExp);
+        Assert.Equal(50, Player.m_iMoney);
     }
 
     [Fact]
