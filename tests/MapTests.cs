@@ -375,6 +375,32 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void StudyAndStore1_OpenFromTheAcademysAndTheBlacksmithsTalkChoices()
+    {
+        PlayerStatus ps = NewRun(2);
+        OpenAllMainEvents(ps);
+        UIStudy study = TestGame.Layer<UIStudy>("!Group", "LabelAdd:UILabel", "BookScrollBar:UISlider", "BookScrollView:UIPanel",
+            "BookWrapContent:UIWrapContent,UIGrid,UIScrollWrapBounds", "BookRowBtn*6:UISprite,BackpackData,UIDragScrollView", "LabelBookName*6:UILabel,LabelIndex");
+        TestGame.Frames(1);
+        Map.ChangeRound("三月初一", false);
+        Map.ChangeBackground(1, 0);
+        Click(Map, "Map2FacilityBtn", 1);            // the academy
+        AssertTalk(24026);
+        Click(Talk, "TalkSelectBase", 1);
+        Talk.TalkEnd();
+        Assert.True(On(study, "Group"));
+        TestGame.Frames(1);
+
+        Map.ChangeBackground(3, 0);
+        Click(Map, "Map4FacilityBtn", 0);            // the blacksmith
+        AssertTalk(24019);
+        Click(Talk, "TalkSelectBase", 1);
+        Talk.TalkEnd();
+        Assert.True(On(Store, "Group"));
+        Assert.Equal(Game.ItemData.GetItemName(Game.StoreData.GetStoreNode(1).m_StoreItemNodeList[0].m_iItemID), Text(Store, "LabeltemName"));
+    }
+
+    [Fact]
     public void Adventure_ButtonPlaysItsTalkOrMovesTheScene_AndClearsTheButtons()
     {
         PlayerStatus ps = NewRun(6);
@@ -406,16 +432,39 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void TalkToNpc_NpcButtonOpensUIWuxiaWithThatNpcsTalk()
+    public void TalkToNpc_ItsTalkOffersChatWithTheCommunicationEvent_AHeartToHeartThatRaisesTheFeeling_AndASpar()
     {
         PlayerStatus ps = NewRun(2);
         OpenAllMainEvents(ps);
+        UIBattle battle = Battle();
+        TestGame.Frames(1);
         Map.ChangeRound("三月初一", false);
         Map.ChangeBackground(0, 0);
-        int npc = Game.MapData.GetMapDataNode(0, 2).m_CharacterList[0];
-        Click(Map, "Map1WuxiaBtn", Game.MapData.GetMapDataNode(0, 2).m_PlaceList[0]);
+        int npc = Game.MapData.GetMapDataNode(0, 2).m_CharacterList[0], place = Game.MapData.GetMapDataNode(0, 2).m_PlaceList[0];
+        Click(Map, "Map1WuxiaBtn", place);
         Assert.Equal(npc, ps.m_iOpenWuxiaID);
         AssertTalk(npc);
+        Assert.True(Enumerable.Range(0, 4).All(i => On(Talk, "TalkSelectBase", i)));
+
+        Click(Talk, "TalkSelectBase", 0);            // chat: one of the communication event's talks
+        AssertTalk(40040);
+        NextLine();
+        int[] outcomes = { npc, 40027, 40028, 40029, 40030, 40031, 50, 51, 52, 53, 56 };
+        Assert.Contains(Text(Talk, "LabelMsg"), outcomes.Select(g => "[FFF3D6]" + Game.TalkData.GetTalkGroupNode(g).m_TalkNodeList[0].m_strMsg + "[-]"));
+        FinishCards();
+        EndTalk();
+
+        Click(Map, "Map1WuxiaBtn", place);
+        Click(Talk, "TalkSelectBase", 1);            // a heart-to-heart: the feeling rises and the day passes
+        Assert.Equal("[FFF3D6]小明和林小芸聊起了心事，兩人更親近了。[-]", Text(Talk, "LabelMsg"));
+        NextLine();
+        Talk.TalkEnd();
+        Assert.Equal(2, ps.GetNpcStatus(npc).m_iFeelingLv);
+        Assert.True(On(Trans, "TransitionsRoundImage"));
+
+        Click(Map, "Map1WuxiaBtn", place);
+        Click(Talk, "TalkSelectBase", 2);            // a spar: the NPC's battle
+        Assert.True(On(battle, "Group"));
     }
 
     [Fact]

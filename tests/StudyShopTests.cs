@@ -31,9 +31,7 @@ public class StudyShopTests
         Map = TestGame.Layer<UIMap>("Group", "BigMapGroup", "!PromptGroup", "BtnOk:UISprite", "BtnClose:UISprite", "LabelMsg:UILabel",
             "BtnConfirm:UISprite", "!ObtainGroup", "ItemBase:UISprite,TweenPosition", "ItemIcon:UITexture", "LabelTitel:UILabel",
             "LabelItemName:UILabel", "LabelAmount:UILabel", "!ObtainBase");
-        Talk = TestGame.Layer<UITalk>("!Group", "MemoryBtnGroup", "MemoryGroup", "DrinkTalkGroup", "YizhuangBtnGroup", "YizhuangBackground",
-            "SelectBtnGroup", "TalkGroup", "LabelName:UILabel", "LabelMsg:UILabel", "MsgBackground:UISprite,TweenAlpha,AudioSource",
-            "NextImage", "TalkHead*3:SkeletonAnimator,ImageIndex", "TalkBackground");
+        Talk = TestGame.Layer<UITalk>(TalkTests.TalkNodes);
         Study = TestGame.Layer<UIStudy>("!Group", "BtnClose", "BtnStudy:UISprite,BoxCollider", "LabelStudy:UILabel", "LabelAdd:UILabel",
             "BookScrollBar:UISlider", "BookScrollView:UIPanel", "BookWrapContent:UIWrapContent,UIGrid,UIScrollWrapBounds",
             "BookRowBtn*6:UISprite,BackpackData,UIDragScrollView", "LabelBookName*6:UILabel,LabelIndex", "StudyIcon*24%4:UISprite,BackpackData");

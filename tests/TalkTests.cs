@@ -11,7 +11,8 @@ using static TestGame;
 /// <summary>
 /// UITalk (issue 6): dialogue, choices, the endings of a talk, the memory game, the drink chat, the
 /// Yizhuang quiz, the condition check and the communication event, driven through Show, clicks and
-/// TalkEnd, with the screens they reach built beside it. Talk groups 600xx-602xx are the jobs' rows.
+/// TalkEnd, with the screens they reach built beside it. Talk groups 600xx-602xx (tests/Rows) are rows only
+/// these tests need; the others are the shipped rows play reaches.
 /// </summary>
 public class TalkTests : IDisposable
 {
@@ -260,20 +261,17 @@ public class TalkTests : IDisposable
     }
 
     [Fact]
-    public void Choices_ShowTwoThreeOrFourButtonsAndJump()
+    public void Choices_ShowTwoThreeOrFourButtons()
     {
         UITalk talk = Talk();
-        foreach (var (group, shown) in new[] { (60005, "0110"), (60004, "1110"), (60002, "1111") })
+        foreach (var (group, shown) in new[] { (60005, "0110"), (60004, "1110"), (1, "1111") })
         {
             talk.Show(group);
             Assert.True(On(talk, "SelectBtnGroup"));
             Assert.Equal(shown, string.Concat(Enumerable.Range(0, 4).Select(i => On(talk, "TalkSelectBase", i) ? "1" : "0")));
         }
-        Assert.Equal(new[] { "聊天", "吃饅頭", "讀書", "買東西" }, Enumerable.Range(0, 4).Select(i => Text(talk, "LabelTalkSelect", i)));
-        Assert.Equal(3 * 37 + 247, N(talk, "TalkSelectBase").GetComponent<UISprite>().width);
-        Click(talk, "TalkSelectBase", 0);
-        Assert.False(On(talk, "SelectBtnGroup"));
-        Assert.Equal(Line("你們聊了一會兒。"), Msg(talk));
+        Assert.Equal(new[] { "閒聊", "談心", "切磋", "告辭" }, Enumerable.Range(0, 4).Select(i => Text(talk, "LabelTalkSelect", i)));
+        Assert.Equal(2 * 37 + 247, N(talk, "TalkSelectBase").GetComponent<UISprite>().width);
     }
 
     [Fact]
@@ -281,20 +279,14 @@ public class TalkTests : IDisposable
     {
         UITalk talk = Talk();
         Action<int, int> choose = (group, button) => { talk.Show(group); Click(talk, "TalkSelectBase", button); };
-        choose(60002, 1);                                             // 4: a steamed bun costs 1000, else talk 24023
+        choose(24004, 1);                                             // 4: a steamed bun costs 1000, else talk 24023
         Assert.Equal(Line("沒錢可買不了饅頭。"), Msg(talk));
         Player.m_iMoney = 1500;
-        choose(60002, 1);
+        choose(24004, 1);
         Assert.True(Player.m_iMoney == 500 && Player.m_bEat);
-        Assert.Equal(Line("你們聊了一會兒。"), Msg(talk));
-        choose(60002, 3);                                             // 1: the store of the button's id, at TalkEnd
-        talk.TalkEnd();
-        Assert.True(Open<UIStore>());
-        choose(60002, 2);                                             // 1 with id 0: the study, or a notice once read
-        talk.TalkEnd();
-        Assert.True(Open<UIStudy>());
-        Player.m_bRead = true;
-        choose(60002, 2);
+        Assert.Equal(Line("吃得真飽！"), Msg(talk));
+        Player.m_bRead = true;                                        // 1 with id 0: once read, a notice instead of the study
+        choose(24026, 1);
         talk.TalkEnd();
         Assert.Equal(Game.StringData.GetWord(5, 111), Text(m_Map, "LabelMsg"));
         choose(60004, 0);                                             // 2: the job talk by the map's third facility
@@ -308,10 +300,6 @@ public class TalkTests : IDisposable
         talk.TalkEnd();
         TestGame.Frames(1);
         Assert.False(talk.CheckOpen());
-        choose(60004, 2);                                             // 5: a battle
-        Assert.True(Open<UIBattle>());
-        choose(60005, 1);                                             // 6: the work prompt
-        Assert.Equal(Game.StringData.GetWord(5, 116), Text(m_Map, "LabelMsg"));
         choose(60005, 2);                                             // 7: the practice prompt at TalkEnd
         talk.TalkEnd();
         Assert.Equal(Game.StringData.GetWord(5, 81), Text(m_Map, "LabelMsg"));
@@ -334,7 +322,8 @@ public class TalkTests : IDisposable
         end(3);
         Assert.True(Open<UITransitions>() && On(Game.UI.Get<UITransitions>(), "TransitionsImage") && talk.m_bAfterTalk);
         talk.SetDelayClickTime();                                     // as the transition does when it ends
-        Assert.NotEqual(Line("（結束方式4）"), end(4));
+        End(talk, 40040);                                             // 4: the communication event
+        Assert.NotEqual(Line("好啊，坐下來聊聊吧。"), Msg(talk));
         End(talk, 20001);                                             // 5: the tea house's memory game
         Assert.True(On(talk, "MemoryGroup"));
         TestGame.Frames(210);                                         // lets the answers' time run out
@@ -347,7 +336,7 @@ public class TalkTests : IDisposable
         talk.TalkEnd();
         TestGame.Frames(1);
         Assert.True(talk.CheckOpen());
-        end(10);                                                      // feeling +1, then a round at TalkEnd
+        End(talk, 40041);                                             // 10: feeling +1, then a round at TalkEnd
         Assert.Equal(2, Player.CheckNpcFeelingLV(1));
         talk.TalkEnd();
         Assert.Equal(2, Player.m_iNowRound);
@@ -535,9 +524,9 @@ public class TalkTests : IDisposable
     public void CommunicationEvent_OneOfFiveOutcomes()
     {
         UITalk talk = Talk();
-        End(talk, 60104, 0, 5, 4);
+        End(talk, 40040, 0, 5, 4);
         Assert.Equal(Line("今天就聊到這裡。"), Msg(talk));
-        End(talk, 60104, 0, 5, 0);                                    // the NPC's own talk
+        End(talk, 40040, 0, 5, 0);                                    // the NPC's own talk
         Assert.Equal(Line("你好，有什麼事嗎？"), Msg(talk));
     }
 
@@ -549,15 +538,15 @@ public class TalkTests : IDisposable
         {
             UITalk talk = Talk(npc);
             Player.m_iDingli = 2; Player.m_iCourage = 3; Player.m_iSmart = 4; Player.m_iCharm = 5;
-            End(talk, 60104, 0, 5, 1);                                // essence exp: the stat * 10 (ParameterData 2)
+            End(talk, 40040, 0, 5, 1);                                // essence exp: the stat * 10 (ParameterData 2)
             Assert.Equal(Line("和你聊天真開心。"), Msg(talk));
             FinishCards();
             Assert.Equal(new[] { 0, 0, 0, 4, 0, 3, 2, 5 }[stat] * 10, Player.m_iEssenceExp);
-            End(talk, 60104, 0, 5, 2);                                // 20 exp of the stat
+            End(talk, 40040, 0, 5, 2);                                // 20 exp of the stat
             Assert.Equal(Line(sport), Msg(talk));
             FinishCards();
             Assert.Equal(20, new[] { 0, 0, 0, Player.m_fSmartExp, 0, Player.m_fCourageExp, Player.m_fDingliExp, Player.m_fCharmExp }[stat]);
-            End(talk, 60104, 0, 5, 3);
+            End(talk, 40040, 0, 5, 3);
             Assert.Equal(Line("說起往事" + story), Msg(talk));
         }
     }
