@@ -342,7 +342,7 @@ public class TalkTests : IDisposable
         Assert.Equal(2, Player.m_iNowRound);
         end(11);
         Assert.True(On(talk, "YizhuangBackground"));
-        End(talk, 40035);
+        End(talk, 40035);                                             // 12: ending 2 at TalkEnd
         talk.TalkEnd();
         Assert.True(Open<UIEnd>());
         end(14);
