@@ -59,10 +59,7 @@ public class MapTests : IDisposable
         Map = TestGame.Layer<UIMap>(MapNodes);
         Trans = TestGame.Layer<UITransitions>("!Group", "TransitionsImage:TweenPosition", "TransitionsRound", "DateImage:TweenRotation",
             "LabelDate:UILabel,TweenAlpha", "TransitionsRoundImage:TweenPosition", "TransitionsMap:TweenAlpha");
-        Talk = TestGame.Layer<UITalk>("!Group", "MemoryBtnGroup", "MemoryGroup", "DrinkTalkGroup", "YizhuangBtnGroup", "YizhuangBackground",
-            "SelectBtnGroup", "TalkGroup", "LabelName:UILabel", "LabelMsg:UILabel", "MsgBackground:UISprite,TweenAlpha,AudioSource",
-            "NextImage", "TalkHead*3:SkeletonAnimator,ImageIndex", "TalkBackground", "TalkSelectBase*4:UISprite,TalkBtnIndex",
-            "LabelTalkSelect*4:UILabel,LabelIndex", "!ReviewGroup");
+        Talk = TestGame.Layer<UITalk>(TalkTests.TalkNodes);
         TestGame.Layer<UISaveLoad>("!Group", "BtnClose", "!PromptGroup", "PlayerImage:UITexture,ImageIndex", "LabelName:UILabel,LabelIndex",
             "LabelTurn:UILabel,LabelIndex", "LabelDay:UILabel,LabelIndex", "LabelRound:UILabel,LabelIndex",
             "LabelPlace:UILabel,LabelIndex", "LabelTime:UILabel,LabelIndex", "PassImage:UISprite,ImageIndex");
@@ -117,6 +114,13 @@ public class MapTests : IDisposable
         Assert.Equal("[FFF3D6]" + Game.TalkData.GetTalkGroupNode(id).m_TalkNodeList[0].m_strMsg + "[-]", Text(Talk, "LabelMsg"));
     }
 
+    /// <summary>Waits out the talk's click delay and clicks on to its next line or its end.</summary>
+    static void NextLine()
+    {
+        TestGame.Frames(40);
+        Click(Talk, "TalkBackground");
+    }
+
     /// <summary>The talk ends: its screen closes, as UITalk does once its heads have faded.</summary>
     static void EndTalk() { N(Talk, "Group").SetActive(false); }
 
@@ -126,6 +130,11 @@ public class MapTests : IDisposable
         Map.PlayItemBaseTweenEnd();
         TestGame.Frames(80);
         Map.PlayItemBaseTweenEnd();
+    }
+
+    static void FinishCards()
+    {
+        while (Map.CheckShowReward()) PassCard();
     }
 
     /// <summary>The round banner's four tween ends and the date label's fade end, in the scene's order.</summary>
@@ -265,42 +274,70 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void Facilities_WorkTakesItsFlagAndTalk_ThenOnlyTheNotice()
+    public void Facilities_EachJobPays_TheMemoryGameDrinkChatAndQuizByScore_ThenOnlyTheNotice()
     {
         PlayerStatus ps = NewRun(2);
         OpenAllMainEvents(ps);
         Map.ChangeRound("三月初一", false);
         Map.ChangeBackground(0, 0);
-        N(Map, "Map1FacilityBtn", 0).GetComponent<FacilityIndex>().m_iTalkID = 22001;
-        N(Map, "Map1FacilityBtn", 1).GetComponent<FacilityIndex>().m_iTalkID = 20001;
-        N(Map, "Map1FacilityBtn", 2).GetComponent<FacilityIndex>().m_iTalkID = 21001;
+        int[] jobs = { 22001, 20001, 21001, 23061 };  // the work talk each button holds in the scene
+        for (int i = 0; i < 4; i++) N(Map, "Map1FacilityBtn", i).GetComponent<FacilityIndex>().m_iTalkID = jobs[i];
 
-        Click(Map, "Map1FacilityBtn", 0);
+        Click(Map, "Map1FacilityBtn", 0);            // the inn asks and pays
         Assert.Equal(Word(117), Text(Map, "LabelMsg"));
-        Assert.True(On(Map, "BtnOk"));
         Press(Map, "BtnOk");
         Assert.True(ps.m_bWorking3);
         AssertTalk(22001);
+        Assert.Equal(50, ps.m_iMoney);
+        FinishCards();
         EndTalk();
         Click(Map, "Map1FacilityBtn", 0);
         Assert.Equal(Word(172), Text(Map, "LabelMsg"));
-        Assert.True(On(Map, "BtnConfirm"));
         Assert.False(On(Map, "BtnOk"));
         Press(Map, "BtnConfirm");
         Assert.False(On(Map, "PromptGroup"));
 
-        Click(Map, "Map1FacilityBtn", 1);            // the tea house asks in its talk
+        Click(Map, "Map1FacilityBtn", 1);            // the tea house asks in its talk, then the memory game
         AssertTalk(24025);
-        Map.OpenWorking(1);                          // its work button
+        Click(Talk, "TalkSelectBase", 1);
         Assert.Equal(Word(116), Text(Map, "LabelMsg"));
         Press(Map, "BtnOk");
         Assert.True(ps.m_bWorking1);
         AssertTalk(20001);
-
+        NextLine();
+        TalkTests.PlayMemory(Talk, 1, true, true, true, true, true);
+        FinishCards();
+        Assert.Equal(50 + 70, ps.m_iMoney);
         EndTalk();
-        ps.m_iNowRound = 10;                         // the work place is closed this round
+
+        Click(Map, "Map1FacilityBtn", 2);            // the herb shop, then drinks: the memory game of what was heard
+        AssertTalk(24024);
+        Click(Talk, "TalkSelectBase", 1);
+        Assert.Equal(Word(118), Text(Map, "LabelMsg"));
+        Press(Map, "BtnOk");
+        AssertTalk(21001);
+        NextLine();
+        Click(Talk, "DrinkSelectBase", 0);
+        NextLine();
+        TalkTests.PlayMemory(Talk, 2, true, true, true, true, true);
+        FinishCards();
+        Assert.Equal(120 + 70, ps.m_iMoney);
+        EndTalk();
+
+        Click(Map, "Map1FacilityBtn", 3);            // the Yizhuang: its quiz
+        Assert.Equal(Word(119), Text(Map, "LabelMsg"));
+        Press(Map, "BtnOk");
+        AssertTalk(23061);
+        NextLine();
+        TalkTests.PlayQuiz(Talk, true, true, true);
+        FinishCards();
+        Assert.Equal(190 + 50, ps.m_iMoney);
+        EndTalk();
+
+        ps.m_iNowRound = 10;                         // a later round, the work places closed
+        ps.m_bWorking2 = false;
         Click(Map, "Map1FacilityBtn", 2);
-        Map.OpenWorking(0);
+        Click(Talk, "TalkSelectBase", 1);
         Press(Map, "BtnOk");
         Assert.False(ps.m_bWorking2);
         AssertTalk(21002);
@@ -338,6 +375,32 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void StudyAndStore1_OpenFromTheAcademysAndTheBlacksmithsTalkChoices()
+    {
+        PlayerStatus ps = NewRun(2);
+        OpenAllMainEvents(ps);
+        UIStudy study = TestGame.Layer<UIStudy>("!Group", "LabelAdd:UILabel", "BookScrollBar:UISlider", "BookScrollView:UIPanel",
+            "BookWrapContent:UIWrapContent,UIGrid,UIScrollWrapBounds", "BookRowBtn*6:UISprite,BackpackData,UIDragScrollView", "LabelBookName*6:UILabel,LabelIndex");
+        TestGame.Frames(1);
+        Map.ChangeRound("三月初一", false);
+        Map.ChangeBackground(1, 0);
+        Click(Map, "Map2FacilityBtn", 1);            // the academy
+        AssertTalk(24026);
+        Click(Talk, "TalkSelectBase", 1);
+        Talk.TalkEnd();
+        Assert.True(On(study, "Group"));
+        TestGame.Frames(1);
+
+        Map.ChangeBackground(3, 0);
+        Click(Map, "Map4FacilityBtn", 0);            // the blacksmith
+        AssertTalk(24019);
+        Click(Talk, "TalkSelectBase", 1);
+        Talk.TalkEnd();
+        Assert.True(On(Store, "Group"));
+        Assert.Equal(Game.ItemData.GetItemName(Game.StoreData.GetStoreNode(1).m_StoreItemNodeList[0].m_iItemID), Text(Store, "LabeltemName"));
+    }
+
+    [Fact]
     public void Adventure_ButtonPlaysItsTalkOrMovesTheScene_AndClearsTheButtons()
     {
         PlayerStatus ps = NewRun(6);
@@ -369,19 +432,52 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void TalkToNpc_NpcButtonOpensUIWuxiaWithThatNpcsTalk()
+    public void TalkToNpc_ItsTalkOffersChatWithTheCommunicationEvent_AHeartToHeartThatRaisesTheFeeling_AndASpar()
     {
         PlayerStatus ps = NewRun(2);
         OpenAllMainEvents(ps);
+        UIBattle battle = Battle();
+        TestGame.Frames(1);
         Map.ChangeRound("三月初一", false);
         Map.ChangeBackground(0, 0);
-        int npc = Game.MapData.GetMapDataNode(0, 2).m_CharacterList[0];
-        Click(Map, "Map1WuxiaBtn", Game.MapData.GetMapDataNode(0, 2).m_PlaceList[0]);
+        int npc = Game.MapData.GetMapDataNode(0, 2).m_CharacterList[0], place = Game.MapData.GetMapDataNode(0, 2).m_PlaceList[0];
+        Click(Map, "Map1WuxiaBtn", place);
         Assert.Equal(npc, ps.m_iOpenWuxiaID);
         AssertTalk(npc);
+        Assert.True(Enumerable.Range(0, 4).All(i => On(Talk, "TalkSelectBase", i)));
 
+        Click(Talk, "TalkSelectBase", 0);            // chat: one of the communication event's talks
+        AssertTalk(40040);
+        NextLine();
+        int[] outcomes = { npc, 40027, 40028, 40029, 40030, 40031, 50, 51, 52, 53, 56 };
+        Assert.Contains(Text(Talk, "LabelMsg"), outcomes.Select(g => "[FFF3D6]" + Game.TalkData.GetTalkGroupNode(g).m_TalkNodeList[0].m_strMsg + "[-]"));
+        FinishCards();
         EndTalk();
-        Click(Map, "Map1WuxiaBtn", 5);               // the notice board of district 0
+
+        Click(Map, "Map1WuxiaBtn", place);
+        Click(Talk, "TalkSelectBase", 1);            // a heart-to-heart: the feeling rises and the day passes
+        Assert.Equal("[FFF3D6]小明和林小芸聊起了心事，兩人更親近了。[-]", Text(Talk, "LabelMsg"));
+        NextLine();
+        Talk.TalkEnd();
+        Assert.Equal(2, ps.GetNpcStatus(npc).m_iFeelingLv);
+        Assert.True(On(Trans, "TransitionsRoundImage"));
+
+        Click(Map, "Map1WuxiaBtn", place);
+        Click(Talk, "TalkSelectBase", 2);            // a spar: the NPC's battle
+        Assert.True(On(battle, "Group"));
+    }
+
+    [Fact]
+    public void NoticeBoard_ShowsInDistrict0AndPlaysItsTalk()
+    {
+        PlayerStatus ps = NewRun(2);
+        OpenAllMainEvents(ps);
+        Map.ChangeRound("三月初二", false);
+        Press(Map, "MapBtn", 0);
+        Trans.TransitionsMapEnd();
+        Assert.True(On(Map, "Map1WuxiaBtn", 5));
+        Assert.False(On(Map, "Socialize1Image", 5));
+        Click(Map, "Map1WuxiaBtn", 5);
         AssertTalk(32801);
     }
 
@@ -413,15 +509,25 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void Field_EncountersThenTheBossAfterFiveWins_BossWinGivesTheFieldMissionAndReward()
+    public void Field_Round5NoticeGivesTheFieldMissions_TheBossAfterFiveWinsHandsOneOverWithAReward()
     {
         PlayerStatus ps = NewRun(5);
-        OpenAllMainEvents(ps);
-        ps.AddPlayerValue(26, 14002);                // field 4 is open
-        ps.AddPlayerValue(26, 1);                    // a field-4 mission waits for the boss
         UIBattle battle = Battle();
         TestGame.Frames(1);
         Map.ChangeRound("三月初五", false);
+        Map.RoundStart();                            // round 5's notice: field 4 opens, missions 1 and 2 wait for their bosses
+        AssertTalk(10003);
+        Assert.Equal(new[] { 1, 2 }, ps.m_FieldList.Concat(ps.m_Field2List));
+        Assert.False(ps.CheckMissionID(1));
+        NextLine();
+        Talk.TalkEnd();
+        TestGame.Frames(1);
+        Press(Map, "MapBtn", 0);                     // the world map shows the field after a trip
+        Trans.TransitionsMapEnd();
+        Trans.TransitionsMapEnd();
+        Click(Map, "BtnBreak");
+        Trans.TransitionsMapEnd();
+        Trans.TransitionsMapEnd();
         Assert.True(On(Map, "MapBtn", 4));
         Press(Map, "MapBtn", 4);
         Assert.Equal(Word(84), Text(Map, "LabelMsg"));
@@ -451,7 +557,7 @@ public class MapTests : IDisposable
         Map.WildBattleWin();
         Assert.True(ps.CheckMissionID(1));
         Assert.Empty(ps.m_FieldList);
-        AssertTalk(Game.BattleMissionData.GetBattleMissionNode(1).m_iTalkID);
+        AssertTalk(40007);
         Assert.True(On(Map, "ObtainBase"));
         Assert.True(ps.m_iMoney >= 100);
     }
@@ -492,7 +598,7 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void RoundFlow_PlotEventTalksAtOnce_NoEventRollsAdventures_PastRound141EndTalk()
+    public void RoundFlow_PlotEventTalksAtOnce_NoEventRollsAdventures()
     {
         PlayerStatus ps = NewRun(6);
         MainDataNode plot = ps.m_FixedMainData.First(m => m.m_iEventType == 4);
@@ -512,11 +618,41 @@ public class MapTests : IDisposable
             Assert.NotEqual(0, Map.m_AdventureID[i]);
             Assert.True(On(Map, "AdventureBtn", i));
         }
+    }
 
-        ps.m_iNowRound = 142;
-        Map.ChangeRound("八月初一", false);
-        Assert.False(On(Map, "BigMapGroup"));
-        AssertTalk(40033);
+    [Fact]
+    public void LastRound_ItsTalkLeadsToEnding3AndItsBranchesWithTheFieldMissionsHeld_ElseEnding2()
+    {
+        if (AchievementManager.instance == null) new GameObject("Steam").AddComponent<AchievementManager>();
+        foreach (bool held in new[] { true, false })
+        {
+            PlayerStatus ps = NewRun(142);
+            if (held) ps.m_MissionIDList.AddRange(new[] { 1, 2 });   // both field bosses beaten
+            UIEnd end = TestGame.Layer<UIEnd>("!Group", "!EndImage:UITexture", "!BlackBase:UISprite,TweenAlpha",
+                "!EndBlackBase:UISprite,TweenAlpha", "!BranchBlackBase:UISprite,TweenAlpha", "!LabelMsg*11:UILabel,LabelIndex,TweenAlpha");
+            Map.ChangeRound("八月初一", false);
+            Assert.False(On(Map, "BigMapGroup"));
+            AssertTalk(40033);
+            NextLine();
+            NextLine();
+            Talk.TalkEnd();
+            Assert.Equal(held ? "End3" : "End2", N(end, "EndImage").GetComponent<UITexture>().mainTexture.name);
+            end.BlackBaseTweenEnd();
+            for (int i = 0; i < Game.EndWordData.GetEndWordDataNode(held ? 3 : 2).m_strWordList.Count; i++) end.ShowMsgEnd();
+            TestGame.Frames(180);
+            end.BlackBaseTweenEnd();
+            foreach (string branch in held ? new[] { "End10", "End19" } : new string[0])
+            {
+                TestGame.Frames(160);
+                end.BranchBlackBasePlayEnd();
+                Assert.Equal(branch, N(end, "EndImage").GetComponent<UITexture>().mainTexture.name);
+                end.ShowMsgEnd();
+                TestGame.Frames(180);
+                end.BranchBlackBasePlayEnd();
+            }
+            TestGame.Frames(160);
+            Assert.True(On(end, "EndBlackBase"));
+        }
     }
 
     // ---- Rules --------------------------------------------------------------------------------

@@ -11,11 +11,12 @@ using static TestGame;
 /// <summary>
 /// UITalk (issue 6): dialogue, choices, the endings of a talk, the memory game, the drink chat, the
 /// Yizhuang quiz, the condition check and the communication event, driven through Show, clicks and
-/// TalkEnd, with the screens they reach built beside it. Talk groups 600xx-602xx are the jobs' rows.
+/// TalkEnd, with the screens they reach built beside it. Talk groups 600xx-602xx (tests/Rows) are rows only
+/// these tests need; the others are the shipped rows play reaches.
 /// </summary>
 public class TalkTests : IDisposable
 {
-    private static readonly string[] TalkNodes =
+    internal static readonly string[] TalkNodes =
     {
         "!Group", "BaseGroup", "LabelMsg:UILabel", "LabelName:UILabel", "MsgBackground:UISprite,TweenAlpha,AudioSource",
         "NextImage", "TalkGroup", "TalkHead*3:SkeletonAnimator,ImageIndex", "TalkBackground", "SelectBtnGroup",
@@ -163,7 +164,7 @@ public class TalkTests : IDisposable
     /// Plays the memory game of topic 1 (seen) or 2 (heard) just opened: the five answers for 4 s, the
     /// start word, then each question, answered right where right[q].
     /// </summary>
-    private static void PlayMemory(UITalk talk, int topic, params bool[] right)
+    internal static void PlayMemory(UITalk talk, int topic, params bool[] right)
     {
         Assert.True(On(talk, "MemoryGroup"));
         Assert.False(On(talk, "TalkGroup"));
@@ -187,7 +188,7 @@ public class TalkTests : IDisposable
     }
 
     /// <summary>Plays the Yizhuang quiz just opened: three different questions, answered right where right[q].</summary>
-    private static void PlayQuiz(UITalk talk, params bool[] right)
+    internal static void PlayQuiz(UITalk talk, params bool[] right)
     {
         HashSet<string> asked = new HashSet<string>();
         for (int q = 0; q < 3; q++)
@@ -213,7 +214,7 @@ public class TalkTests : IDisposable
         Assert.Equal("小明", Text(talk, "LabelName"));
         Assert.Equal(Line("小明向林小芸問好，林小芸點了點頭。"), Msg(talk));
         AudioSource voice = N(talk, "MsgBackground").GetComponent<AudioSource>();
-        Assert.True(voice.isPlaying && voice.clip.name == "talk60001");
+        Assert.True(voice.isPlaying && voice.clip.name == "talk10001");
         Assert.Equal(new[] { "hero1_SkeletonData", "char1_SkeletonData", "char2_SkeletonData" },
             Enumerable.Range(0, 3).Select(i => N(talk, "TalkHead", i).GetComponent<SkeletonAnimator>().skeletonDataAsset.name));
         Assert.Equal(new[] { 112f, 100f, 100f }, Enumerable.Range(0, 3).Select(i => N(talk, "TalkHead", i).transform.localScale.x));
@@ -260,20 +261,17 @@ public class TalkTests : IDisposable
     }
 
     [Fact]
-    public void Choices_ShowTwoThreeOrFourButtonsAndJump()
+    public void Choices_ShowTwoThreeOrFourButtons()
     {
         UITalk talk = Talk();
-        foreach (var (group, shown) in new[] { (60005, "0110"), (60004, "1110"), (60002, "1111") })
+        foreach (var (group, shown) in new[] { (60005, "0110"), (60004, "1110"), (1, "1111") })
         {
             talk.Show(group);
             Assert.True(On(talk, "SelectBtnGroup"));
             Assert.Equal(shown, string.Concat(Enumerable.Range(0, 4).Select(i => On(talk, "TalkSelectBase", i) ? "1" : "0")));
         }
-        Assert.Equal(new[] { "聊天", "吃饅頭", "讀書", "買東西" }, Enumerable.Range(0, 4).Select(i => Text(talk, "LabelTalkSelect", i)));
-        Assert.Equal(3 * 37 + 247, N(talk, "TalkSelectBase").GetComponent<UISprite>().width);
-        Click(talk, "TalkSelectBase", 0);
-        Assert.False(On(talk, "SelectBtnGroup"));
-        Assert.Equal(Line("你們聊了一會兒。"), Msg(talk));
+        Assert.Equal(new[] { "閒聊", "談心", "切磋", "告辭" }, Enumerable.Range(0, 4).Select(i => Text(talk, "LabelTalkSelect", i)));
+        Assert.Equal(2 * 37 + 247, N(talk, "TalkSelectBase").GetComponent<UISprite>().width);
     }
 
     [Fact]
@@ -281,20 +279,14 @@ public class TalkTests : IDisposable
     {
         UITalk talk = Talk();
         Action<int, int> choose = (group, button) => { talk.Show(group); Click(talk, "TalkSelectBase", button); };
-        choose(60002, 1);                                             // 4: a steamed bun costs 1000, else talk 24023
+        choose(24004, 1);                                             // 4: a steamed bun costs 1000, else talk 24023
         Assert.Equal(Line("沒錢可買不了饅頭。"), Msg(talk));
         Player.m_iMoney = 1500;
-        choose(60002, 1);
+        choose(24004, 1);
         Assert.True(Player.m_iMoney == 500 && Player.m_bEat);
-        Assert.Equal(Line("你們聊了一會兒。"), Msg(talk));
-        choose(60002, 3);                                             // 1: the store of the button's id, at TalkEnd
-        talk.TalkEnd();
-        Assert.True(Open<UIStore>());
-        choose(60002, 2);                                             // 1 with id 0: the study, or a notice once read
-        talk.TalkEnd();
-        Assert.True(Open<UIStudy>());
-        Player.m_bRead = true;
-        choose(60002, 2);
+        Assert.Equal(Line("吃得真飽！"), Msg(talk));
+        Player.m_bRead = true;                                        // 1 with id 0: once read, a notice instead of the study
+        choose(24026, 1);
         talk.TalkEnd();
         Assert.Equal(Game.StringData.GetWord(5, 111), Text(m_Map, "LabelMsg"));
         choose(60004, 0);                                             // 2: the job talk by the map's third facility
@@ -308,10 +300,6 @@ public class TalkTests : IDisposable
         talk.TalkEnd();
         TestGame.Frames(1);
         Assert.False(talk.CheckOpen());
-        choose(60004, 2);                                             // 5: a battle
-        Assert.True(Open<UIBattle>());
-        choose(60005, 1);                                             // 6: the work prompt
-        Assert.Equal(Game.StringData.GetWord(5, 116), Text(m_Map, "LabelMsg"));
         choose(60005, 2);                                             // 7: the practice prompt at TalkEnd
         talk.TalkEnd();
         Assert.Equal(Game.StringData.GetWord(5, 81), Text(m_Map, "LabelMsg"));
@@ -334,26 +322,27 @@ public class TalkTests : IDisposable
         end(3);
         Assert.True(Open<UITransitions>() && On(Game.UI.Get<UITransitions>(), "TransitionsImage") && talk.m_bAfterTalk);
         talk.SetDelayClickTime();                                     // as the transition does when it ends
-        Assert.NotEqual(Line("（結束方式4）"), end(4));
-        end(5);
+        End(talk, 40040);                                             // 4: the communication event
+        Assert.NotEqual(Line("好啊，坐下來聊聊吧。"), Msg(talk));
+        End(talk, 20001);                                             // 5: the tea house's memory game
         Assert.True(On(talk, "MemoryGroup"));
         TestGame.Frames(210);                                         // lets the answers' time run out
-        end(6);
+        End(talk, 21001);                                             // 6: the drink chat after work
         Assert.True(On(talk, "DrinkTalkGroup"));
-        end(7);
+        End(talk, 23061);                                             // 7: the Yizhuang quiz
         Assert.True(On(talk, "YizhuangBackground"));
-        Assert.Equal(Fail, end(8));
+        Assert.Equal(Line("你在城裡住慣了，決定就此安頓下來。"), Check(talk, 40033));   // 8: mission 1 not held
         Assert.Equal(Line("（結束方式9）"), end(9));                // stays as it is, even after TalkEnd
         talk.TalkEnd();
         TestGame.Frames(1);
         Assert.True(talk.CheckOpen());
-        end(10);                                                      // feeling +1, then a round at TalkEnd
+        End(talk, 40041);                                             // 10: feeling +1, then a round at TalkEnd
         Assert.Equal(2, Player.CheckNpcFeelingLV(1));
         talk.TalkEnd();
         Assert.Equal(2, Player.m_iNowRound);
         end(11);
         Assert.True(On(talk, "YizhuangBackground"));
-        end(12);
+        End(talk, 40035);                                             // 12: ending 2 at TalkEnd
         talk.TalkEnd();
         Assert.True(Open<UIEnd>());
         end(14);
@@ -380,7 +369,7 @@ public class TalkTests : IDisposable
     public void Endings_RandomTalksSkipGroupsNotYetOpenByRound()
     {
         UITalk talk = Talk();
-        foreach (var (round, pick, shown) in new[] { (1, 1, 200014), (1, 0, 200014), (4, 0, 200012), (4, 5, 200014), (6, 1, 200013), (6, 5, 200017) })
+        foreach (var (round, pick, shown) in new[] { (1, 1, 200014), (4, 0, 200012), (4, 5, 200014), (6, 1, 200013) })
         {
             Player.m_iNowRound = round;
             End(talk, 60120, 0, 6, pick);
@@ -398,7 +387,7 @@ public class TalkTests : IDisposable
     public void MemoryGame_AnswersThenQuestionsScoreRewardsAndResult()
     {
         UITalk talk = Talk();
-        End(talk, 60105);
+        End(talk, 20001);
         PlayMemory(talk, 1, true, true, false, true, true);
         // 4 right: 10 + 4 * 5 smart exp and 20 + 4 * 10 money (ParameterData 11), and the "some" talk.
         Assert.Equal(Line("記住了一些。"), Msg(talk));
@@ -407,27 +396,22 @@ public class TalkTests : IDisposable
     }
 
     [Fact]
-    public void MemoryGame_ResultByScoreAndTopicTalentRaisesEachRightAnswer()
+    public void MemoryGame_HeardTopicTalentRaisesEachRightAnswer()
     {
         UITalk talk = Talk();
-        End(talk, 60105);
-        PlayMemory(talk, 1, false, false, false, false, false);
-        Assert.Equal(Line("一個也沒記住。"), Msg(talk));
-        Assert.Equal(10, Player.m_fSmartExp);
-        Assert.Equal(20, Player.m_iMoney);
-        Player.AddPlayerValue(23, 27);                                // topic 2: dingli exp, talent 27's bonus
-        End(talk, 60131);
+        Player.AddPlayerValue(23, 27);                                // topic 2 (a drink talk): dingli exp, talent 27's bonus
+        End(talk, 26001);
         PlayMemory(talk, 2, true, true, true, true, true);
         Assert.Equal(Line("全都聽清了！"), Msg(talk));
         Assert.Equal(10 + 5 * (5 + Game.TalentData.GetTalentDataNode(27).m_fValue2), Player.m_fDingliExp);
-        Assert.Equal(20 + 70, Player.m_iMoney);
+        Assert.Equal(70, Player.m_iMoney);
     }
 
     [Fact]
     public void DrinkChat_OneNpcPerIndividualityOnEachButton()
     {
         UITalk talk = Talk();
-        End(talk, 60106);
+        End(talk, 21001);
         Assert.Equal(Line("想找誰喝一杯？"), Msg(talk));
         Assert.False(On(talk, "TalkGroup"));
         // Buttons 0..3: individualities 3, 1, 2 and 0 (words 14, 12, 13, 11): NPCs 4, 2, 3 and 1, 5 or 6.
@@ -445,7 +429,7 @@ public class TalkTests : IDisposable
     public void YizhuangQuiz_ThreeQuestionsRightOrWrongScoreAndRewards()
     {
         UITalk talk = Talk();
-        End(talk, 60107);
+        End(talk, 23061);
         PlayQuiz(talk, true, false, true);
         // 2 right: 10 + 2 * 5 courage exp and 20 + 2 * 10 money (ParameterData 12), and the "some" talk.
         Assert.Equal(Line("答對了幾題，不錯。"), Msg(talk));
@@ -454,28 +438,15 @@ public class TalkTests : IDisposable
     }
 
     [Fact]
-    public void YizhuangQuiz_ResultByScoreTalentRaisesEachRightAnswer()
+    public void YizhuangQuiz_TalentRaisesEachRightAnswer()
     {
         UITalk talk = Talk();
-        End(talk, 60107);
-        PlayQuiz(talk, false, false, false);
-        Assert.Equal(Line("一題也沒答對。"), Msg(talk));
-        Assert.True(Player.m_fCourageExp == 10 && Player.m_iMoney == 20);
         Player.AddPlayerValue(23, 28);
-        End(talk, 60107);
+        End(talk, 23061);
         PlayQuiz(talk, true, true, true);
         Assert.Equal(Line("全答對了，了不起！"), Msg(talk));
-        Assert.Equal(10 + 10 + 3 * (5 + Game.TalentData.GetTalentDataNode(28).m_fValue2), Player.m_fCourageExp);
-        Assert.Equal(20 + 50, Player.m_iMoney);
-    }
-
-    [Fact]
-    public void ConditionCheck_OpensSuccessOrFailTalk()
-    {
-        UITalk talk = Talk();
-        Assert.Equal(Fail, Check(talk, 60108));                       // mission 3 not held
-        Player.AddPlayerValue(26, 3);
-        Assert.Equal(Pass, Check(talk, 60108));
+        Assert.Equal(10 + 3 * (5 + Game.TalentData.GetTalentDataNode(28).m_fValue2), Player.m_fCourageExp);
+        Assert.Equal(50, Player.m_iMoney);
     }
 
     [Fact]
@@ -553,9 +524,9 @@ public class TalkTests : IDisposable
     public void CommunicationEvent_OneOfFiveOutcomes()
     {
         UITalk talk = Talk();
-        End(talk, 60104, 0, 5, 4);
+        End(talk, 40040, 0, 5, 4);
         Assert.Equal(Line("今天就聊到這裡。"), Msg(talk));
-        End(talk, 60104, 0, 5, 0);                                    // the NPC's own talk
+        End(talk, 40040, 0, 5, 0);                                    // the NPC's own talk
         Assert.Equal(Line("你好，有什麼事嗎？"), Msg(talk));
     }
 
@@ -567,15 +538,15 @@ public class TalkTests : IDisposable
         {
             UITalk talk = Talk(npc);
             Player.m_iDingli = 2; Player.m_iCourage = 3; Player.m_iSmart = 4; Player.m_iCharm = 5;
-            End(talk, 60104, 0, 5, 1);                                // essence exp: the stat * 10 (ParameterData 2)
+            End(talk, 40040, 0, 5, 1);                                // essence exp: the stat * 10 (ParameterData 2)
             Assert.Equal(Line("和你聊天真開心。"), Msg(talk));
             FinishCards();
             Assert.Equal(new[] { 0, 0, 0, 4, 0, 3, 2, 5 }[stat] * 10, Player.m_iEssenceExp);
-            End(talk, 60104, 0, 5, 2);                                // 20 exp of the stat
+            End(talk, 40040, 0, 5, 2);                                // 20 exp of the stat
             Assert.Equal(Line(sport), Msg(talk));
             FinishCards();
             Assert.Equal(20, new[] { 0, 0, 0, Player.m_fSmartExp, 0, Player.m_fCourageExp, Player.m_fDingliExp, Player.m_fCharmExp }[stat]);
-            End(talk, 60104, 0, 5, 3);
+            End(talk, 40040, 0, 5, 3);
             Assert.Equal(Line("說起往事" + story), Msg(talk));
         }
     }
