@@ -4,7 +4,6 @@ using UnityEngine;
 
 using OBRERIX.CW;
 
-#region 玩家狀態(PlayerStatus)
 /// <summary>
 /// The running player's state. It holds every field of SavePlayerDataNode under the same name and
 /// type (UISaveLoad copies them one by one), plus the state a save does not keep. m_Instance is
@@ -26,15 +25,6 @@ public class PlayerStatus : SavePlayerDataNode
     /// </summary>
     public List<SaveDataTitleNode> m_SaveDataTitleList;
 
-    // 屬性等級上限、武功等級上限、裝備武功欄數、存檔欄數
-    private const int MAX_TALENT_LV = 5;
-    private const int MAX_WUGONG_LV = 10;
-    private const int EQUIP_WUGONG_COUNT = 5;
-    private const int SAVE_SLOT_COUNT = 4;
-    private const int TALENT_EXP_KIND = 1;
-    // 一個月30天(農曆), 新遊戲由三月初一開始(UIMap.GameStart 的 "三月初一")
-    private const int MONTH_DAYS = 30;
-
     // Explicit static constructor to tell C# compiler  
     // not to mark type as beforefieldinit  
     static PlayerStatus()
@@ -44,7 +34,7 @@ public class PlayerStatus : SavePlayerDataNode
     public PlayerStatus()
     {
         m_TalentExp = new List<int>();
-        RoutineExpNode _RoutineExpNode = Game.RoutineExp.GetRoutineExpNode(TALENT_EXP_KIND);
+        RoutineExpNode _RoutineExpNode = Game.RoutineExp.GetRoutineExpNode(1);
         if (_RoutineExpNode != null)
         {
             m_TalentExp.AddRange(_RoutineExpNode.m_iExpList);
@@ -52,7 +42,7 @@ public class PlayerStatus : SavePlayerDataNode
 
         // 讀取存檔標頭, 沒有檔案的欄位是空的標頭
         m_SaveDataTitleList = new List<SaveDataTitleNode>();
-        for (int i = 0; i < SAVE_SLOT_COUNT; i++)
+        for (int i = 0; i < 4; i++)
         {
             SaveDataTitleNode _SaveDataTitleNode = null;
             string strPath = Application.dataPath + "/Config/SaveData/SaveTitleData" + i.ToString() + ".Save";
@@ -133,7 +123,7 @@ public class PlayerStatus : SavePlayerDataNode
         m_CarryItemList = new List<CarryItemNode>();
         m_TalentList = new List<int>();
         m_EquipWugong = new List<int>();
-        for (int i = 0; i < EQUIP_WUGONG_COUNT; i++)
+        for (int i = 0; i < 5; i++)
         {
             m_EquipWugong.Add(0);
         }
@@ -281,13 +271,12 @@ public class PlayerStatus : SavePlayerDataNode
     }
 
     /// <summary>
-    /// The level rises each time the exp reaches m_TalentExp[level-1], keeping the rest, up to
-    /// MAX_TALENT_LV.
+    /// The level rises each time the exp reaches m_TalentExp[level-1], keeping the rest, up to 5.
     /// </summary>
     private void AddTalentExp(ref int iLv, ref float fExp, float fValue)
     {
         fExp += fValue;
-        while (iLv < MAX_TALENT_LV && iLv - 1 < m_TalentExp.Count && fExp >= m_TalentExp[iLv - 1])
+        while (iLv < 5 && iLv - 1 < m_TalentExp.Count && fExp >= m_TalentExp[iLv - 1])
         {
             fExp -= m_TalentExp[iLv - 1];
             iLv++;
@@ -475,32 +464,33 @@ public class PlayerStatus : SavePlayerDataNode
             {
                 fValue *= Game.TalentData.GetTalentDataNode(13).m_fValue1;
             }
-            AddStatusValue(_UtilityNode.m_iType, fValue * fSign);
+            AddStatusValue(this, _UtilityNode.m_iType, fValue * fSign);
         }
     }
 
     /// <summary>
     /// Utility type numbering of UIStatus: 0 HP, 1 MP, 2 Atk, 3 Def, 4 violent probability, 5
-    /// violent magnification, 6 dodge, 7 hit, 8 speed, 9 to 13 resistance 1 to 5.
+    /// violent magnification, 6 dodge, 7 hit, 8 speed, 9 to 13 resistance 1 to 5. _Target is the
+    /// player or an NpcStatusNode, whose stats have the same names.
     /// </summary>
-    private void AddStatusValue(int iType, float fValue)
+    private static void AddStatusValue(dynamic _Target, int iType, float fValue)
     {
         switch (iType)
         {
-            case 0: m_iHp += (int)fValue; break;
-            case 1: m_iMp += (int)fValue; break;
-            case 2: m_iAtk += (int)fValue; break;
-            case 3: m_iDef += (int)fValue; break;
-            case 4: m_fViolentProbability += fValue; break;
-            case 5: m_fViolentMagnification += fValue; break;
-            case 6: m_fDodge += fValue; break;
-            case 7: m_fHit += fValue; break;
-            case 8: m_fSpeed += fValue; break;
-            case 9: m_fResistance1 += fValue; break;
-            case 10: m_fResistance2 += fValue; break;
-            case 11: m_fResistance3 += fValue; break;
-            case 12: m_fResistance4 += fValue; break;
-            case 13: m_fResistance5 += fValue; break;
+            case 0: _Target.m_iHp += (int)fValue; break;
+            case 1: _Target.m_iMp += (int)fValue; break;
+            case 2: _Target.m_iAtk += (int)fValue; break;
+            case 3: _Target.m_iDef += (int)fValue; break;
+            case 4: _Target.m_fViolentProbability += fValue; break;
+            case 5: _Target.m_fViolentMagnification += fValue; break;
+            case 6: _Target.m_fDodge += fValue; break;
+            case 7: _Target.m_fHit += fValue; break;
+            case 8: _Target.m_fSpeed += fValue; break;
+            case 9: _Target.m_fResistance1 += fValue; break;
+            case 10: _Target.m_fResistance2 += fValue; break;
+            case 11: _Target.m_fResistance3 += fValue; break;
+            case 12: _Target.m_fResistance4 += fValue; break;
+            case 13: _Target.m_fResistance5 += fValue; break;
         }
     }
     #endregion
@@ -631,7 +621,7 @@ public class PlayerStatus : SavePlayerDataNode
         int iStep = _WuGongNode.m_iLv - 1;
         _WuGongNode.m_iMp = _KofuDataNode.m_iMpConsume + (int)(_KofuDataNode.m_fMpConsumeLvAdd * iStep);
         _WuGongNode.m_fHurt = (_KofuDataNode.m_iHurt + iStep * _KofuDataNode.m_iPromoteHurt) * 0.01f;
-        _WuGongNode.m_iExp = _WuGongNode.m_iLv < MAX_WUGONG_LV ? _KofuDataNode.m_iExpDemand : 0;
+        _WuGongNode.m_iExp = _WuGongNode.m_iLv < 10 ? _KofuDataNode.m_iExpDemand : 0;
     }
 
     /// <summary>
@@ -641,7 +631,7 @@ public class PlayerStatus : SavePlayerDataNode
     public void WuGongLvUp(int iID)
     {
         WuGongNode _WuGongNode = GetKofu(iID);
-        if (_WuGongNode == null || _WuGongNode.m_iLv >= MAX_WUGONG_LV)
+        if (_WuGongNode == null || _WuGongNode.m_iLv >= 10)
         {
             return;
         }
@@ -651,7 +641,7 @@ public class PlayerStatus : SavePlayerDataNode
         {
             for (int i = 0; i < _KofuAddDataNode.m_UtilityList.Count; i++)
             {
-                AddStatusValue(_KofuAddDataNode.m_UtilityList[i].m_iType, _KofuAddDataNode.m_UtilityList[i].m_fValue);
+                AddStatusValue(this, _KofuAddDataNode.m_UtilityList[i].m_iType, _KofuAddDataNode.m_UtilityList[i].m_fValue);
             }
         }
         _WuGongNode.m_iLv++;
@@ -664,7 +654,7 @@ public class PlayerStatus : SavePlayerDataNode
     public bool AddWuGongExp(int iID, int iExp)
     {
         WuGongNode _WuGongNode = GetKofu(iID);
-        if (_WuGongNode == null || _WuGongNode.m_iLv >= MAX_WUGONG_LV || iExp <= 0)
+        if (_WuGongNode == null || _WuGongNode.m_iLv >= 10 || iExp <= 0)
         {
             return false;
         }
@@ -817,23 +807,7 @@ public class PlayerStatus : SavePlayerDataNode
         {
             UtilityNode _UtilityNode = _KofuAddDataNode.m_UtilityList[i];
             float fValue = _UtilityNode.m_fValue;
-            switch (_UtilityNode.m_iType)
-            {
-                case 0: _NpcStatusNode.m_iHp += (int)fValue; break;
-                case 1: _NpcStatusNode.m_iMp += (int)fValue; break;
-                case 2: _NpcStatusNode.m_iAtk += (int)fValue; break;
-                case 3: _NpcStatusNode.m_iDef += (int)fValue; break;
-                case 4: _NpcStatusNode.m_fViolentProbability += fValue; break;
-                case 5: _NpcStatusNode.m_fViolentMagnification += fValue; break;
-                case 6: _NpcStatusNode.m_fDodge += fValue; break;
-                case 7: _NpcStatusNode.m_fHit += fValue; break;
-                case 8: _NpcStatusNode.m_fSpeed += fValue; break;
-                case 9: _NpcStatusNode.m_fResistance1 += fValue; break;
-                case 10: _NpcStatusNode.m_fResistance2 += fValue; break;
-                case 11: _NpcStatusNode.m_fResistance3 += fValue; break;
-                case 12: _NpcStatusNode.m_fResistance4 += fValue; break;
-                case 13: _NpcStatusNode.m_fResistance5 += fValue; break;
-            }
+            AddStatusValue(_NpcStatusNode, _UtilityNode.m_iType, fValue);
             // 累計的成長, 每個類型一筆
             UtilityNode _SumNode = null;
             for (int j = 0; j < SumList.Count; j++)
@@ -865,9 +839,9 @@ public class PlayerStatus : SavePlayerDataNode
         m_iNowRound++;
         m_iWeek = (m_iWeek + iDays) % 7;
         m_iDate += iDays;
-        while (m_iDate > MONTH_DAYS)
+        while (m_iDate > 30)
         {
-            m_iDate -= MONTH_DAYS;
+            m_iDate -= 30;
             m_iMonth++;
             if (m_iMonth > 12)
             {
@@ -1075,4 +1049,3 @@ public class PlayerStatus : SavePlayerDataNode
     }
     #endregion
 }
-#endregion
