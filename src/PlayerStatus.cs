@@ -214,16 +214,17 @@ public class PlayerStatus : SavePlayerDataNode
 
     #region 數值
     /// <summary>
-    /// 1 money, 2 essence exp, 3 to 7 the exp of smart, savvy, courage, dingli and charm, 22 learn
-    /// the martial art of that KofuData id, 23 add the talent, 25 add one of that item, 26 add the
-    /// mission. Negative values spend.
+    /// 1 money (a gain times talent 32's value1, rounded as UIMap's reward card shows it), 2
+    /// essence exp, 3 to 7 the exp of smart, savvy, courage, dingli and charm, 22 learn the martial
+    /// art of that KofuData id, 23 add the talent, 25 add one of that item, 26 add the mission.
+    /// Negative values spend.
     /// </summary>
     public void AddPlayerValue(int iType, float fValue)
     {
         int iID = (int)fValue;
         if (iType == 1)
         {
-            m_iMoney += iID;
+            m_iMoney += iID > 0 && CheckTalent(32) ? (int)(fValue * Game.TalentData.GetTalentDataNode(32).m_fValue1 + 0.5f) : iID;
         }
         else if (iType == 2)
         {

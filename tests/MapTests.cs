@@ -413,6 +413,17 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void RewardCard_WithTalent32TheMoneyGainedIsTheAmountShown()
+    {
+        PlayerStatus ps = NewRun(2);
+        ps.AddPlayerValue(23, 32);
+        Map.AddRewardTitle(1, 33);
+        Map.ShowObtainUI();
+        Assert.Equal("40", Text(Map, "LabelAmount"));   // 33 × 1.2, rounded
+        Assert.Equal(40, ps.m_iMoney);
+    }
+
+    [Fact]
     public void Field_EncountersThenTheBossAfterFiveWins_BossWinGivesTheFieldMissionAndReward()
     {
         PlayerStatus ps = NewRun(5);

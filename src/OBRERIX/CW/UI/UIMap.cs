@@ -2963,8 +2963,8 @@ namespace OBRERIX.CW.UI
                 {
                     m_LabelTitel.Text = Game.StringData.GetWord(5, 112);
                     int iIconID = 0;
-                    // Money with talent 32 is multiplied here for the shown amount. AddPlayerValue
-                    // has already run with the unscaled value.
+                    // Money with talent 32 is multiplied here for the shown amount, as AddPlayerValue
+                    // multiplies the money gained.
                     if (iType == 1)
                     {
                         if(PlayerStatus.m_Instance.CheckTalent(32))
