@@ -258,7 +258,12 @@ public class PlayerStatus : SavePlayerDataNode
         {
             if (!m_TalentList.Contains(iID))
             {
+                // 穿著的武器與防具以新的天賦(12、13)重算, 卸下時扣回的才與加上的相同
+                SetEquipValue(m_Weaponry, -1);
+                SetEquipValue(m_Armor, -1);
                 m_TalentList.Add(iID);
+                SetEquipValue(m_Weaponry, 1);
+                SetEquipValue(m_Armor, 1);
             }
         }
         else if (iType == 25)
@@ -441,7 +446,7 @@ public class PlayerStatus : SavePlayerDataNode
     /// </summary>
     private void SetEquipValue(ItemDataNode _ItemDataNode, float fSign)
     {
-        if (_ItemDataNode.m_iKind == 0)
+        if (_ItemDataNode == null || _ItemDataNode.m_iKind == 0)
         {
             return;
         }

@@ -463,6 +463,20 @@ public class StatusScreenTests : IDisposable
     }
 
     [Fact]
+    public void Armour_Talent13GainedWhileWorn_TakingItOffGivesBackItsDefence()
+    {
+        NewRun();
+        Ps.AddPlayerValue(25, 3001);
+        Status.Show();
+        EquipByDoubleClick(0);
+        Assert.Equal(38, Ps.m_iDef);
+        Ps.AddPlayerValue(23, 13);   // x 1.2 from now on: 30 + 9
+        Assert.Equal(39, Ps.m_iDef);
+        N(Status, "ArmorBox").SendMessage("OnDoubleClick");
+        Assert.Equal(30, Ps.m_iDef);
+    }
+
+    [Fact]
     public void Accessories_RestoreHpIsAHealNotAStat_MedicineGivesNothing_OtherKindsDoNotDrag()
     {
         NewRun();
