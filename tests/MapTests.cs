@@ -338,6 +338,27 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void Shop_StockIsRolledAgainAtEachRoundAndAtANewGame()
+    {
+        PlayerStatus ps = NewRun(2);
+        OpenAllMainEvents(ps);
+        string sword = Game.ItemData.GetItemName(2001);   // store 1 lists it from round 3
+        Func<bool> listed = () =>
+        {
+            Store.Show(1, 0);
+            return Enumerable.Range(0, 5).Any(i => On(Store, "ItemRow", i) && Text(Store, "LabeltemName", i) == sword);
+        };
+        Assert.False(listed());
+        Trans.ShowTransitionsRound(1);
+        PassRoundBanner();
+        Assert.True(listed());
+
+        ps.NewGameStart(Game.UserData.m_UserDataNodeList[0], null);
+        Map.GameStart();
+        Assert.False(listed());
+    }
+
+    [Fact]
     public void Adventure_ButtonPlaysItsTalkOrMovesTheScene_AndClearsTheButtons()
     {
         PlayerStatus ps = NewRun(6);

@@ -1512,6 +1512,8 @@ namespace OBRERIX.CW.UI
             if (!bLoad)
             {
                 ChangeBackground(6, 0);
+                // A new run or round rolls the stock again; a load keeps the saved stock.
+                Game.UI.Get<UIStore>().ClearStoreData();
             }
 
             // The weekday word is 141 + m_iWeek.
