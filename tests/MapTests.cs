@@ -407,6 +407,30 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void TalkToNpc_FirstTalkOfTheFirstTurnShowsTutorial0ThenTheTalk_TheNextGoesStraightToTheTalk()
+    {
+        PlayerStatus ps = NewRun(2);
+        ps.m_iTurnAmount = 1;
+        OpenAllMainEvents(ps);
+        Map.ChangeRound("三月初一", false);
+        Map.ChangeBackground(0, 0);
+        UITeaching teaching = TestGame.Layer<UITeaching>("!Group", "TeachingBackground:UITexture", "TeachingImage*6:UISprite,ImageIndex",
+            "LabelTeaching*4:UILabel,LabelIndex", "!Teaching2Group", "BtnRead:UISprite", "LabelRead:UILabel");
+        MapDataNode district = Game.MapData.GetMapDataNode(0, 2);
+        Click(Map, "Map1WuxiaBtn", district.m_PlaceList[0]);
+        Assert.True(On(teaching, "Group"));
+        Assert.False(On(Talk, "Group"));
+        for (int i = 0; i < Game.TeachingData.GetTeachingGroupNode(0).m_TeachingDataList.Count; i++) Click(teaching, "TeachingBackground");
+        Assert.False(On(teaching, "Group"));
+        AssertTalk(district.m_CharacterList[0]);
+
+        EndTalk();
+        Click(Map, "Map1WuxiaBtn", district.m_PlaceList[1]);
+        Assert.False(On(teaching, "Group"));
+        AssertTalk(district.m_CharacterList[1]);
+    }
+
+    [Fact]
     public void RewardCards_EachAppliesAndShowsInTurn_AStatThatDoesNotRiseIsSkipped()
     {
         PlayerStatus ps = NewRun(2);
