@@ -292,6 +292,23 @@ public class TitleTests
         }
     }
 
+    [Fact]
+    public void Settings_LanguageSwitchAlsoSwitchesTheMartialArtAttachmentText()
+    {
+        UIStart start = Title();
+        try
+        {
+            OpenSettings(start);
+            TestGame.Click(start, "BtnSimplified");
+            TestGame.Press(start, "BtnSaveSystem");
+            Assert.Equal("附带：命中时回复少量内力。", Game.KofuAttachData.GetKofuAttachNode(1).m_strExplanation);
+        }
+        finally
+        {
+            ToTraditional();
+        }
+    }
+
     // ---- helpers ----
 
     private static int Count(string text) { return TestGame.Log.Count(l => l.Contains(text)); }

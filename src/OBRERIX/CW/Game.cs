@@ -346,7 +346,7 @@ namespace OBRERIX.CW
 
         #endregion
         /// <summary>
-        /// Reloads only these nine managers, for example after the language changes. All other
+        /// Reloads only these ten managers, for example after the language changes. All other
         /// managers keep the data they loaded at startup.
         /// </summary>
         public static void ReLoadData()
@@ -355,6 +355,7 @@ namespace OBRERIX.CW
 			EndWordData.ReLoadData();
 			ItemData.ReLoadData();
 			KofuData.ReLoadData();
+			KofuAttachData.ReLoadData();
 			MemoryGameData.ReLoadData();
 			NpcData.ReLoadData();
 			TalentData.ReLoadData();
