@@ -181,6 +181,29 @@ public class BattleTests : IDisposable
         Assert.True(C<UISlider>(b, "AccumulationBar").value >= 0.5f);
     }
 
+    [Fact]
+    public void AttackIsPlainAfterAutoPickedAnArtAndAfterAnArtShortOfMp()
+    {
+        PlayerStatus p = Hero();
+        p.m_iBattleType = 1;
+        Learn(p, 12);                                // its attribute 1 burns
+        UIBattle b = NewBattle();
+        Begin(b, 201);                               // auto play has picked art 12
+        TestGame.Click(b, "BtnAutomatic");
+        Assert.InRange(Attack(b), 90, 110);
+        Assert.Equal(0, Foe(b).m_iDeBuff);
+
+        p = Hero();
+        p.m_iMp = 10;
+        Learn(p, 15);                                // a heal that needs MP 20
+        b = NewBattle();
+        Begin(b, 201);
+        Until(b, () => !N(b, "W0/WugongMask").activeSelf);
+        N(b, "W0/WugongBtn").SendMessage("OnClick");
+        Assert.Equal(Game.StringData.GetWord(5, 121), C<UILabel>(b, "LabelPrompt").text);
+        Assert.InRange(Attack(b), 90, 110);
+    }
+
     // ---------------------------------------------------------------- 3. auto battle
 
     [Fact]

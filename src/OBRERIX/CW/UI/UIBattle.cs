@@ -2676,6 +2676,8 @@ namespace OBRERIX.CW.UI
             {
                 m_AtkBtnSprite.spriteName = "UIBattleBtn2";
                 m_PlayerUseData.m_iWugongEffect = -1;
+                // An art left from auto play or from a use short of MP plays no part in it.
+                m_WuGongNode = null;
                 this.PlayerAtk(0, 0);
                 AudioSourceController.Singleton.PlayUISource("Sys24");
             }
