@@ -204,6 +204,23 @@ public class BattleTests : IDisposable
         Assert.InRange(Attack(b), 90, 110);
     }
 
+    [Fact]
+    public void Talent3LowersAnArtsGaugeCostButNotBelowZero()
+    {
+        Func<bool, float> opensAt = talent =>
+        {
+            PlayerStatus p = Hero();
+            if (talent) p.AddPlayerValue(23, 3);
+            Learn(p, 11);                            // energy 40: 0.4 of the gauge
+            UIBattle b = NewBattle();
+            Begin(b, 201);
+            Until(b, () => !N(b, "W0/WugongMask").activeSelf);
+            return C<UISlider>(b, "AccumulationBar").value;
+        };
+        float plain = opensAt(false), lowered = opensAt(true);
+        Assert.InRange(lowered, 0.1f, plain - 0.01f);   // a cost of 0 or less would open it on the gauge's first frame
+    }
+
     // ---------------------------------------------------------------- 3. auto battle
 
     [Fact]
