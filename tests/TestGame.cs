@@ -34,6 +34,14 @@ public static class TestGame
         Program.BootGame();
     }
 
+    /// <summary>A new start on the same data folder: the screens go and the Player's boot runs again
+    /// (Game, already booted in this process, keeps its tables).</summary>
+    public static void Restart()
+    {
+        ClearScreens();
+        Program.BootGame();
+    }
+
     private static string SourceFolder([System.Runtime.CompilerServices.CallerFilePath] string file = null)
     {
         return Path.GetDirectoryName(file);

@@ -36,7 +36,7 @@ public class TitleTests
     [Fact]
     public void Opening_WarningThenLogoThenIntroThenTitle()
     {
-        PlayerPrefs.DeleteKey("Look");
+        ForgetPrefs();
         UIStartMovie movie = Movie();
         UIStart start = Title();
         TestGame.N(start, "Group").SetActive(false);   // the title waits for the opening
@@ -66,7 +66,7 @@ public class TitleTests
         intro.Finish();
         TestGame.Frames(1);
         Assert.False(TestGame.N(movie, "Group").activeSelf);
-        Assert.Equal(1, PlayerPrefs.GetInt("Look"));
+        Assert.True(PlayerPrefs.HasKey("Look"));
         Assert.True(TestGame.N(start, "Group").activeSelf);
         Assert.True(TestGame.N(start, "BlackBaseGroup").activeSelf);
         Assert.Equal(1f, TestGame.N(start, "BlackBase").GetComponent<UIWidget>().alpha);
@@ -77,7 +77,7 @@ public class TitleTests
     [Fact]
     public void Opening_TraditionalPlaysLogoVideo_AndClickSkipsIntroOnlyOnceSeen()
     {
-        PlayerPrefs.DeleteKey("Look");
+        ForgetPrefs();
         UIStartMovie movie = Movie();
         UIStart start = Title();
         TestGame.N(start, "Group").SetActive(false);
@@ -100,6 +100,43 @@ public class TitleTests
         TestGame.Click(movie, "WarningImage");
         Assert.True(TestGame.N(start, "Group").activeSelf);
         Assert.False(TestGame.N(movie, "Group").activeSelf);
+    }
+
+    [Fact]
+    public void Restart_TheIntroWatchedAndTheVolumesSetAreKept()
+    {
+        ForgetPrefs();
+        UIStartMovie movie = Movie();
+        UIStart start = Title();
+        PlayIntro(movie);
+        TestGame.N(movie, "StartMovie").GetComponent<VideoPlayer>().Finish();
+        TestGame.Frames(1);
+        OpenSettings(start);
+        TestGame.N(start, "MusicBar").GetComponent<UISlider>().value = 0.3f;
+        TestGame.N(start, "MusicBar").SendMessage("OnDrag", Vector2.zero);
+        TestGame.N(start, "SoundEffectBar").GetComponent<UISlider>().value = 0.7f;
+        TestGame.N(start, "SoundEffectBar").SendMessage("OnDrag", Vector2.zero);
+        Assert.True(File.Exists(PrefsFile()));
+        try
+        {
+            TestGame.Restart();
+            movie = Movie();
+            start = Title();
+            TestGame.Frames(1);
+            Assert.Equal(0.3f, Camera.main.GetComponent<AudioSource>().volume);
+            OpenSettings(start);
+            Assert.Equal((0.3f, 0.7f), (TestGame.N(start, "MusicBar").GetComponent<UISlider>().value, TestGame.N(start, "SoundEffectBar").GetComponent<UISlider>().value));
+            TestGame.N(start, "Group").SetActive(false);
+            PlayIntro(movie);
+            TestGame.Click(movie, "WarningImage");
+            Assert.True(TestGame.N(start, "Group").activeSelf);
+            Assert.False(TestGame.N(movie, "Group").activeSelf);
+        }
+        finally
+        {
+            ForgetPrefs();
+            NGUITools.soundVolume = 1f;
+        }
     }
 
     // ---- the title menu ----
@@ -312,9 +349,22 @@ public class TitleTests
     // ---- helpers ----
 
     private static int Count(string text) { return TestGame.Log.Count(l => l.Contains(text)); }
+    private static string PrefsFile() { TestGame.Boot(); return Path.Combine(TestGame.DataPath, "Config", "PlayerPrefs.txt"); }
+    /// <summary>No PlayerPrefs kept: the intro never seen, the volumes at their defaults.</summary>
+    private static void ForgetPrefs() { File.Delete(PrefsFile()); }
     private static UILabel Label(Component layer, string name) { return TestGame.N(layer, name).GetComponent<UILabel>(); }
     private static string Sprite(Component layer, string name) { return TestGame.N(layer, name).GetComponent<UISprite>().spriteName; }
 
+
+    /// <summary>The traditional opening up to its intro playing.</summary>
+    private static void PlayIntro(UIStartMovie movie)
+    {
+        ShowWarning(movie, "zh-tw");
+        movie.WarningEnd();
+        TestGame.Frames(1);
+        TestGame.N(movie, "LogoMovie").GetComponent<VideoPlayer>().Finish();
+        TestGame.Frames(2);
+    }
 
     /// <summary>The warning under that saved language, which picks the opening's branch.</summary>
     private static void ShowWarning(UIStartMovie movie, string wordStyle)

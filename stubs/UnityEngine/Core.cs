@@ -2,6 +2,7 @@
 // Random, Mathf, and the attributes and enums the code names. Nothing here talks to a device.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -81,20 +82,37 @@ namespace UnityEngine
         public static void LogException(Exception e) { Write(LogType.Exception, e); }
     }
 
-    /// <summary>Kept in memory for the life of the process.</summary>
+    /// <summary>
+    /// Kept between starts in one plain file, Config/PlayerPrefs.txt under the data folder, a
+    /// "key TAB value" line each; every call reads it and every set writes it.
+    /// </summary>
     public static class PlayerPrefs
     {
-        private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
-        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_Values.Remove(key); }
-        public static void DeleteAll() { s_Values.Clear(); }
-        public static void SetFloat(string key, float value) { s_Values[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return s_Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-        public static void SetInt(string key, int value) { s_Values[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) { return s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static void SetString(string key, string value) { s_Values[key] = value; }
-        public static string GetString(string key, string defaultValue = "") { return s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static void Save() { }
+        private static string FilePath { get { return Application.dataPath + "/Config/PlayerPrefs.txt"; } }
+        private static Dictionary<string, string> Read()
+        {
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            if (!File.Exists(FilePath)) return values;
+            foreach (string line in File.ReadAllLines(FilePath))
+            {
+                string[] kv = line.Split('\t');
+                values[kv[0]] = kv[1];
+            }
+            return values;
+        }
+        private static void Write(string key, string value)
+        {
+            Dictionary<string, string> values = Read();
+            values[key] = value;
+            List<string> lines = new List<string>();
+            foreach (KeyValuePair<string, string> kv in values) lines.Add(kv.Key + "\t" + kv.Value);
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllLines(FilePath, lines);
+        }
+        public static bool HasKey(string key) { return Read().ContainsKey(key); }
+        public static void SetFloat(string key, float value) { Write(key, value.ToString(CultureInfo.InvariantCulture)); }
+        public static float GetFloat(string key, float defaultValue = 0f) { return Read().TryGetValue(key, out string v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
+        public static void SetInt(string key, int value) { Write(key, value.ToString(CultureInfo.InvariantCulture)); }
     }
 
     /// <summary>Records the resolution it was given; there is no window.</summary>
