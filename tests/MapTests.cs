@@ -401,6 +401,27 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void Shop_StockIsRolledAgainAtEachRoundAndAtANewGame()
+    {
+        PlayerStatus ps = NewRun(2);
+        OpenAllMainEvents(ps);
+        string sword = Game.ItemData.GetItemName(2001);   // store 1 lists it from round 3
+        Func<bool> listed = () =>
+        {
+            Store.Show(1, 0);
+            return Enumerable.Range(0, 5).Any(i => On(Store, "ItemRow", i) && Text(Store, "LabeltemName", i) == sword);
+        };
+        Assert.False(listed());
+        Trans.ShowTransitionsRound(1);
+        PassRoundBanner();
+        Assert.True(listed());
+
+        ps.NewGameStart(Game.UserData.m_UserDataNodeList[0], null);
+        Map.GameStart();
+        Assert.False(listed());
+    }
+
+    [Fact]
     public void Adventure_ButtonPlaysItsTalkOrMovesTheScene_AndClearsTheButtons()
     {
         PlayerStatus ps = NewRun(6);
@@ -482,6 +503,30 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void TalkToNpc_FirstTalkOfTheFirstTurnShowsTutorial0ThenTheTalk_TheNextGoesStraightToTheTalk()
+    {
+        PlayerStatus ps = NewRun(2);
+        ps.m_iTurnAmount = 1;
+        OpenAllMainEvents(ps);
+        Map.ChangeRound("三月初一", false);
+        Map.ChangeBackground(0, 0);
+        UITeaching teaching = TestGame.Layer<UITeaching>("!Group", "TeachingBackground:UITexture", "TeachingImage*6:UISprite,ImageIndex",
+            "LabelTeaching*4:UILabel,LabelIndex", "!Teaching2Group", "BtnRead:UISprite", "LabelRead:UILabel");
+        MapDataNode district = Game.MapData.GetMapDataNode(0, 2);
+        Click(Map, "Map1WuxiaBtn", district.m_PlaceList[0]);
+        Assert.True(On(teaching, "Group"));
+        Assert.False(On(Talk, "Group"));
+        for (int i = 0; i < Game.TeachingData.GetTeachingGroupNode(0).m_TeachingDataList.Count; i++) Click(teaching, "TeachingBackground");
+        Assert.False(On(teaching, "Group"));
+        AssertTalk(district.m_CharacterList[0]);
+
+        EndTalk();
+        Click(Map, "Map1WuxiaBtn", district.m_PlaceList[1]);
+        Assert.False(On(teaching, "Group"));
+        AssertTalk(district.m_CharacterList[1]);
+    }
+
+    [Fact]
     public void RewardCards_EachAppliesAndShowsInTurn_AStatThatDoesNotRiseIsSkipped()
     {
         PlayerStatus ps = NewRun(2);
@@ -506,6 +551,17 @@ public class MapTests : IDisposable
         Assert.Equal(Game.ItemData.GetItemName(1001), Text(Map, "LabelItemName"));
         PassCard();
         Assert.False(On(Map, "ObtainGroup"));
+    }
+
+    [Fact]
+    public void RewardCard_WithTalent32TheMoneyGainedIsTheAmountShown()
+    {
+        PlayerStatus ps = NewRun(2);
+        ps.AddPlayerValue(23, 32);
+        Map.AddRewardTitle(1, 33);
+        Map.ShowObtainUI();
+        Assert.Equal("40", Text(Map, "LabelAmount"));   // 33 × 1.2, rounded
+        Assert.Equal(40, ps.m_iMoney);
     }
 
     [Fact]

@@ -395,6 +395,8 @@ public class StatusScreenTests : IDisposable
         SetLabelWord word = N(Status, "LabelSaveSystem").GetComponent<SetLabelWord>();
         word.m_iKind = 1;
         word.m_iID = 2;
+        string file = Path.Combine(TestGame.DataPath, "Config", "GameSetting", "GameSetting.Save");
+        string before = File.ReadAllText(file);   // a later start reads the file: it is put back
         try
         {
             OpenSystem();
@@ -418,7 +420,7 @@ public class StatusScreenTests : IDisposable
             Press(Status, "BtnSaveSystem");
             Assert.Equal((1920, 1080, true), (UnityEngine.Screen.width, UnityEngine.Screen.height, UnityEngine.Screen.fullScreen));   // full screen is always 1920 x 1080
             Assert.Equal((false, 3, "zh-cn"), (setting.m_bWindows, setting.m_iRectIndex, setting.m_strWordStyle));
-            string saved = File.ReadAllText(Path.Combine(TestGame.DataPath, "Config", "GameSetting", "GameSetting.Save")).Replace(" ", "");
+            string saved = File.ReadAllText(file).Replace(" ", "");
             Assert.Contains("\"m_iRectIndex\":3", saved);
             Assert.Contains("zh-cn", saved);
             Assert.Equal("赵大山", Word(1, 2));   // the tables were read again
@@ -426,6 +428,7 @@ public class StatusScreenTests : IDisposable
         }
         finally
         {
+            File.WriteAllText(file, before);
             if (setting.m_strWordStyle != "zh-tw")
             {
                 setting.m_strWordStyle = "zh-tw";
@@ -460,6 +463,20 @@ public class StatusScreenTests : IDisposable
         N(Status, "WeaponryBox").SendMessage("OnDoubleClick");
         Assert.Equal((50, 5f), (Ps.m_iAtk, Ps.m_fViolentProbability));
         Assert.True(Ps.CheckItem(2001) && Ps.CheckItem(2002));
+    }
+
+    [Fact]
+    public void Armour_Talent13GainedWhileWorn_TakingItOffGivesBackItsDefence()
+    {
+        NewRun();
+        Ps.AddPlayerValue(25, 3001);
+        Status.Show();
+        EquipByDoubleClick(0);
+        Assert.Equal(38, Ps.m_iDef);
+        Ps.AddPlayerValue(23, 13);   // x 1.2 from now on: 30 + 9
+        Assert.Equal(39, Ps.m_iDef);
+        N(Status, "ArmorBox").SendMessage("OnDoubleClick");
+        Assert.Equal(30, Ps.m_iDef);
     }
 
     [Fact]

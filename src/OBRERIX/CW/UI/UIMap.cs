@@ -1512,6 +1512,8 @@ namespace OBRERIX.CW.UI
             if (!bLoad)
             {
                 ChangeBackground(6, 0);
+                // A new run or round rolls the stock again; a load keeps the saved stock.
+                Game.UI.Get<UIStore>().ClearStoreData();
             }
 
             // The weekday word is 141 + m_iWeek.
@@ -2963,8 +2965,8 @@ namespace OBRERIX.CW.UI
                 {
                     m_LabelTitel.Text = Game.StringData.GetWord(5, 112);
                     int iIconID = 0;
-                    // Money with talent 32 is multiplied here for the shown amount. AddPlayerValue
-                    // has already run with the unscaled value.
+                    // Money with talent 32 is multiplied here for the shown amount, as AddPlayerValue
+                    // multiplies the money gained.
                     if (iType == 1)
                     {
                         if(PlayerStatus.m_Instance.CheckTalent(32))
