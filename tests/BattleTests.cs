@@ -160,24 +160,24 @@ public class BattleTests : IDisposable
     {
         PlayerStatus p = Hero();
         p.m_iMp = 30;
-        Learn(p, 11, 12);
+        Learn(p, 3, 12);                             // art 3, the one the leg manual teaches: MP 12, hurt 110%
         UIBattle b = NewBattle();
         Begin(b, 201);
         Assert.False(C<BoxCollider>(b, "W2/WugongBtn").enabled);
         N(b, "W0/WugongBtn").SendMessage("OnClick");
         TestGame.Frames(1);
         Assert.Equal(30, Me(b).m_iNowMp);
-        Assert.InRange(Skill(b, 0), 135, 165);
-        Assert.Equal(20, Me(b).m_iNowMp);
+        Assert.InRange(Skill(b, 0), 99, 121);
+        Assert.Equal(18, Me(b).m_iNowMp);
 
         Until(b, () => !N(b, "W0/WugongMask").activeSelf);
         Input.PressKey(KeyCode.Alpha1);
-        Until(b, () => Me(b).m_iNowMp == 10);
+        Until(b, () => Me(b).m_iNowMp == 6);
         Until(b, () => Gathering(b) && !N(b, "W1/WugongMask").activeSelf);
         Input.PressKey(KeyCode.Alpha2);
         TestGame.Frames(1);
         Assert.Equal(Game.StringData.GetWord(5, 121), C<UILabel>(b, "LabelPrompt").text);
-        Assert.Equal(10, Me(b).m_iNowMp);
+        Assert.Equal(6, Me(b).m_iNowMp);
         Assert.True(C<UISlider>(b, "AccumulationBar").value >= 0.5f);
     }
 

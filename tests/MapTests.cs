@@ -503,6 +503,41 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void MartialArt_FinishingTheLegManualTeachesItsArt_WhichTheSparThenOffers()
+    {
+        PlayerStatus ps = NewRun(2);
+        OpenAllMainEvents(ps);
+        UIStudy study = TestGame.Layer<UIStudy>("!Group", "BtnClose", "BtnStudy:UISprite,BoxCollider", "LabelStudy:UILabel",
+            "LabelAdd:UILabel", "BookScrollBar:UISlider", "BookScrollView:UIPanel", "BookWrapContent:UIWrapContent,UIGrid,UIScrollWrapBounds",
+            "BookRowBtn*6:UISprite,BackpackData,UIDragScrollView", "LabelBookName*6:UILabel,LabelIndex", "StudyIcon*24%4:UISprite,BackpackData");
+        UIBattle battle = Battle();
+        TestGame.Frames(1);
+        ps.AddPlayerValue(25, 6001);                 // bought at the blacksmith's store 1 and read twice
+        ps.AddBookStudyTime(6001);
+        ps.AddBookStudyTime(6001);
+        Map.ChangeRound("三月初一", false);
+        Map.ChangeBackground(1, 0);
+        Click(Map, "Map2FacilityBtn", 1);            // the academy: the third reading
+        Click(Talk, "TalkSelectBase", 1);
+        Talk.TalkEnd();
+        Press(study, "BtnStudy");
+        AssertTalk(40013);
+        while (Text(Map, "LabelTitel") != Word(113)) PassCard();
+        Assert.Equal(Game.KofuData.GetKofuName(3), Text(Map, "LabelItemName"));
+        Assert.Equal(1, ps.GetWuGongLv(3));
+        FinishCards();
+        EndTalk();
+
+        ps.m_EquipWugong[0] = 3;                     // as the status screen's martial-art tab puts it in a slot
+        Map.ChangeBackground(0, 0);
+        Click(Map, "Map1WuxiaBtn", Game.MapData.GetMapDataNode(0, 2).m_PlaceList[0]);
+        Click(Talk, "TalkSelectBase", 2);            // a spar
+        Assert.True(On(battle, "Group"));
+        Assert.Equal("UIWugongImage3", N(battle, "WugongBtn").GetComponent<UISprite>().spriteName);
+        Assert.True(N(battle, "WugongBtn").GetComponent<BoxCollider>().enabled);
+    }
+
+    [Fact]
     public void TalkToNpc_FirstTalkOfTheFirstTurnShowsTutorial0ThenTheTalk_TheNextGoesStraightToTheTalk()
     {
         PlayerStatus ps = NewRun(2);
