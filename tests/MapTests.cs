@@ -107,11 +107,14 @@ public class MapTests : IDisposable
 
     static string Word(int id) { return Game.StringData.GetWord(5, id); }
 
+    /// <summary>Group id's first line as the talk shows it.</summary>
+    static string Line(int id) { return "[FFF3D6]" + Game.TalkData.GetTalkGroupNode(id).m_TalkNodeList[0].m_strMsg + "[-]"; }
+
     /// <summary>The talk now on screen is the first line of group id.</summary>
     static void AssertTalk(int id)
     {
         Assert.True(On(Talk, "Group"));
-        Assert.Equal("[FFF3D6]" + Game.TalkData.GetTalkGroupNode(id).m_TalkNodeList[0].m_strMsg + "[-]", Text(Talk, "LabelMsg"));
+        Assert.Equal(Line(id), Text(Talk, "LabelMsg"));
     }
 
     /// <summary>Waits out the talk's click delay and clicks on to its next line or its end.</summary>
@@ -500,6 +503,41 @@ public class MapTests : IDisposable
         Assert.False(On(Map, "Socialize1Image", 5));
         Click(Map, "Map1WuxiaBtn", 5);
         AssertTalk(32801);
+    }
+
+    [Fact]
+    public void Inn_TheMealEndsInOneOfTheRoundsInnScenes_TheTrialFromRound120FightsTheFiveLastOpponents()
+    {
+        PlayerStatus ps = NewRun(2);
+        OpenAllMainEvents(ps);
+        UIBattle battle = Battle();
+        TestGame.Frames(1);
+        Map.ChangeRound("三月初一", false);
+        Map.ChangeBackground(3, 0);
+        ps.m_iMoney = 1000;
+        Click(Map, "Map4FacilityBtn", 1);
+        Click(Talk, "TalkSelectBase", 1);            // the meal
+        AssertTalk(24009);
+        NextLine();                                  // before round 4 only 200014 and 200016 of the six
+        Assert.Contains(Text(Talk, "LabelMsg"), new[] { 200014, 200016 }.Select(Line));
+        EndTalk();
+
+        ps.m_bEat = false;
+        Click(Map, "Map4FacilityBtn", 1);
+        Click(Talk, "TalkSelectBase", 0);            // the trial
+        AssertTalk(24030);
+        NextLine();
+        AssertTalk(24032);
+        EndTalk();
+        ps.m_iNowRound = 120;
+        Click(Map, "Map4FacilityBtn", 1);
+        Click(Talk, "TalkSelectBase", 0);
+        NextLine();
+        AssertTalk(24031);
+        NextLine();
+        Talk.TalkEnd();
+        Assert.True(On(battle, "Group"));
+        Assert.Equal("UIBattlechar" + ps.m_LastBattleIDList[0], N(battle, "TargetHead").GetComponent<UISprite>().spriteName);
     }
 
     [Fact]
