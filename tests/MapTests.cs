@@ -158,9 +158,10 @@ public class MapTests : IDisposable
     // ---- Jobs -------------------------------------------------------------------------------
 
     [Fact]
-    public void GameStart_ShowsDateAndRoundsLeft_PlaysChapterAndPlotTalk_Autosaves()
+    public void GameStart_ShowsDateAndRoundsLeft_PlaysChapterAndPlotTalk_Autosaves_ThenTheOnePageGuide()
     {
         PlayerStatus ps = NewRun(1);
+        UITeaching teaching = TestGame.Layer<UITeaching>("!Group", "!Teaching2Group");
         Map.GameStart();
 
         Assert.Equal("三月初一 " + Word(141), Text(Map, "LabelDay"));
@@ -178,6 +179,9 @@ public class MapTests : IDisposable
         Assert.DoesNotContain(0, ps.m_MissionIDList);   // its mission column 0 is none
         Assert.False(On(Map, "ChapterGroup"));
         AssertTalk(main.m_iPlotTalk);
+        NextLine();
+        NextLine();
+        Assert.True(On(teaching, "Group") && On(teaching, "Teaching2Group"));
     }
 
     [Fact]
@@ -492,7 +496,7 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void NoticeBoard_ShowsInDistrict0AndPlaysItsTalk()
+    public void NoticeBoards_District0sTellsTheRoundsNews_District2sAsksTheAcademysFee()
     {
         PlayerStatus ps = NewRun(2);
         OpenAllMainEvents(ps);
@@ -503,6 +507,79 @@ public class MapTests : IDisposable
         Assert.False(On(Map, "Socialize1Image", 5));
         Click(Map, "Map1WuxiaBtn", 5);
         AssertTalk(32801);
+        NextLine();                                  // news of the round: 28303 not before round 4
+        Assert.Contains(Text(Talk, "LabelMsg"), new[] { 28300, 28301, 28302, 28304 }.Select(Line));
+        EndTalk();
+
+        Map.ChangeBackground(2, 0);
+        Click(Map, "Map3WuxiaBtn", 5);
+        AssertTalk(32701);
+        NextLine();                                  // the fee is 100
+        AssertTalk(32703);
+        EndTalk();
+        ps.m_iMoney = 150;
+        Click(Map, "Map3WuxiaBtn", 5);
+        NextLine();
+        AssertTalk(32702);
+        Assert.Equal(50, ps.m_iMoney);
+    }
+
+    [Fact]
+    public void EscortAgency_ItsTalkOffersPractice_AnEscortRunForTheStrong_AndOddJobsWhereTheFacilityIsOpen()
+    {
+        PlayerStatus ps = NewRun(2);
+        OpenAllMainEvents(ps);
+        Map.ChangeRound("三月初一", false);
+        Map.ChangeBackground(1, 0);
+        Click(Map, "Map2FacilityBtn", 0);
+        AssertTalk(24001);
+        Click(Talk, "TalkSelectBase", 1);            // practice in its yard
+        Talk.TalkEnd();
+        TestGame.Frames(1);
+        Assert.False(On(Talk, "Group"));
+        Assert.Equal(Word(81), Text(Map, "LabelMsg"));
+        Press(Map, "BtnClose");
+
+        Click(Map, "Map2FacilityBtn", 0);            // an escort run wants attack above 55
+        Click(Talk, "TalkSelectBase", 2);
+        AssertTalk(24010);
+        NextLine();
+        AssertTalk(24012);
+        EndTalk();
+        ps.m_iAtk = 60;
+        Click(Map, "Map2FacilityBtn", 0);
+        Click(Talk, "TalkSelectBase", 2);
+        NextLine();
+        AssertTalk(24011);
+        NextLine();                                  // the run goes to district 3, where it pays and the day passes
+        Trans.TransitionsMoveEnd();
+        Assert.Equal(3, Map.GetMapImdex());
+        AssertTalk(24013);
+        Assert.Equal(50, ps.m_iMoney);
+        FinishCards();
+        Trans.TransitionsMoveEnd();
+        NextLine();
+        Talk.TalkEnd();
+        TestGame.Frames(1);
+        Assert.Equal(3, ps.m_iNowRound);
+        PassRoundBanner();
+
+        Map.ChangeBackground(1, 0);
+        Click(Map, "Map2FacilityBtn", 0);            // odd jobs: pay, and the day passes
+        Click(Talk, "TalkSelectBase", 0);
+        AssertTalk(24002);
+        Assert.Equal(100, ps.m_iMoney);
+        FinishCards();
+        NextLine();
+        Talk.TalkEnd();
+        TestGame.Frames(1);
+        Assert.Equal(4, ps.m_iNowRound);
+        PassRoundBanner();
+        ps.m_iNowRound = 10;                         // its third facility is closed that round
+        Map.ChangeBackground(1, 0);
+        Click(Map, "Map2FacilityBtn", 0);
+        Click(Talk, "TalkSelectBase", 0);
+        AssertTalk(24003);
     }
 
     [Fact]
@@ -573,6 +650,28 @@ public class MapTests : IDisposable
         Assert.True(On(battle, "Group"));
         Assert.Equal("UIWugongImage3", N(battle, "WugongBtn").GetComponent<UISprite>().spriteName);
         Assert.True(N(battle, "WugongBtn").GetComponent<BoxCollider>().enabled);
+    }
+
+    [Fact]
+    public void StoryBattle_TheGovernmentRoutesChapter3TalkEndsInTheAssassinsAmbush()
+    {
+        PlayerStatus ps = NewRun(8);
+        UIBattle battle = Battle();
+        TestGame.Frames(1);
+        OpenAllMainEvents(ps);
+        ps.m_FreeMainData.First(m => m.m_iChapter == 3).m_bOpen = false;
+        ps.m_iMainType = 1;                          // the government's route, taken in chapter 2
+        Map.ChangeRound("三月初八", false);
+        Map.RoundStart();
+        Map.PlayChapterEnd();
+        AssertTalk(10031);
+        NextLine();
+        AssertTalk(10034);
+        NextLine();
+        Talk.TalkEnd();
+        Assert.True(On(battle, "Group"));
+        Assert.Equal("UIBattlechar1", N(battle, "TargetHead").GetComponent<UISprite>().spriteName);
+        Assert.Equal(0, Game.BattleData.GetBattleData(1).m_iLoseTalk);   // its loss ends the run (ending 1)
     }
 
     [Fact]

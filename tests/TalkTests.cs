@@ -11,8 +11,8 @@ using static TestGame;
 /// <summary>
 /// UITalk (issue 6): dialogue, choices, the endings of a talk, the memory game, the drink chat, the
 /// Yizhuang quiz, the condition check and the communication event, driven through Show, clicks and
-/// TalkEnd, with the screens they reach built beside it. Talk groups 600xx-602xx (tests/Rows) are rows only
-/// these tests need; the others are the shipped rows play reaches.
+/// TalkEnd, with the screens they reach built beside it. Talk groups 60001 and 60118 (tests/Rows) are rows
+/// only these tests need; the others are the shipped rows play reaches.
 /// </summary>
 public class TalkTests : IDisposable
 {
@@ -57,8 +57,6 @@ public class TalkTests : IDisposable
             "LoseRewardIcon LabelLoseRewardName LabelLoseRewardAmount").Split(' ').Select(n => n + K)
             .Concat(new[] { "PlayerImage:SkeletonAnimator,AudioSource", "TargetImage:SkeletonAnimator,AudioSource" }).ToArray();
     }
-
-    private const string Pass = "[FFF3D6]條件符合。[-]", Fail = "[FFF3D6]條件不符。[-]";
 
     private UIMap m_Map;
     private int m_iLog;
@@ -148,6 +146,13 @@ public class TalkTests : IDisposable
     }
 
     private static string Check(UITalk talk, int group) { End(talk, group); return Msg(talk); }
+
+    /// <summary>Shows a group that ends on a check and clicks past it: true when its success talk follows.</summary>
+    private static bool Passes(UITalk talk, int group)
+    {
+        int success = Game.TalkData.GetTalkGroupNode(group).m_TalkNodeList.Last().m_iSuccessTalk;
+        return Check(talk, group) == Line(Game.TalkData.GetTalkGroupNode(success).m_TalkNodeList[0].m_strMsg.Replace("{0}", "小明"));
+    }
 
     /// <summary>Plays the map's reward cards to the end, calling the card tween's callback where the scene would.</summary>
     private void FinishCards()
@@ -264,7 +269,7 @@ public class TalkTests : IDisposable
     public void Choices_ShowTwoThreeOrFourButtons()
     {
         UITalk talk = Talk();
-        foreach (var (group, shown) in new[] { (60005, "0110"), (60004, "1110"), (1, "1111") })
+        foreach (var (group, shown) in new[] { (24026, "0110"), (24004, "1110"), (1, "1111") })
         {
             talk.Show(group);
             Assert.True(On(talk, "SelectBtnGroup"));
@@ -289,18 +294,16 @@ public class TalkTests : IDisposable
         choose(24026, 1);
         talk.TalkEnd();
         Assert.Equal(Game.StringData.GetWord(5, 111), Text(m_Map, "LabelMsg"));
-        choose(60004, 0);                                             // 2: the job talk by the map's third facility
-        Assert.Equal(Line("店裡正缺人手，來幫忙吧。"), Msg(talk));
-        MapDataNode facility = Game.MapData.GetMapDataNode(1, Player.m_iNowRound);
-        facility.m_iFacility3 = 0;
-        choose(60004, 0);
-        facility.m_iFacility3 = 1;
-        Assert.Equal(Line("今天沒有活可做。"), Msg(talk));
-        choose(60004, 1);                                             // 3: closes at TalkEnd
+        choose(24001, 0);                                             // 2: the odd job by district 1's third facility
+        Assert.Equal(Line("鏢局正缺人手，你幫忙搬了一整天的貨。"), Msg(talk));
+        Player.m_iNowRound = 10;                                      // that facility is closed in round 10
+        choose(24001, 0);
+        Assert.Equal(Line("今天鏢局沒有雜活可做。"), Msg(talk));
+        choose(24001, 3);                                             // 3: closes at TalkEnd
         talk.TalkEnd();
         TestGame.Frames(1);
         Assert.False(talk.CheckOpen());
-        choose(60005, 2);                                             // 7: the practice prompt at TalkEnd
+        choose(24001, 1);                                             // 7: the practice prompt at TalkEnd
         talk.TalkEnd();
         Assert.Equal(Game.StringData.GetWord(5, 81), Text(m_Map, "LabelMsg"));
     }
@@ -309,17 +312,17 @@ public class TalkTests : IDisposable
     public void Endings_EachEndTypeAndTalkEnd()
     {
         UITalk talk = Talk();
-        Func<int, string> end = t => { End(talk, 60100 + t); return Msg(talk); };
-        Assert.Equal(Line("你們聊了一會兒。"), end(1));
-        foreach (int t in new[] { 2, 13, 19 })                       // battles open at TalkEnd
+        End(talk, 10031);                                             // 1: the government's errand goes on
+        Assert.Equal(Line("夜裡回家的路上，一名黑衣刺客攔住了你！"), Msg(talk));
+        foreach (int group in new[] { 10034, 40029, 80000 })         // 2, 13 and 19: battles open at TalkEnd
         {
             N(Game.UI.Get<UIBattle>(), "Group").SetActive(false);
-            end(t);
+            End(talk, group);
             Assert.False(Open<UIBattle>());
             talk.TalkEnd();
             Assert.True(Open<UIBattle>());
         }
-        end(3);
+        End(talk, 24011);                                             // 3: the escort's trip to district 3
         Assert.True(Open<UITransitions>() && On(Game.UI.Get<UITransitions>(), "TransitionsImage") && talk.m_bAfterTalk);
         talk.SetDelayClickTime();                                     // as the transition does when it ends
         End(talk, 40040);                                             // 4: the communication event
@@ -332,7 +335,7 @@ public class TalkTests : IDisposable
         End(talk, 23061);                                             // 7: the Yizhuang quiz
         Assert.True(On(talk, "YizhuangBackground"));
         Assert.Equal(Line("你在城裡住慣了，決定就此安頓下來。"), Check(talk, 40033));   // 8: mission 1 not held
-        Assert.Equal(Line("（結束方式9）"), end(9));                // stays as it is, even after TalkEnd
+        Assert.Equal(Line("義莊在城的哪一邊？"), Check(talk, 23063));  // 9: a quiz question stays, even after TalkEnd
         talk.TalkEnd();
         TestGame.Frames(1);
         Assert.True(talk.CheckOpen());
@@ -340,28 +343,31 @@ public class TalkTests : IDisposable
         Assert.Equal(2, Player.CheckNpcFeelingLV(1));
         talk.TalkEnd();
         Assert.Equal(2, Player.m_iNowRound);
-        end(11);
+        End(talk, 23073);                                             // 11: the quiz's next question
         Assert.True(On(talk, "YizhuangBackground"));
         End(talk, 40035);                                             // 12: ending 2 at TalkEnd
         talk.TalkEnd();
         Assert.True(Open<UIEnd>());
-        end(14);
+        End(talk, 24002);                                             // 14: one round after the odd job's pay
+        FinishCards();
         talk.TalkEnd();
-        Assert.Equal(new[] { 3, 4 }, new[] { Player.m_iNowRound, Player.m_iDate });
-        End(talk, 60115, 600, 620, 613);                              // reward 613 (140 money), then talk 100
+        Assert.Equal(new[] { 3, 3 }, new[] { Player.m_iNowRound, Player.m_iDate });
+        int money = Player.m_iMoney;
+        End(talk, 22001, 600, 620, 613);                              // 15: the job's pay, a tip of reward 613 (140), talk 100
         Assert.Equal(Line("你得到了一些賞錢。"), Msg(talk));
-        Assert.Equal(140, Player.m_iMoney);
-        End(talk, 60116, 57, 62, 59);
+        Assert.Equal(money + 50 + 140, Player.m_iMoney);
+        End(talk, 40027, 57, 62, 59);                                 // 16
         Assert.Equal(Line("閒聊59"), Msg(talk));
-        End(talk, 60117, 0, 5, 2);
+        End(talk, 40031, 0, 5, 2);                                    // 17: one of five groups from 28300
         Assert.Equal(Line("江湖28302"), Msg(talk));
-        end(18);
+        End(talk, 60118);                                             // 18
         Assert.False(On(m_Map, "Map6WuxiaBtn"));
-        End(talk, 60120, 0, 6, 4);
+        End(talk, 24009, 0, 6, 4);                                    // 20
         Assert.Equal(Line("客棧200016"), Msg(talk));
-        End(talk, 60121, 0, 5, 4);
+        End(talk, 32801, 0, 5, 4);                                    // 21
         Assert.Equal(Line("江湖28304"), Msg(talk));
-        end(22);
+        End(talk, 10001);                                             // 22: the one-page guide after the opening's last line
+        Next(talk);
         Assert.True(Open<UITeaching>() && On(Game.UI.Get<UITeaching>(), "Teaching2Group"));
     }
 
@@ -372,13 +378,13 @@ public class TalkTests : IDisposable
         foreach (var (round, pick, shown) in new[] { (1, 1, 200014), (4, 0, 200012), (4, 5, 200014), (6, 1, 200013) })
         {
             Player.m_iNowRound = round;
-            End(talk, 60120, 0, 6, pick);
+            End(talk, 24009, 0, 6, pick);
             Assert.Equal(Line("客棧" + shown), Msg(talk));
         }
         foreach (var (round, pick, shown) in new[] { (3, 3, 28301), (4, 3, 28303), (4, 4, 28301), (6, 4, 28304) })
         {
             Player.m_iNowRound = round;
-            End(talk, 60121, 0, 5, pick);
+            End(talk, 32801, 0, 5, pick);
             Assert.Equal(Line("江湖" + shown), Msg(talk));
         }
     }
@@ -453,46 +459,45 @@ public class TalkTests : IDisposable
     public void ConditionCheck_EachTypeWithItsMode()
     {
         UITalk talk = Talk();
-        Assert.Equal(Fail, Check(talk, 60201));                       // player model 2 (hero 1 plays)
+        Assert.False(Passes(talk, 40032));                            // 8: player model 3 (hero 1 plays)
         Player.m_iPlayerIndex = 3;
-        Assert.Equal(Fail, Check(talk, 60201));
-        Player.m_iPlayerIndex = 2;
-        Assert.Equal(Pass, Check(talk, 60201));
-        Assert.Equal(Fail, Check(talk, 60202));                       // talent 1
-        Player.AddPlayerValue(23, 1);
-        Assert.Equal(Pass, Check(talk, 60202));
-        Assert.Equal(Pass, Check(talk, 60203));                       // gender 0
+        Assert.True(Passes(talk, 40032));
+        Assert.False(Passes(talk, 40028));                            // 9: talent 4
+        Player.AddPlayerValue(23, 4);
+        Assert.True(Passes(talk, 40028));
+        Assert.True(Passes(talk, 31001));                             // 10: gender 0
         Player.m_iPlayerGender = 1;
-        Assert.Equal(Fail, Check(talk, 60203));
-        Assert.Equal(Fail, Check(talk, 60204));                       // item 1001, used up on success
+        Assert.False(Passes(talk, 31001));
+        Assert.False(Passes(talk, 31003));                            // 12: item 1001, used up on success
         Player.AddPlayerValue(25, 1001);
-        Assert.Equal(Pass, Check(talk, 60204));
+        Assert.True(Passes(talk, 31003));
         Assert.False(Player.CheckItem(1001));
-        Assert.Equal(Fail, Check(talk, 60205));                       // smart >= 2
+        Assert.False(Passes(talk, 40030));                            // 1: smart >= 2
         Player.m_iSmart = 2;
-        Assert.Equal(Pass, Check(talk, 60205));
-        Player.m_iAtk = 30;
-        Assert.Equal(Fail, Check(talk, 60206));                       // attack > 30
-        Player.m_iAtk = 31;
-        Assert.Equal(Pass, Check(talk, 60206));
-        Assert.Equal(Fail, Check(talk, 60207));                       // feeling of NPC 1 == 2
-        Player.GetNpcStatus(1).m_iFeelingLv = 2;
-        Assert.Equal(Pass, Check(talk, 60207));
-        Assert.Equal(Pass, Check(talk, 60211));                       // highest feeling >= 2
-        Player.GetNpcStatus(1).m_iFeelingLv = 1;
-        Assert.Equal(Fail, Check(talk, 60211));
-        Assert.Equal(Pass, Check(talk, 60208));                       // round <= 3
-        Player.m_iNowRound = 4;
-        Assert.Equal(Fail, Check(talk, 60208));
-        Player.m_iMoney = 499;                                        // money >= 500, charged on success
-        Assert.Equal(Fail, Check(talk, 60209));
-        Player.m_iMoney = 600;
-        Assert.Equal(Pass, Check(talk, 60209));
-        Assert.Equal(100, Player.m_iMoney);
-        Assert.Equal(Pass, Check(talk, 60210));                       // martial art 1 level < 2 (unlearned: 0)
-        Player.AddPlayerValue(22, 1);
-        Player.WuGongLvUp(1);
-        Assert.Equal(Fail, Check(talk, 60210));
+        Assert.True(Passes(talk, 40030));
+        Player.m_iAtk = 55;
+        Assert.False(Passes(talk, 24010));                            // 2: attack > 55
+        Player.m_iAtk = 56;
+        Assert.True(Passes(talk, 24010));
+        Assert.True(Passes(talk, 52));                                // 4: feeling of NPC 2 == 1
+        Player.GetNpcStatus(2).m_iFeelingLv = 2;
+        Assert.False(Passes(talk, 52));
+        Assert.False(Passes(talk, 50));                               // 11: highest feeling <= 1
+        Player.GetNpcStatus(2).m_iFeelingLv = 1;
+        Assert.True(Passes(talk, 50));
+        Player.m_iNowRound = 119;                                     // 5: round >= 120
+        Assert.False(Passes(talk, 24030));
+        Player.m_iNowRound = 120;
+        Assert.True(Passes(talk, 24030));
+        Player.m_iMoney = 99;                                         // 6: money >= 100, charged on success
+        Assert.False(Passes(talk, 32701));
+        Player.m_iMoney = 150;
+        Assert.True(Passes(talk, 32701));
+        Assert.Equal(50, Player.m_iMoney);
+        Assert.True(Passes(talk, 51));                                // 7: martial art 3 level < 2 (unlearned: 0)
+        Player.AddPlayerValue(22, 3);
+        Player.WuGongLvUp(3);
+        Assert.False(Passes(talk, 51));
     }
 
     [Fact]
@@ -502,7 +507,7 @@ public class TalkTests : IDisposable
         Player.m_iSmart = 1; Player.m_iSavvy = 2; Player.m_iCourage = 3; Player.m_iCharm = 4; Player.m_iDingli = 5;
         Player.m_iHp = 1; Player.m_iMp = 2; Player.m_iAtk = 3; Player.m_iDef = 4; Player.m_fDodge = 5;
         Player.m_fHit = 6; Player.m_fViolentMagnification = 7; Player.m_fViolentProbability = 8; Player.m_fSpeed = 9;
-        TalkNode node = Game.TalkData.GetTalkGroupNode(60205).m_TalkNodeList[0];
+        TalkNode node = Game.TalkData.GetTalkGroupNode(40030).m_TalkNodeList[0];
         try
         {
             node.m_iCheckMode = 0;                                    // equal: item i holds the value i
@@ -511,7 +516,7 @@ public class TalkTests : IDisposable
                 {
                     node.m_iCheckType = type;
                     node.m_iItemID = node.m_iCheckValue = item;
-                    Assert.Equal(Pass, Check(talk, 60205));
+                    Assert.True(Passes(talk, 40030));
                 }
         }
         finally
