@@ -29,6 +29,9 @@ public static class TestGame
         // Rows only the tests need: tests/Rows/<Table>.txt is added to the end of that table in the copy.
         foreach (string rows in Directory.GetFiles(Path.Combine(SourceFolder(), "Rows")))
             File.AppendAllText(Path.Combine(DataPath, "Package", "textfiles", Path.GetFileName(rows)), File.ReadAllText(rows));
+        // and the blank art only those rows name: tests/Rows/<bundle>/ goes into that bundle's folder.
+        foreach (string bundle in Directory.GetDirectories(Path.Combine(SourceFolder(), "Rows")))
+            CopyFolder(bundle, Path.Combine(DataPath, "Package", Path.GetFileName(bundle)));
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", DataPath);
         Application.logMessageReceived += (message, stack, type) => Log.Add(type + ": " + message);
         Program.BootGame();
