@@ -93,8 +93,8 @@ public class MapTests : IDisposable
             "LoseRewardBase LoseRewardIcon LabelLoseRewardName LabelLoseRewardAmount").Split(' ');
         return TestGame.Layer<UIBattle>(nodes.Select(n => n + K).Concat(new[]
         {
-            "PlayerImage:SkeletonAnimator,AudioSource,Animator,PlayerBattleControl",
-            "TargetImage:SkeletonAnimator,AudioSource,Animator,TargetBattleControl",
+            "PlayerImage:SkeletonAnimator,AudioSource,Animator,PlayerBattleControl,TweenPosition",
+            "TargetImage:SkeletonAnimator,AudioSource,Animator,TargetBattleControl,TweenPosition",
         }).ToArray());
     }
 
@@ -158,10 +158,14 @@ public class MapTests : IDisposable
     // ---- Jobs -------------------------------------------------------------------------------
 
     [Fact]
-    public void GameStart_ShowsDateAndRoundsLeft_PlaysChapterAndPlotTalk_Autosaves_ThenTheOnePageGuide()
+    public void GameStart_ShowsDateAndRoundsLeft_PlaysChapterAndPlotTalk_Autosaves_ThenTheTutorialBattle()
     {
         PlayerStatus ps = NewRun(1);
-        UITeaching teaching = TestGame.Layer<UITeaching>("!Group", "!Teaching2Group");
+        ps.m_iTurnAmount = 1;
+        UITeaching teaching = TestGame.Layer<UITeaching>("!Group", "TeachingBackground:UITexture", "TeachingImage*6:UISprite,ImageIndex",
+            "LabelTeaching*4:UILabel,LabelIndex", "!Teaching2Group");
+        UIBattle battle = Battle();
+        TestGame.Frames(1);
         Map.GameStart();
 
         Assert.Equal("三月初一 " + Word(141), Text(Map, "LabelDay"));
@@ -180,8 +184,19 @@ public class MapTests : IDisposable
         Assert.False(On(Map, "ChapterGroup"));
         AssertTalk(main.m_iPlotTalk);
         NextLine();
+        NextLine();                                  // the instructor's bout: battle 10101 for a man (10006: 10102 for a woman)
+        AssertTalk(10005);
         NextLine();
-        Assert.True(On(teaching, "Group") && On(teaching, "Teaching2Group"));
+        Talk.TalkEnd();
+        Assert.True(On(battle, "Group"));
+        battle.StartBasePlayEnd();
+        battle.StartWordPlayend();
+        TestGame.Frames(30);
+        battle.StartBasePlayEnd();                   // the first run's battle tutorial before the bout
+        Assert.True(On(teaching, "Group") && !On(teaching, "Teaching2Group"));
+        Assert.Equal(Game.TeachingData.GetTeachingGroupNode(2).m_TeachingDataList[0].m_TeachingMsgNodeList[0].m_strMsg, Text(teaching, "LabelTeaching"));
+        foreach (int bout in new[] { 10101, 10102 })  // won or lost, the instructor's word and then the one-page guide (22)
+            Assert.Equal(new[] { 10007, 10007 }, new[] { Game.BattleData.GetBattleData(bout).m_iWinTalkID, Game.BattleData.GetBattleData(bout).m_iLoseTalk });
     }
 
     [Fact]
