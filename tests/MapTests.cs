@@ -305,13 +305,17 @@ public class MapTests : IDisposable
         int[] jobs = { 22001, 20001, 21001, 23061 };  // the work talk each button holds in the scene
         for (int i = 0; i < 4; i++) N(Map, "Map1FacilityBtn", i).GetComponent<FacilityIndex>().m_iTalkID = jobs[i];
 
-        Click(Map, "Map1FacilityBtn", 0);            // the inn asks and pays
+        Click(Map, "Map1FacilityBtn", 0);            // the inn asks, then pays at the day's end
         Assert.Equal(Word(117), Text(Map, "LabelMsg"));
         Press(Map, "BtnOk");
         Assert.True(ps.m_bWorking3);
         AssertTalk(22001);
-        Assert.Equal(50, ps.m_iMoney);
+        NextLine();
+        AssertTalk(100);
+        Assert.Equal("50", Text(Map, "LabelAmount"));   // the pay's card, then the tip's
         FinishCards();
+        int pay = ps.m_iMoney;
+        Assert.InRange(pay, 50 + 10, 50 + 200);      // 50 and a tip (rewards 600-619)
         EndTalk();
         Click(Map, "Map1FacilityBtn", 0);
         Assert.Equal(Word(172), Text(Map, "LabelMsg"));
@@ -329,7 +333,7 @@ public class MapTests : IDisposable
         NextLine();
         TalkTests.PlayMemory(Talk, 1, true, true, true, true, true);
         FinishCards();
-        Assert.Equal(50 + 70, ps.m_iMoney);
+        Assert.Equal(pay + 70, ps.m_iMoney);
         EndTalk();
 
         Click(Map, "Map1FacilityBtn", 2);            // the herb shop, then drinks: the memory game of what was heard
@@ -343,7 +347,7 @@ public class MapTests : IDisposable
         NextLine();
         TalkTests.PlayMemory(Talk, 2, true, true, true, true, true);
         FinishCards();
-        Assert.Equal(120 + 70, ps.m_iMoney);
+        Assert.Equal(pay + 70 + 70, ps.m_iMoney);
         EndTalk();
 
         Click(Map, "Map1FacilityBtn", 3);            // the Yizhuang: its quiz
@@ -353,7 +357,7 @@ public class MapTests : IDisposable
         NextLine();
         TalkTests.PlayQuiz(Talk, true, true, true);
         FinishCards();
-        Assert.Equal(190 + 50, ps.m_iMoney);
+        Assert.Equal(pay + 140 + 50, ps.m_iMoney);
         EndTalk();
 
         ps.m_iNowRound = 10;                         // a later round, the work places closed

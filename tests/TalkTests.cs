@@ -353,8 +353,9 @@ public class TalkTests : IDisposable
         talk.TalkEnd();
         Assert.Equal(new[] { 3, 3 }, new[] { Player.m_iNowRound, Player.m_iDate });
         int money = Player.m_iMoney;
-        End(talk, 22001, 600, 620, 613);                              // 15: the job's pay, a tip of reward 613 (140), talk 100
+        End(talk, 22001, 600, 620, 613);                              // 15: reward 613, the job's pay and a tip of 140, talk 100
         Assert.Equal(Line("你得到了一些賞錢。"), Msg(talk));
+        FinishCards();
         Assert.Equal(money + 50 + 140, Player.m_iMoney);
         End(talk, 40027, 57, 62, 59);                                 // 16
         Assert.Equal(Line("閒聊59"), Msg(talk));
