@@ -448,7 +448,7 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void Adventure_ButtonPlaysItsTalkOrMovesTheScene_AndClearsTheButtons()
+    public void Adventure_ButtonPlaysItsTalkOrMovesTheScene_AndClearsTheButtons_AQuarrelWithoutMedicineLeavesBadTalents()
     {
         PlayerStatus ps = NewRun(6);
         OpenAllMainEvents(ps);
@@ -476,6 +476,10 @@ public class MapTests : IDisposable
         Trans.TransitionsMoveEnd();
         Assert.Equal(1, Map.GetMapImdex());
         AssertTalk(31003);
+        NextLine();                                  // no medicine: a beating, and its lasting talents
+        AssertTalk(31007);
+        FinishCards();
+        Assert.Equal(new[] { 14, 16, 34, 58, 59, 60, 65 }, ps.m_TalentList);
     }
 
     [Fact]
@@ -515,7 +519,7 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void NoticeBoards_District0sTellsTheRoundsNews_District2sAsksTheAcademysFee()
+    public void NoticeBoards_District0sTellsTheRoundsNews_District2sAsksTheAcademysFeeForALectureWithTalents()
     {
         PlayerStatus ps = NewRun(2);
         OpenAllMainEvents(ps);
@@ -541,6 +545,8 @@ public class MapTests : IDisposable
         NextLine();
         AssertTalk(32702);
         Assert.Equal(50, ps.m_iMoney);
+        FinishCards();                               // the lecture's talents
+        Assert.Equal(new[] { 23, 28, 31 }, ps.m_TalentList);
     }
 
     [Fact]
@@ -637,7 +643,7 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void MartialArt_FinishingTheLegManualTeachesItsArt_WhichTheSparThenOffers()
+    public void MartialArt_FinishingTheLegManualTeachesItsArtAndTalents_TheSparThenOffersTheArt()
     {
         PlayerStatus ps = NewRun(2);
         OpenAllMainEvents(ps);
@@ -659,7 +665,10 @@ public class MapTests : IDisposable
         while (Text(Map, "LabelTitel") != Word(113)) PassCard();
         Assert.Equal(Game.KofuData.GetKofuName(3), Text(Map, "LabelItemName"));
         Assert.Equal(1, ps.GetWuGongLv(3));
+        PassCard();                                  // then the talents of the notes in its margins
+        Assert.Equal(Game.TalentData.GetTalentName(8), Text(Map, "LabelItemName"));
         FinishCards();
+        Assert.Equal(new[] { 8, 9, 19, 20, 36, 37, 38, 40, 41, 53 }, ps.m_TalentList);
         EndTalk();
 
         ps.m_EquipWugong[0] = 3;                     // as the status screen's martial-art tab puts it in a slot
@@ -810,7 +819,7 @@ public class MapTests : IDisposable
     }
 
     [Fact]
-    public void RouteChoice_PlotButtonPicksCampMissionAndTalk_LaterChaptersKeepTheRoute()
+    public void RouteChoice_PlotButtonPicksCampMissionTalkAndTalents_LaterChaptersKeepTheRoute()
     {
         PlayerStatus ps = NewRun(3);
         MainDataNode route = ps.m_FreeMainData.First(m => m.m_iEventType == 2);
@@ -832,6 +841,8 @@ public class MapTests : IDisposable
         Trans.TransitionsMoveEnd();
         Assert.Equal(route.m_iPlace3, Map.GetMapImdex());
         AssertTalk(route.m_iCamp3PlayerTalk);
+        FinishCards();                               // the knight's ways as talents
+        Assert.Equal(new[] { 10, 11, 22, 24, 26, 35, 39, 44, 46, 51, 54, 61 }, ps.m_TalentList);
 
         MainDataNode next = ps.m_FreeMainData.First(m => m.m_iEventType == 2 && m != route);
         next.m_bOpen = false;
