@@ -368,7 +368,6 @@ public class TalkTests : IDisposable
         End(talk, 32801, 0, 5, 4);                                    // 21
         Assert.Equal(Line("江湖28304"), Msg(talk));
         End(talk, 10007);                                             // 22: the one-page guide after the instructor's bout
-        Next(talk);
         Assert.True(Open<UITeaching>() && On(Game.UI.Get<UITeaching>(), "Teaching2Group"));
     }
 
