@@ -480,6 +480,16 @@ public class MapTests : IDisposable
         AssertTalk(31007);
         FinishCards();
         Assert.Equal(new[] { 14, 16, 34, 58, 59, 60, 65 }, ps.m_TalentList);
+
+        Func<bool> hidden = () => (bool)typeof(UIMap).GetField("m_bHide", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Map);
+        NextLine();
+        Talk.TalkEnd();                              // the talk's fade ends: the map's controls are back
+        TestGame.Frames(40);
+        Map.ChangeBackground(3, 0);
+        Assert.False(hidden());
+        Click(Map, "Map4FacilityBtn", 0);            // talent 65: the blacksmith has no talk, and the map's controls stay
+        Assert.False(Talk.CheckOpen());
+        Assert.False(hidden());
     }
 
     [Fact]

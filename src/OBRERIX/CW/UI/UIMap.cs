@@ -2525,15 +2525,14 @@ namespace OBRERIX.CW.UI
             int iIndex = _Index.m_iIndex;
             if (iIndex == 0)
             {
-                InOutEffect(true, 0);
-
                 AudioSourceController.Singleton.PlayUISource("Sys20");
-                // Talent 65 plays no talk here.
+                // Talent 65 plays no talk here, so the controls stay.
                 if (PlayerStatus.m_Instance.CheckTalent(65))
                 {
                 }
                 else
                 {
+                    InOutEffect(true, 0);
                     MapDataNode _MapDataNode = Game.MapData.GetMapDataNode(3, PlayerStatus.m_Instance.m_iNowRound);
                     if (_MapDataNode.m_iFacility1 == 1)
                     {
