@@ -63,7 +63,7 @@ public class PlayerStatus : SavePlayerDataNode
         }
     }
 
-    #region 新遊戲
+    #region -- 新遊戲 --
     /// <summary>
     /// Begins a run from the chosen hero. UICreatePlayer has already set the turn, name, battle
     /// type, stats and the five attribute levels, so those are kept. _Carried is the ended save of
@@ -213,7 +213,7 @@ public class PlayerStatus : SavePlayerDataNode
     }
     #endregion
 
-    #region 數值
+    #region -- 數值 --
     /// <summary>
     /// 1 money (a gain times talent 32's value1, rounded as UIMap's reward card shows it), 2
     /// essence exp, 3 to 7 the exp of smart, savvy, courage, dingli and charm, 22 learn the martial
@@ -325,7 +325,7 @@ public class PlayerStatus : SavePlayerDataNode
     }
     #endregion
 
-    #region 物品
+    #region -- 物品 --
     private CarryItemNode GetCarryItem(int iID)
     {
         for (int i = 0; i < m_CarryItemList.Count; i++)
@@ -504,7 +504,7 @@ public class PlayerStatus : SavePlayerDataNode
     }
     #endregion
 
-    #region 研讀
+    #region -- 研讀 --
     /// <summary>
     /// The study record of a book; one is made (maximum from ReadingData) when it has none yet.
     /// </summary>
@@ -535,7 +535,7 @@ public class PlayerStatus : SavePlayerDataNode
     }
     #endregion
 
-    #region 商店一次性道具
+    #region -- 商店一次性道具 --
     /// <summary>
     /// m_StoreOneItemList keeps, per store, the one-time items already bought there.
     /// </summary>
@@ -576,7 +576,7 @@ public class PlayerStatus : SavePlayerDataNode
     }
     #endregion
 
-    #region 武功
+    #region -- 武功 --
     public WuGongNode GetKofu(int iID)
     {
         for (int i = 0; i < m_WuGongList.Count; i++)
@@ -677,7 +677,7 @@ public class PlayerStatus : SavePlayerDataNode
     }
     #endregion
 
-    #region NPC
+    #region -- NPC --
     public NpcStatusNode GetNpcStatus(int iNpcID)
     {
         for (int i = 0; i < m_NpcStatusNodeList.Count; i++)
@@ -837,7 +837,7 @@ public class PlayerStatus : SavePlayerDataNode
     }
     #endregion
 
-    #region 回合
+    #region -- 回合 --
     /// <summary>
     /// One round more and iDays days on: 30-day months, weekdays 0 to 6. m_iTenDay and m_iDay are
     /// the tens and units of the day of the month, as UITransitions.SetDate reads them. The
@@ -880,7 +880,7 @@ public class PlayerStatus : SavePlayerDataNode
     }
     #endregion
 
-    #region 主線與歷練
+    #region -- 主線與歷練 --
     /// <summary>
     /// This round's fixed main event when it has not been played, else null.
     /// </summary>
