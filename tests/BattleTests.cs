@@ -314,14 +314,13 @@ public class BattleTests : IDisposable
         Assert.StartsWith("UIBattleImage", C<UISprite>(b, "PlayerDeBuffIcon").spriteName);   // a skill's debuff landed on the player
     }
 
-    [Theory]
-    [InlineData(1)]
-    public void OpponentWithNoSkillOpenYetPaysThePlainCostForEveryMove(int seed)
+    [Fact]
+    public void OpponentWithNoSkillOpenYetPaysThePlainCostForEveryMove()
     {
         PlayerStatus p = Hero();
         p.GetNpcStatus(4).m_fSpeed = 300;
         p.m_fSpeed = 0;
-        UIBattle b = NewBattle(seed);
+        UIBattle b = NewBattle(1);
         Begin(b, 204);
         for (int i = 0; i < 3; i++)
         {
@@ -521,16 +520,15 @@ public class BattleTests : IDisposable
         Assert.Equal(crit > 0, N(b, "TargetViolentWord").activeSelf);
     }
 
-    [Theory]
-    [InlineData(500, 135, 165)]
-    public void AttachmentFourGrowsWithTheHpTheUserLost(int hp, int min, int max)
+    [Fact]
+    public void AttachmentFourGrowsWithTheHpTheUserLost()
     {
         PlayerStatus p = Hero();
         Learn(p, 16);
         UIBattle b = NewBattle();
         Begin(b, 201);
-        Me(b).m_iNowHp = hp;
-        Assert.InRange(Skill(b, 0), min, max);
+        Me(b).m_iNowHp = 500;
+        Assert.InRange(Skill(b, 0), 135, 165);
     }
 
     [Theory]
