@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 
 using OBRERIX.CW;
@@ -471,35 +470,135 @@ public class PlayerStatus : SavePlayerDataNode
             {
                 fValue *= Game.TalentData.GetTalentDataNode(13).m_fValue1;
             }
-            AddStatusValue(this, _UtilityNode.m_iType, fValue * fSign);
+            AddStatusValue(_UtilityNode.m_iType, fValue * fSign);
         }
     }
 
     /// <summary>
     /// Utility type numbering of UIStatus: 0 HP, 1 MP, 2 Atk, 3 Def, 4 violent probability, 5
-    /// violent magnification, 6 dodge, 7 hit, 8 speed, 9 to 13 resistance 1 to 5.
+    /// violent magnification, 6 dodge, 7 hit, 8 speed, 9 to 13 resistance 1 to 5. Other types change
+    /// nothing.
     /// </summary>
-    private static readonly string[] m_StatusFieldName = { "m_iHp", "m_iMp", "m_iAtk", "m_iDef", "m_fViolentProbability", "m_fViolentMagnification",
-        "m_fDodge", "m_fHit", "m_fSpeed", "m_fResistance1", "m_fResistance2", "m_fResistance3", "m_fResistance4", "m_fResistance5" };
+    private void AddStatusValue(int iType, float fValue)
+    {
+        if (iType == 0)
+        {
+            m_iHp += (int)fValue;
+        }
+        else if (iType == 1)
+        {
+            m_iMp += (int)fValue;
+        }
+        else if (iType == 2)
+        {
+            m_iAtk += (int)fValue;
+        }
+        else if (iType == 3)
+        {
+            m_iDef += (int)fValue;
+        }
+        else if (iType == 4)
+        {
+            m_fViolentProbability += fValue;
+        }
+        else if (iType == 5)
+        {
+            m_fViolentMagnification += fValue;
+        }
+        else if (iType == 6)
+        {
+            m_fDodge += fValue;
+        }
+        else if (iType == 7)
+        {
+            m_fHit += fValue;
+        }
+        else if (iType == 8)
+        {
+            m_fSpeed += fValue;
+        }
+        else if (iType == 9)
+        {
+            m_fResistance1 += fValue;
+        }
+        else if (iType == 10)
+        {
+            m_fResistance2 += fValue;
+        }
+        else if (iType == 11)
+        {
+            m_fResistance3 += fValue;
+        }
+        else if (iType == 12)
+        {
+            m_fResistance4 += fValue;
+        }
+        else if (iType == 13)
+        {
+            m_fResistance5 += fValue;
+        }
+    }
 
     /// <summary>
-    /// Adds to the stat of that utility type; _Target is the player or an NpcStatusNode, whose
-    /// stats have the same names. Other types change nothing.
+    /// The same utility types added to an NPC's stats.
     /// </summary>
-    private static void AddStatusValue(object _Target, int iType, float fValue)
+    private void AddNpcStatusValue(NpcStatusNode _NpcStatusNode, int iType, float fValue)
     {
-        if (iType < 0 || iType >= m_StatusFieldName.Length)
+        if (iType == 0)
         {
-            return;
+            _NpcStatusNode.m_iHp += (int)fValue;
         }
-        FieldInfo _Field = _Target.GetType().GetField(m_StatusFieldName[iType]);
-        if (_Field.FieldType == typeof(int))
+        else if (iType == 1)
         {
-            _Field.SetValue(_Target, (int)_Field.GetValue(_Target) + (int)fValue);
+            _NpcStatusNode.m_iMp += (int)fValue;
         }
-        else
+        else if (iType == 2)
         {
-            _Field.SetValue(_Target, (float)_Field.GetValue(_Target) + fValue);
+            _NpcStatusNode.m_iAtk += (int)fValue;
+        }
+        else if (iType == 3)
+        {
+            _NpcStatusNode.m_iDef += (int)fValue;
+        }
+        else if (iType == 4)
+        {
+            _NpcStatusNode.m_fViolentProbability += fValue;
+        }
+        else if (iType == 5)
+        {
+            _NpcStatusNode.m_fViolentMagnification += fValue;
+        }
+        else if (iType == 6)
+        {
+            _NpcStatusNode.m_fDodge += fValue;
+        }
+        else if (iType == 7)
+        {
+            _NpcStatusNode.m_fHit += fValue;
+        }
+        else if (iType == 8)
+        {
+            _NpcStatusNode.m_fSpeed += fValue;
+        }
+        else if (iType == 9)
+        {
+            _NpcStatusNode.m_fResistance1 += fValue;
+        }
+        else if (iType == 10)
+        {
+            _NpcStatusNode.m_fResistance2 += fValue;
+        }
+        else if (iType == 11)
+        {
+            _NpcStatusNode.m_fResistance3 += fValue;
+        }
+        else if (iType == 12)
+        {
+            _NpcStatusNode.m_fResistance4 += fValue;
+        }
+        else if (iType == 13)
+        {
+            _NpcStatusNode.m_fResistance5 += fValue;
         }
     }
     #endregion
@@ -650,7 +749,7 @@ public class PlayerStatus : SavePlayerDataNode
         {
             for (int i = 0; i < _KofuAddDataNode.m_UtilityList.Count; i++)
             {
-                AddStatusValue(this, _KofuAddDataNode.m_UtilityList[i].m_iType, _KofuAddDataNode.m_UtilityList[i].m_fValue);
+                AddStatusValue(_KofuAddDataNode.m_UtilityList[i].m_iType, _KofuAddDataNode.m_UtilityList[i].m_fValue);
             }
         }
         _WuGongNode.m_iLv++;
@@ -816,7 +915,7 @@ public class PlayerStatus : SavePlayerDataNode
         {
             UtilityNode _UtilityNode = _KofuAddDataNode.m_UtilityList[i];
             float fValue = _UtilityNode.m_fValue;
-            AddStatusValue(_NpcStatusNode, _UtilityNode.m_iType, fValue);
+            AddNpcStatusValue(_NpcStatusNode, _UtilityNode.m_iType, fValue);
             // 累計的成長, 每個類型一筆
             UtilityNode _SumNode = null;
             for (int j = 0; j < SumList.Count; j++)
