@@ -479,6 +479,22 @@ public class BattleTests : IDisposable
         Assert.Equal(0, p.m_iContinuousBattle);
     }
 
+    [Fact]
+    public void SparFromTheShippedDataPaysEveryRewardRowItShows()
+    {
+        PlayerStatus p = Hero();
+        NpcStatusNode n = p.GetNpcStatus(1);
+        n.m_iHp = 1; n.m_fSpeed = 0; n.m_fDodge = 0;
+        UIBattle b = NewBattle();
+        Begin(b, 101);
+        Attack(b);
+        Until(b, () => N(b, "EndGroup").activeSelf, 400);
+        Assert.All(Enumerable.Range(0, 3).Where(i => N(b, "Rw" + i + "/RewardBase").activeSelf),
+            i => Assert.NotEqual("", C<UILabel>(b, "Rw" + i + "/LabelRewardName").text));
+        Assert.Equal(50, p.m_iMoney);
+        Assert.True(p.CheckItem(1001));
+    }
+
     [Theory]
     [InlineData(202, true)]
     [InlineData(203, false)]
