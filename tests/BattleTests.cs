@@ -72,7 +72,7 @@ public class BattleTests : IDisposable
     }
 
     [Fact]
-    public void ReplayFightsTheFiveLastBattleOpponentsInTurnThenTalks()
+    public void ReplayFightsTheFiveLastBattleOpponentsInTurnThenTalks_TakenAgainStartsFromTheFirst()
     {
         PlayerStatus p = Hero();
         foreach (int id in p.m_LastBattleIDList)
@@ -97,8 +97,7 @@ public class BattleTests : IDisposable
             tr.TransitionsMoveEnd();
         }
         Assert.Equal("[FFF3D6]" + Game.TalkData.GetTalkGroupNode(15070).m_TalkNodeList[0].m_strMsg + "[-]", C<UILabel>(talk, "LabelMsg").text);
-        b.ClearLastBattleIndex();
-        b.Show(99999);
+        b.Show(99999);                               // taken again with no load between: from the first of the five
         Assert.Equal("UIBattlechar" + p.m_LastBattleIDList[0], C<UISprite>(b, "TargetHead").spriteName);
     }
 

@@ -773,8 +773,8 @@ namespace OBRERIX.CW.UI
             m_EquipWugong = PlayerStatus.m_Instance.m_EquipWugong;
 
             // Id 99999 replays the stored recent battles in order. Index 4 is the last of five and
-            // ends on the win talk. Earlier indexes chain into 99999 again and move to the next
-            // entry.
+            // ends on the win talk; the index goes back to 0, so the trial taken again starts from
+            // the first. Earlier indexes chain into 99999 again and move to the next entry.
             if (iID == 99999)
             {
                 m_BattleDataNode = new BattleDataNode();
@@ -783,6 +783,7 @@ namespace OBRERIX.CW.UI
                 if (m_iLastBattleIndex == 4)
                 {
                     m_BattleDataNode.m_iWinTalkID = 15070;
+                    m_iLastBattleIndex = 0;
                 }
                 else
                 {
