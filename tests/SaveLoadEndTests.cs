@@ -131,7 +131,7 @@ public class SaveLoadEndTests
     }
 
     [Fact]
-    public void Load_FromTheTitle_EmptySlotRefused_RestoresPlayerShopsAdventuresRoundAndMap()
+    public void Load_FromTheTitle_EmptySlotRefused_RestoresPlayerShopsAdventuresRoundAndMap_AutosavesTheLoadedDistrict()
     {
         PlayerStatus ps = NewRun();
         Map.ChangeBackground(0, 0);
@@ -143,11 +143,12 @@ public class SaveLoadEndTests
         Map.m_AdventureID = new[] { 1, 3, 0, 0 };
         SaveTo(1, 1);
 
-        // the game starts again: a blank player, empty shops, the title menu
+        // the game starts again: a blank player, empty shops, the map on the world map, the title menu
         PlayerStatus loaded = PlayerStatus.m_Instance = new PlayerStatus();
         Store.m_Store1ItemList = new List<StoreItem>();
         Store.m_bStore1Open = false;
         Map.m_AdventureID = new int[4];
+        Map.ChangeBackground(6, 0);
         Map.CloseUI();
         Title.Show();
         N(Title, "BtnLoad").SendMessage("OnPress", false);
@@ -170,6 +171,7 @@ public class SaveLoadEndTests
         Assert.Equal("三月初二 " + Word(141), Text(Map, "LabelDay"));
         Assert.True(On(Save, "BlackBase"));
         Assert.Contains(LogSince(log), l => l.Contains("achievement 0 is not unlocked"));
+        Assert.Equal(122, loaded.m_SaveDataTitleList[0].m_iPlace);    // the load's autosave is in the loaded district
 
         // the scene's fade calls PlayGoMapEnd twice: out to the saved map, then the round starts
         Save.PlayGoMapEnd();

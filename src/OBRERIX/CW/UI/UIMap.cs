@@ -816,6 +816,15 @@ namespace OBRERIX.CW.UI
             return m_iMapIndex;
         }
 
+        /// <summary>
+        /// A load's district, so that the load's autosave records it before PlayGoMapEnd switches
+        /// the background to it.
+        /// </summary>
+        public void SetMapIndex(int iIndex)
+        {
+            m_iMapIndex = iIndex;
+        }
+
         public void CloseUI()
         {
             m_Group.GameObject.SetActive(false);

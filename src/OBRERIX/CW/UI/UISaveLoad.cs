@@ -429,7 +429,8 @@ namespace OBRERIX.CW.UI
                 SavePlayerDataNode _SavePlayerDataNode =
                     SpawnJsonLoadReader.Deserialize<SavePlayerDataNode>();
                 SaveFileReader.Close();
-                // The map index is only used by PlayGoMapEnd. It is not written to PlayerStatus.
+                // The map index is given to the map before the round changes, and PlayGoMapEnd switches
+                // the background to it. It is not written to PlayerStatus.
                 m_iMapIndex = _SavePlayerDataNode.m_iMapIndex;
                 PlayerStatus.m_Instance.m_iBattleType = _SavePlayerDataNode.m_iBattleType;
                 PlayerStatus.m_Instance.m_iBattleStrategy = _SavePlayerDataNode.m_iBattleStrategy;
@@ -547,7 +548,8 @@ namespace OBRERIX.CW.UI
                     _UIMap.m_AdventureType = _SavePlayerDataNode.m_AdventureIconType;
                 }
                 // The round is changed from the freshly loaded month, so this must come after the
-                // PlayerStatus fields are set.
+                // PlayerStatus fields are set. Its autosave records the loaded district.
+                _UIMap.SetMapIndex(m_iMapIndex);
                 _UIMap.ChangeRound(PlayerStatus.m_Instance.m_strMonth, true);
                 Game.UI.Get<UIBattle>().ClearLastBattleIndex();
                 m_BlackBase.GameObject.SetActive(true);
