@@ -430,8 +430,8 @@ public class BattleBaseAttributes : MonoBehaviour
 
     public void FX(string strMsg)
     {
-        // Cleared first, so after a failed load go_Effect stays null and Update's SetActive(false)
-        // on it throws.
+        // Cleared first, so after a failed load go_Effect stays null and Update has no effect to
+        // hide.
         go_Effect = null;
 
         int iIndex = strMsg.IndexOf("\n");
@@ -507,7 +507,7 @@ public class BattleBaseAttributes : MonoBehaviour
                 m_bShowEffect = false;
                 // The attack and hit branches share go_Effect, which by then points to whatever FX
                 // played last.
-                go_Effect.SetActive(false);
+                if (go_Effect != null) go_Effect.SetActive(false);
 
                 if (m_bMove)
                 {
@@ -529,7 +529,7 @@ public class BattleBaseAttributes : MonoBehaviour
             {
                 m_bShowHitEffect = false;
                 m_bHit = false;
-                go_Effect.SetActive(false);
+                if (go_Effect != null) go_Effect.SetActive(false);
             }
         }
 
@@ -540,7 +540,7 @@ public class BattleBaseAttributes : MonoBehaviour
             if (Time.time >= m_fEffectEndTime)
             {
                 m_bShowAtkSelfEffect = false;
-                go_Effect.SetActive(false);
+                if (go_Effect != null) go_Effect.SetActive(false);
 
                 HitAtkSelf();
             }

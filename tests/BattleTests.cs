@@ -155,6 +155,20 @@ public class BattleTests : IDisposable
     }
 
     [Fact]
+    public void AnAttackWhoseEffectArtIsMissingStillEnds()
+    {
+        Hero();
+        UIBattle b = NewBattle();
+        Begin(b, 201);
+        Until(b, () => C<BoxCollider>(b, "AtkBtn").enabled);
+        Press(b, "AtkBtn");
+        C<PlayerBattleControl>(b, "PlayerImage").m_strEffectName = "skill9";   // a row of EffectData with no art in the bundle
+        Until(b, () => Gathering(b));
+        Assert.True(Foe(b).m_iNowHp < 400);
+        Assert.Equal(1, TestGame.Log.RemoveAll(l => l == "Error: 抓不到特效 skill9"));
+    }
+
+    [Fact]
     public void SkillsOpenAtTheirGaugeCostSpendMpAndPromptWhenShort()
     {
         PlayerStatus p = Hero();
@@ -345,6 +359,36 @@ public class BattleTests : IDisposable
     }
 
     [Fact]
+    public void OpponentsStunCureLiftsTheStunItCures()
+    {
+        PlayerStatus p = Hero();
+        Learn(p, 13);
+        p.GetNpcStatus(6).m_iItem = 1003;            // cures debuff 2, the stun
+        UIBattle b = NewBattle();
+        Begin(b, 201);
+        Foe(b).m_fSpeed = 3;
+        Skill(b, 0);
+        Assert.Equal(0, Foe(b).m_iDeBuff);
+        Assert.False(N(b, "TargetItemIcon").activeSelf);
+        float gauge = C<UISlider>(b, "TargetAccumulationBar").value;
+        Until(b, () => C<UISlider>(b, "TargetAccumulationBar").value > gauge, 50);
+    }
+
+    [Fact]
+    public void OpponentSkillsCostMoreMpEachRoundStep()
+    {
+        PlayerStatus p = Hero();
+        p.m_fSpeed = 0;
+        p.m_iNowRound = 20;                          // step 2 (parameter 4 is 20): skill 1 costs 10 + 2
+        NpcStatusNode n = p.GetNpcStatus(4);
+        n.m_fSpeed = 300; n.m_iMp = 1000;
+        UIBattle b = NewBattle();
+        Begin(b, 204);
+        Until(b, () => Foe(b).m_iNowMp < 1000, 3000);
+        Assert.Equal(988, Foe(b).m_iNowMp);
+    }
+
+    [Fact]
     public void OpponentBelowHalfHpHealsWithItsHealSkill()
     {
         PlayerStatus p = Hero();
@@ -388,6 +432,23 @@ public class BattleTests : IDisposable
         Assert.Equal(110, Me(b).m_iAtk);
         Assert.True(N(b, "Group").activeSelf);
         Assert.True(Gathering(b));
+    }
+
+    [Fact]
+    public void AnAccessoryTakenOffInTheStatusScreenStopsRestoring()
+    {
+        PlayerStatus p = Hero();
+        p.AddPlayerValue(25, 4002);
+        p.Equipment(2, p.m_CarryItemList.First(c => c.m_iID == 4002));
+        UIBattle b = NewBattle();
+        UIStatus s = Status();
+        Begin(b, 201);
+        Assert.True(Me(b).m_bHaveAccessories);
+        TestGame.Click(b, "PlayerItemIcon");         // no medicine: the status screen
+        p.RemoveEquip(2, true);
+        TestGame.Click(s, "BtnClose");
+        Run(b, 200);
+        Assert.False(Me(b).m_bHaveAccessories);
     }
 
     // ---------------------------------------------------------------- 6. panels
@@ -634,6 +695,27 @@ public class BattleTests : IDisposable
             Assert.True(Foe(b).m_iNowMp <= mp - 5);
             Assert.Equal(myMp + 5, Me(b).m_iNowMp);
         }
+    }
+
+    [Fact]
+    public void SelfHitUnderDebuffFourThatMissesHurtsNobody()
+    {
+        PlayerStatus p = Hero();
+        NpcStatusNode n = p.GetNpcStatus(6);
+        n.m_fDodge = 0; n.m_iHp = 100000;
+        UIBattle b = NewBattle();
+        Begin(b, 201);
+        Attack(b);                                   // an exchange before, whose damage is kept
+        Me(b).m_fDodge = 100;                        // the self hit always misses
+        int dealt;
+        do
+        {
+            Me(b).m_iDeBuff = 4;
+            Me(b).m_fDebuffTime = Time.time + 100;
+            C<PlayerBattleControl>(b, "PlayerImage").m_bHit = true;   // as an opponent's hit whose effect still shows leaves it
+            dealt = Attack(b);
+        } while (dealt > 0);
+        Assert.Equal(1000, Me(b).m_iNowHp);
     }
 
     [Fact]

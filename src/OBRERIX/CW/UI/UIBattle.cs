@@ -1162,6 +1162,8 @@ namespace OBRERIX.CW.UI
             }
             else
             {
+                m_PlayerUseData.m_bHaveMedicine = false;
+                m_PlayerUseData.m_bHaveAccessories = false;
                 m_PlayerUseData.m_ItemData = null;
                 m_PlayerItem_UITexture.mainTexture = null;
             }
@@ -1339,7 +1341,7 @@ namespace OBRERIX.CW.UI
                     int iNumber = 1 + (int)Mathf.Floor((PlayerStatus.m_Instance.m_iNowRound / m_ParameterDataNode.m_ParameterList[4]));
                     for (int j = 0; j < iNumber - 1; j++)
                     {
-                        iMp = (int)(iMp * _KofuDataNode.m_fMpConsumeLvAdd);
+                        iMp = (int)(iMp + _KofuDataNode.m_fMpConsumeLvAdd);
                     }
                     _SkillUseNode.m_iMp = _KofuDataNode.m_iMpConsume + iMp;
                     _SkillUseNode.m_fHurt = (_KofuDataNode.m_iHurt + ((float)(iNumber - 1) * (float)_KofuDataNode.m_iPromoteHurt)) * 0.01f;
@@ -2358,6 +2360,10 @@ namespace OBRERIX.CW.UI
                 if (iAtkValue <= 0) { iAtkValue = 1; }
                 m_iAtkValue = iAtkValue;
             }
+            else
+            {
+                m_TargetBattleControl.m_bHit = false;
+            }
             NpcDataNode _NpcDataNode = Game.NpcData.GetNpcDataNode(m_BattleDataNode.m_iTarget);
             m_TargetBattleControl.AtkSelf(_NpcDataNode.m_strAtkEffect);
         }
@@ -3172,6 +3178,10 @@ namespace OBRERIX.CW.UI
 
                 m_iAtkValue = iAtkValue;
             }
+            else
+            {
+                m_PlayerBattleControl.m_bHit = false;
+            }
         }
         //玩家受傷播放特效
         public void SetPlayerSuffer(bool bSelf)
@@ -3643,6 +3653,7 @@ namespace OBRERIX.CW.UI
                         if (bTrigger)
                         {
                             _BattleUseData.m_iDeBuff = 0;
+                            _BattleUseData.m_bStop = false;
                             if (_BattleUseData.m_iType == 0)
                             {
                                 m_PlayerDeBuffIcon.GameObject.SetActive(false);
