@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -80,6 +82,51 @@ public class BootTests
         {
             File.WriteAllText(path, table);
             Game.ItemData.ReLoadData();
+        }
+    }
+
+    [Fact]
+    public void CrlfRowsAndNoClipColumnsReadAsTheirValues()
+    {
+        TestGame.Boot();
+        string folder = Path.Combine(TestGame.DataPath, "Package/textfiles");
+        Dictionary<string, string> kept = new[] { "BGMData", "CartoonBalloonsData", "UserData" }
+            .ToDictionary(t => t, t => File.ReadAllText(Path.Combine(folder, t + ".txt")));
+        try
+        {
+            File.WriteAllText(Path.Combine(folder, "BGMData.txt"), "#SceneName\tBGMName\r\nMap\tMap6\r\n");
+            File.WriteAllText(Path.Combine(folder, "CartoonBalloonsData.txt"), "#ID\tMessages\r\n7\t3,0\r\n");
+            File.WriteAllText(Path.Combine(folder, "UserData.txt"), "1\t0\t0\t0\t0\thero1\tvoice_hit\t0\t0\t0\thero1_select\t0\t0\t0\n");
+            Assert.Equal("Map6", new BGMDataManager().GetBGMName("Map"));
+            Assert.Equal(new List<int> { 3 }, new CartoonBalloonsDataManager().GetCartoonBalloonsDataNode(7).m_iMsgList);
+            UserDataManager users = new UserDataManager();
+            Assert.Equal("0", users.GetBattleLoseAudio(1));
+            Assert.Equal("0", users.GetBattleWinAudio(1));
+            Assert.Equal("0", users.GetRestraintAudio(1, 0));
+        }
+        finally
+        {
+            foreach (KeyValuePair<string, string> t in kept) File.WriteAllText(Path.Combine(folder, t.Key + ".txt"), t.Value);
+        }
+    }
+
+    [Fact]
+    public void DecimalsReadTheSameUnderACommaCulture()
+    {
+        TestGame.Boot();
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        try
+        {
+            CultureInfo.CurrentCulture = comma;
+            Assert.Equal(0.05f, new ParameterDataManager().GetParameterDataNode(8).m_ParameterList[5]);
+            Assert.Equal(0.2f, new TalentDataManager().GetTalentDataNode(3).m_fValue1);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = before;
         }
     }
 }

@@ -43,10 +43,9 @@ namespace OBRERIX.CW
 				{
 					String[] everyData = str.Split('\t');			//use [\t] to split every data
 					BGMDataNode cNode = new BGMDataNode();
-					// Column 1 is the last one, so it keeps the line's '\r' with CRLF files, and
-					// GetBGMName then returns the name with that character on it.
+					// Column 1 is the last one, so it loses the line's '\r' with CRLF files.
 					cNode.m_strSceneName = everyData[0];
-					cNode.m_strBGMName = everyData[1];
+					cNode.m_strBGMName = everyData[1].Replace("\r", String.Empty);
 					
 					m_BGMDataNodeList.Add(cNode);
 				}

@@ -50,11 +50,9 @@ namespace OBRERIX.CW
 					CartoonBalloonsDataNode cMsgNode = new CartoonBalloonsDataNode();
 					cMsgNode.m_iID = int.Parse (everyData[0]);
 					
-					String[] MsgData = everyData[1].Split(',');				//use [,] to split every data
+					String[] MsgData = everyData[1].Replace("\r", String.Empty).Split(',');				//use [,] to split every data
 					for(int i = 0; i < MsgData.Length; i++)
 					{
-						// This is a string comparison, so "0\r" on the last item isn't skipped;
-						// int.Parse trims it and 0 is stored.
 						if(!MsgData[i].Equals("0"))
 						{
 							cMsgNode.m_iMsgList.Add(int.Parse (MsgData[i]));

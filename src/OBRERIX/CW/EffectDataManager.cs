@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace OBRERIX.CW
 {
@@ -59,11 +60,9 @@ namespace OBRERIX.CW
                     EffectDataNode tempData = new EffectDataNode();
 
                     tempData.m_strEffectName = readData[0];
-                    // float.Parse follows the current culture, so the decimal separator in the
-                    // file must match it.
-                    tempData.m_fEffectTime = float.Parse(readData[1]);
+                    tempData.m_fEffectTime = float.Parse(readData[1], CultureInfo.InvariantCulture);
                     tempData.m_iDamageTime = int.Parse(readData[2]);
-                    tempData.m_fDamageAmount = float.Parse(readData[3]);
+                    tempData.m_fDamageAmount = float.Parse(readData[3], CultureInfo.InvariantCulture);
 
                     m_EffectDataNodeList.Add(tempData);
 

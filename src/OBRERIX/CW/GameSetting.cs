@@ -58,7 +58,7 @@ namespace OBRERIX.CW
 			//前置檢查
 			if (File.Exists(strPath))
 			{
-				StreamReader strFile = new StreamReader(strPath);
+				using StreamReader strFile = new StreamReader(strPath);
 				JsonReader reader = new JsonReader(strFile);
 				SettingDataNode tempData = reader.Deserialize<SettingDataNode>();
 				strFile.Close();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace OBRERIX.CW
 {
@@ -210,7 +211,7 @@ namespace OBRERIX.CW
                         UtilityNode tempUtilityData = new UtilityNode();
 
                         tempUtilityData.m_iType = i;
-                        tempUtilityData.m_fValue = float.Parse(readData[8 + i]);
+                        tempUtilityData.m_fValue = float.Parse(readData[8 + i], CultureInfo.InvariantCulture);
 
                         tempData.m_UtilityList.Add(tempUtilityData);
                     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace OBRERIX.CW
 {
@@ -88,9 +89,7 @@ namespace OBRERIX.CW
                     UtilityNode tempUtilityData = new UtilityNode();
 
                     tempUtilityData.m_iType = 0;
-                    // float.Parse follows the current culture, so the decimal separator in the
-                    // file must match it.
-                    tempUtilityData.m_fValue = float.Parse(readData[1]);
+                    tempUtilityData.m_fValue = float.Parse(readData[1], CultureInfo.InvariantCulture);
 
                     // Every node ends with exactly 14 entries whose list index equals m_iType, so
                     // callers can index by type. Zero values are kept as entries.
@@ -99,91 +98,91 @@ namespace OBRERIX.CW
                     UtilityNode tempUtilityData2 = new UtilityNode();
 
                     tempUtilityData2.m_iType = 1;
-                    tempUtilityData2.m_fValue = float.Parse(readData[2]);
+                    tempUtilityData2.m_fValue = float.Parse(readData[2], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData2);
 
                     UtilityNode tempUtilityData3 = new UtilityNode();
 
                     tempUtilityData3.m_iType = 2;
-                    tempUtilityData3.m_fValue = float.Parse(readData[3]);
+                    tempUtilityData3.m_fValue = float.Parse(readData[3], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData3);
 
                     UtilityNode tempUtilityData4 = new UtilityNode();
 
                     tempUtilityData4.m_iType = 3;
-                    tempUtilityData4.m_fValue = float.Parse(readData[4]);
+                    tempUtilityData4.m_fValue = float.Parse(readData[4], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData4);
 
                     UtilityNode tempUtilityData5 = new UtilityNode();
 
                     tempUtilityData5.m_iType = 4;
-                    tempUtilityData5.m_fValue = float.Parse(readData[5]);
+                    tempUtilityData5.m_fValue = float.Parse(readData[5], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData5);
 
                     UtilityNode tempUtilityData6 = new UtilityNode();
 
                     tempUtilityData6.m_iType = 5;
-                    tempUtilityData6.m_fValue = float.Parse(readData[6]);
+                    tempUtilityData6.m_fValue = float.Parse(readData[6], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData6);
 
                     UtilityNode tempUtilityData7 = new UtilityNode();
 
                     tempUtilityData7.m_iType = 6;
-                    tempUtilityData7.m_fValue = float.Parse(readData[7]);
+                    tempUtilityData7.m_fValue = float.Parse(readData[7], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData7);
 
                     UtilityNode tempUtilityData8 = new UtilityNode();
 
                     tempUtilityData8.m_iType = 7;
-                    tempUtilityData8.m_fValue = float.Parse(readData[8]);
+                    tempUtilityData8.m_fValue = float.Parse(readData[8], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData8);
 
                     UtilityNode tempUtilityData9 = new UtilityNode();
 
                     tempUtilityData9.m_iType = 8;
-                    tempUtilityData9.m_fValue = float.Parse(readData[9]);
+                    tempUtilityData9.m_fValue = float.Parse(readData[9], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData9);
 
                     UtilityNode tempUtilityData10 = new UtilityNode();
 
                     tempUtilityData10.m_iType = 9;
-                    tempUtilityData10.m_fValue = float.Parse(readData[10]);
+                    tempUtilityData10.m_fValue = float.Parse(readData[10], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData10);
 
                     UtilityNode tempUtilityData11 = new UtilityNode();
 
                     tempUtilityData11.m_iType = 10;
-                    tempUtilityData11.m_fValue = float.Parse(readData[11]);
+                    tempUtilityData11.m_fValue = float.Parse(readData[11], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData11);
 
                     UtilityNode tempUtilityData12 = new UtilityNode();
 
                     tempUtilityData12.m_iType = 11;
-                    tempUtilityData12.m_fValue = float.Parse(readData[12]);
+                    tempUtilityData12.m_fValue = float.Parse(readData[12], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData12);
 
                     UtilityNode tempUtilityData13 = new UtilityNode();
 
                     tempUtilityData13.m_iType = 12;
-                    tempUtilityData13.m_fValue = float.Parse(readData[13]);
+                    tempUtilityData13.m_fValue = float.Parse(readData[13], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData13);
 
                     UtilityNode tempUtilityData14 = new UtilityNode();
 
                     tempUtilityData14.m_iType = 13;
-                    tempUtilityData14.m_fValue = float.Parse(readData[14]);
+                    tempUtilityData14.m_fValue = float.Parse(readData[14], CultureInfo.InvariantCulture);
 
                     tempData.m_UtilityList.Add(tempUtilityData14);
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace OBRERIX.CW
 {
@@ -107,8 +108,8 @@ namespace OBRERIX.CW
                     KofuAttachNode tempData = new KofuAttachNode();
 
                     tempData.m_iID = int.Parse(readData[0]);
-                    tempData.m_fValue1 = float.Parse(readData[1]);
-                    tempData.m_fValue2 = float.Parse(readData[2]);
+                    tempData.m_fValue1 = float.Parse(readData[1], CultureInfo.InvariantCulture);
+                    tempData.m_fValue2 = float.Parse(readData[2], CultureInfo.InvariantCulture);
                     tempData.m_strExplanation = readData[3];
 
                     m_KofuAttachNodeList.Add(tempData);

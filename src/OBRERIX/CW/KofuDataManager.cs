@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace OBRERIX.CW
 {
@@ -211,7 +212,7 @@ namespace OBRERIX.CW
                     tempData.m_iUseType = int.Parse(readData[5]);
                     tempData.m_iEnergy = int.Parse(readData[6]);
                     tempData.m_iMpConsume = int.Parse(readData[7]);
-                    tempData.m_fMpConsumeLvAdd = float.Parse(readData[8]);
+                    tempData.m_fMpConsumeLvAdd = float.Parse(readData[8], CultureInfo.InvariantCulture);
 
                     tempData.m_iHurt = int.Parse(readData[9]);
                     tempData.m_iPromoteHurt = int.Parse(readData[10]);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 namespace OBRERIX.CW
 {
@@ -202,16 +203,16 @@ namespace OBRERIX.CW
                     newNode.m_iMp = int.Parse(BaseData[3]);
                     newNode.m_iAtk = int.Parse(BaseData[4]);
                     newNode.m_iDef = int.Parse(BaseData[5]);
-                    newNode.m_fViolentProbability = float.Parse(BaseData[6]);
-                    newNode.m_fViolentMagnification = float.Parse(BaseData[7]);
-                    newNode.m_fDodge = float.Parse(BaseData[8]);
-                    newNode.m_fHit = float.Parse(BaseData[9]);
-                    newNode.m_fSpeed = float.Parse(BaseData[10]);
-                    newNode.m_fResistance1 = float.Parse(BaseData[11]);
-                    newNode.m_fResistance2 = float.Parse(BaseData[12]);
-                    newNode.m_fResistance3 = float.Parse(BaseData[13]);
-                    newNode.m_fResistance4 = float.Parse(BaseData[14]);
-                    newNode.m_fResistance5 = float.Parse(BaseData[15]);
+                    newNode.m_fViolentProbability = float.Parse(BaseData[6], CultureInfo.InvariantCulture);
+                    newNode.m_fViolentMagnification = float.Parse(BaseData[7], CultureInfo.InvariantCulture);
+                    newNode.m_fDodge = float.Parse(BaseData[8], CultureInfo.InvariantCulture);
+                    newNode.m_fHit = float.Parse(BaseData[9], CultureInfo.InvariantCulture);
+                    newNode.m_fSpeed = float.Parse(BaseData[10], CultureInfo.InvariantCulture);
+                    newNode.m_fResistance1 = float.Parse(BaseData[11], CultureInfo.InvariantCulture);
+                    newNode.m_fResistance2 = float.Parse(BaseData[12], CultureInfo.InvariantCulture);
+                    newNode.m_fResistance3 = float.Parse(BaseData[13], CultureInfo.InvariantCulture);
+                    newNode.m_fResistance4 = float.Parse(BaseData[14], CultureInfo.InvariantCulture);
+                    newNode.m_fResistance5 = float.Parse(BaseData[15], CultureInfo.InvariantCulture);
                     newNode.m_iLvCoefficient = int.Parse(BaseData[16]);
 
                     // "0" means no skills. Otherwise the field is pairs like "(10,3)*(15,2)". The

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 namespace OBRERIX.CW
 {
@@ -65,19 +66,18 @@ namespace OBRERIX.CW
                     string[] BaseData = cur.Split('\t');
                     ParameterDataNode newNode = new ParameterDataNode();
 
-                    // float.Parse uses the current culture's decimal separator. A row it cannot
-                    // read is logged and dropped.
+                    // A row it cannot read is logged and dropped.
                     newNode.m_iID = int.Parse(BaseData[0]);
-                    newNode.m_ParameterList.Add(float.Parse(BaseData[1]));//HP
-                    newNode.m_ParameterList.Add(float.Parse(BaseData[2]));//MP
-                    newNode.m_ParameterList.Add(float.Parse(BaseData[3]));//ATK
-                    newNode.m_ParameterList.Add(float.Parse(BaseData[4]));//DEF
-                    newNode.m_ParameterList.Add(float.Parse(BaseData[5]));//VIOLENT_PROBABILITY
-                    newNode.m_ParameterList.Add(float.Parse(BaseData[6]));//VIOLENT_MAGNIFICATION
-                    newNode.m_ParameterList.Add(float.Parse(BaseData[7]));//DODGE
-                    newNode.m_ParameterList.Add(float.Parse(BaseData[8]));//HIT
-                    newNode.m_ParameterList.Add(float.Parse(BaseData[9]));//SPEED
-                    newNode.m_ParameterList.Add(float.Parse(BaseData[10]));//LV_COEFFICIENT
+                    newNode.m_ParameterList.Add(float.Parse(BaseData[1], CultureInfo.InvariantCulture));//HP
+                    newNode.m_ParameterList.Add(float.Parse(BaseData[2], CultureInfo.InvariantCulture));//MP
+                    newNode.m_ParameterList.Add(float.Parse(BaseData[3], CultureInfo.InvariantCulture));//ATK
+                    newNode.m_ParameterList.Add(float.Parse(BaseData[4], CultureInfo.InvariantCulture));//DEF
+                    newNode.m_ParameterList.Add(float.Parse(BaseData[5], CultureInfo.InvariantCulture));//VIOLENT_PROBABILITY
+                    newNode.m_ParameterList.Add(float.Parse(BaseData[6], CultureInfo.InvariantCulture));//VIOLENT_MAGNIFICATION
+                    newNode.m_ParameterList.Add(float.Parse(BaseData[7], CultureInfo.InvariantCulture));//DODGE
+                    newNode.m_ParameterList.Add(float.Parse(BaseData[8], CultureInfo.InvariantCulture));//HIT
+                    newNode.m_ParameterList.Add(float.Parse(BaseData[9], CultureInfo.InvariantCulture));//SPEED
+                    newNode.m_ParameterList.Add(float.Parse(BaseData[10], CultureInfo.InvariantCulture));//LV_COEFFICIENT
                     
                     this.m_ParameterDataNodeList.Add(newNode);
                 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 namespace OBRERIX.CW
 {
@@ -86,7 +87,7 @@ namespace OBRERIX.CW
 
                         RewardTypeNode typeNode = new RewardTypeNode();
                         typeNode.m_iType = int.Parse(strSubSet_[0]);
-                        typeNode.m_fValue = float.Parse(strSubSet_[1]);
+                        typeNode.m_fValue = float.Parse(strSubSet_[1], CultureInfo.InvariantCulture);
                         newNode.m_RewardTypeList.Add(typeNode);
                     }  
 

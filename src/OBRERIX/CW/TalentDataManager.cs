@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 namespace OBRERIX.CW
 {
@@ -104,9 +105,8 @@ namespace OBRERIX.CW
                     _TalentDataNode.m_iCreate = int.Parse(temp[2]);
                     _TalentDataNode.m_iPoint = int.Parse(temp[3]);
                     _TalentDataNode.m_iAddType = int.Parse(temp[4]);
-                    // float.Parse follows the current culture's decimal separator.
-                    _TalentDataNode.m_fValue1 = float.Parse(temp[5]);
-                    _TalentDataNode.m_fValue2 = float.Parse(temp[6]);
+                    _TalentDataNode.m_fValue1 = float.Parse(temp[5], CultureInfo.InvariantCulture);
+                    _TalentDataNode.m_fValue2 = float.Parse(temp[6], CultureInfo.InvariantCulture);
                     _TalentDataNode.m_iOpenCondition = int.Parse(temp[7]);
                     _TalentDataNode.m_strExplanation = temp[8];
 

@@ -199,6 +199,8 @@ namespace OBRERIX.CW
             {
                 if (this.m_UserDataNodeList[i].m_iID == iPlayerIndex)
                 {
+                    if (this.m_UserDataNodeList[i].m_strRestraintAudioList.Count == 0)
+                        return "0";
                     return this.m_UserDataNodeList[i].m_strRestraintAudioList[iRestraint];
                 }
             }
@@ -211,6 +213,10 @@ namespace OBRERIX.CW
             {
                 if (this.m_UserDataNodeList[i].m_iID == iPlayerIndex)
                 {
+                    // An empty list gives "0", the no-clip marker.
+                    if (this.m_UserDataNodeList[i].m_strBattleLoseAudioList.Count == 0)
+                        return "0";
+
                     // Random.Range with int arguments excludes the maximum, e.g. a Count of 3
                     // yields 0, 1 or 2.
                     int temp = UnityEngine.Random.Range(0, this.m_UserDataNodeList[i].m_strBattleLoseAudioList.Count);
@@ -226,6 +232,9 @@ namespace OBRERIX.CW
             {
                 if (this.m_UserDataNodeList[i].m_iID == iPlayerIndex)
                 {
+                    if (this.m_UserDataNodeList[i].m_strBattleWinAudioList.Count == 0)
+                        return "0";
+
                     int temp = UnityEngine.Random.Range(0, this.m_UserDataNodeList[i].m_strBattleWinAudioList.Count);
                     return this.m_UserDataNodeList[i].m_strBattleWinAudioList[temp];
                 }
