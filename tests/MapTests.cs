@@ -405,7 +405,7 @@ public class MapTests : IDisposable
     {
         PlayerStatus ps = NewRun(2);
         OpenAllMainEvents(ps);
-        UIStudy study = TestGame.Layer<UIStudy>("!Group", "LabelAdd:UILabel", "BookScrollBar:UISlider", "BookScrollView:UIPanel",
+        UIStudy study = TestGame.Layer<UIStudy>("!Group", "BtnStudy:UISprite,BoxCollider", "LabelAdd:UILabel", "BookScrollBar:UISlider", "BookScrollView:UIPanel",
             "BookWrapContent:UIWrapContent,UIGrid,UIScrollWrapBounds", "BookRowBtn*6:UISprite,BackpackData,UIDragScrollView", "LabelBookName*6:UILabel,LabelIndex");
         TestGame.Frames(1);
         Map.ChangeRound("三月初一", false);

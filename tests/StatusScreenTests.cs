@@ -229,6 +229,11 @@ public class StatusScreenTests : IDisposable
         Assert.False(On(Status, "WeaponryImage"));
         Assert.Equal(("50", "90%", "5%"), (Text(Status, "LabelAtk"), Text(Status, "LabelHit"), Text(Status, "LabelViolentP")));
         Assert.Equal(new[] { "Item2001", "Item2002" }, Shown().OrderBy(s => s));
+
+        EquipByDoubleClick(10);                      // an emptied cell: no tooltip, nothing to compare or equip
+        Assert.False(On(Status, "ItemTooltipGroup"));
+        Assert.Equal(("50", Color.white), (Text(Status, "LabelAtk"), Label(Status, "LabelAtk").color));
+        Assert.Equal(new[] { "Item2001", "Item2002" }, Shown().OrderBy(s => s));
     }
 
     // ---- 3. martial arts ----

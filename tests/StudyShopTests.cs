@@ -78,6 +78,8 @@ public class StudyShopTests
     public void Study_ListsBooksUnfinishedFirst_AndStudyRewardsSetsReadAndOpensTalk40013()
     {
         PlayerStatus ps = NewRun();
+        Study.Show();                                // no book yet: nothing to study
+        Assert.False(N(Study, "BtnStudy").GetComponent<BoxCollider>().enabled);
         ps.AddPlayerValue(25, 6001);
         ps.AddPlayerValue(25, 1001);
         ps.AddPlayerValue(25, 6002);

@@ -32,9 +32,8 @@ namespace OBRERIX.CW
             // entered when they have children.
             t.ForEach(x =>
             {
-                // Looks up the widget on the parent t, not the child x, so a parent with a widget
-                // stops recursion into its children.
-                Widget w = t.GetComponent<Widget>();
+                // A child with a widget goes to AssignWidget and AssignControl, and is not entered.
+                Widget w = x.GetComponent<Widget>();
 
                 if (w == null)
                 {

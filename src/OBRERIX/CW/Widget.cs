@@ -3,8 +3,8 @@ using UnityEngine;
 namespace OBRERIX.CW
 {
     /// <summary>
-    /// 介面元件標記。UILayer 的走訪遇到帶有此元件的節點時，不再往下走訪，
-    /// 改把它交給 AssignWidget，並把其子節點交給 AssignControl。
+    /// 介面元件標記。UILayer 的走訪遇到帶有此元件的子節點時，把它交給 AssignWidget
+    /// 與 AssignControl，不再往下走訪。
     /// </summary>
     public class Widget : MonoBehaviour
     {

@@ -727,13 +727,14 @@ namespace OBRERIX.CW.UI
 
                     if (open)
                     {
+                        m_UserIcon[i].color = Color.white;
                         m_LockImageList[i].GameObject.SetActive(false);
                         m_SelectUserBtnList[i].GameObject.SetActive(true);
                         
                     }
                     else
                     {
-                        // Dims a locked head. An unlocked slot does not reset this colour here.
+                        // Dims a locked head; an open one is set back to white above.
                         m_UserIcon[i].color = new Color(0.35f, 0.35f, 0.35f, 1f);
                         m_LockImageList[i].GameObject.SetActive(true);
                         m_LabelLockList[i].Text = m_UserDataNodeList[id].m_strUnlockExplanation;

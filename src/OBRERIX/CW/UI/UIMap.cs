@@ -1405,15 +1405,15 @@ namespace OBRERIX.CW.UI
             {
                 return;
             }
-            // Only map 2 has a separate Chinese map image. On the world map the group is rebuilt
-            // elsewhere.
-            if (m_iMapIndex != 2)
+            // Only maps 2 and 4 have separate Chinese map images. On the world map the group is
+            // rebuilt elsewhere.
+            if (m_iMapIndex != 2 && m_iMapIndex != 4)
             {
                 return;
             }
             if (GameSetting.m_Instance.m_SettingDataNode.m_strWordStyle.Equals("zh-cn"))
             {
-                m_MapImage.SpriteName = "UIMapImage20";
+                m_MapImage.SpriteName = m_iMapIndex == 2 ? "UIMapImage20" : "UIMapImage21";
             }
             else
             {

@@ -1424,7 +1424,8 @@ namespace OBRERIX.CW.UI
 
         private void ItemImageOnHover(GameObject go, bool bState)
         {
-            if (bState)
+            // An emptied cell past the end of the filtered list shows no tooltip.
+            if (bState && go.GetComponent<BackpackData>().m_iBackpackIndex < m_BackpackIndexList.Count)
             {
                 m_ItemImage = go;
                 int iBackPackIndex = go.GetComponent<BackpackData>().m_iBackpackIndex;
@@ -1857,8 +1858,9 @@ namespace OBRERIX.CW.UI
             // can redraw the highlight on whichever pooled row now shows it.
             m_iBackpackIndex = m_BackpackData.m_iBackpackIndex;
 
-            // Comparison applies only to the gear and accessory views, and never for kind 0 items.
-            if (m_iItemType == 0 || m_iItemType == 2)
+            // Comparison applies only to an item in the gear and accessory views, and never for
+            // kind 0 items.
+            if ((m_iItemType == 0 || m_iItemType == 2) && m_BackpackData.m_iBackpackIndex < m_BackpackIndexList.Count)
             {
                 CarryItemNode iCarryItemNode = PlayerStatus.m_Instance.m_CarryItemList[m_BackpackIndexList[m_BackpackData.m_iBackpackIndex]];
                 ItemDataNode iCarryItemDataNode = Game.ItemData.GetItemDataNode(iCarryItemNode.m_iID);
@@ -1888,6 +1890,8 @@ namespace OBRERIX.CW.UI
 
         private void ItemImageOnDoubleClick(GameObject go)
         {
+            // An emptied cell has nothing to equip.
+            if (m_BackpackData.m_iBackpackIndex >= m_BackpackIndexList.Count) { return; }
             CarryItemNode iCarryItemNode = PlayerStatus.m_Instance.m_CarryItemList[m_BackpackIndexList[m_BackpackData.m_iBackpackIndex]];
             ItemDataNode iCarryItemDataNode = Game.ItemData.GetItemDataNode(iCarryItemNode.m_iID);
             UITexture iUITexture = null;

@@ -295,10 +295,10 @@ namespace OBRERIX.CW.UI
         /// <param name="iLineIndex"></param>
         private void SetRowBookData(GameObject go, int iLineIndex)
         {
-            // With no books nothing is shown; the Study button keeps whatever state it had, and
-            // pressing it would index an empty list.
+            // With no books nothing is shown, and the Study button is turned off.
             if (m_BackpackIndexList.Count == 0)
             {
+                m_BtnStudy.GetComponent<BoxCollider>().enabled = false;
                 return;
             }
 
