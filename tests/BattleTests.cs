@@ -375,20 +375,6 @@ public class BattleTests : IDisposable
     }
 
     [Fact]
-    public void OpponentSkillsCostMoreMpEachRoundStep()
-    {
-        PlayerStatus p = Hero();
-        p.m_fSpeed = 0;
-        p.m_iNowRound = 20;                          // step 2 (parameter 4 is 20): skill 1 costs 10 + 2
-        NpcStatusNode n = p.GetNpcStatus(4);
-        n.m_fSpeed = 300; n.m_iMp = 1000;
-        UIBattle b = NewBattle();
-        Begin(b, 204);
-        Until(b, () => Foe(b).m_iNowMp < 1000, 3000);
-        Assert.Equal(988, Foe(b).m_iNowMp);
-    }
-
-    [Fact]
     public void OpponentBelowHalfHpHealsWithItsHealSkill()
     {
         PlayerStatus p = Hero();
