@@ -1826,7 +1826,6 @@ namespace OBRERIX.CW.UI
 
                 m_UIMap.AddRewardTitle(5, iValue1);
                 m_UIMap.AddRewardTitle(1, iValue2);
-                SetTalkGroup(23063 + m_YizhuangQuestion[m_iQuestionIndex - 1]);
                 if (m_iRightAmount == 0)
                 {
                     SetTalkGroup(23071);
