@@ -341,7 +341,7 @@ namespace OBRERIX.CW.UI
             switch (sender.name)
             {
                 case "Group":
-                    m_Group = (Control)sender;
+                    m_Group = sender;
                     break;
                 case "PlayerImage":
                     m_PlayerBattleControl = ((Component)sender).GetComponent<PlayerBattleControl>();
@@ -354,13 +354,13 @@ namespace OBRERIX.CW.UI
                     m_TargetSource = ((Component)sender).GetComponent<AudioSource>();
                     break;
                 case "PlayerAtkAfterimage":
-                    m_PlayerAtkAfterimage = (Control)sender;
+                    m_PlayerAtkAfterimage = sender;
                     break;
                 case "TargetAtkAfterimage":
-                    m_TargetAtkAfterimage = (Control)sender;
+                    m_TargetAtkAfterimage = sender;
                     break;
                 case "StartGroup":
-                    m_StartGroup = (Control)sender;
+                    m_StartGroup = sender;
                     break;
                 case "UpBase":
                     m_UpBase_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
@@ -369,165 +369,165 @@ namespace OBRERIX.CW.UI
                     m_BottomBase_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
                     break;
                 case "LeftImage":
-                    m_LeftImage = (Control)sender;
+                    m_LeftImage = sender;
                     m_LeftImage_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
                     break;
                 case "RightImage":
-                    m_RightImage = (Control)sender;
+                    m_RightImage = sender;
                     m_RightImage_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
                     break;
                 case "ExplanationGroup":
-                    m_ExplanationGroup = (Control)sender;
+                    m_ExplanationGroup = sender;
                     break;
                 case "HideGroup":
-                    m_HideGroup = (Control)sender;
+                    m_HideGroup = sender;
                     break;
                 case "WugongColor":
-                    Control _Control = (Control)sender;
+                    Control _Control = sender;
                     m_WugongColor[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     break;
                 case "WugongMask":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_WugongMask[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     break;
                 case "WugongBtn":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     _Control.OnClick += WugongBtnOnClick;
                     _Control.OnHover += WugongBtnOnHover;
                     m_WugongBtnList[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     break;
                 case "TragetStatusGropu":
-                    m_TragetStatusGropu = (Control)sender;
+                    m_TragetStatusGropu = sender;
                     break;
                 case "LabelHp":
-                    m_LabelHp = (Control)sender;
+                    m_LabelHp = sender;
                     break;
                 case "LabelMp":
-                    m_LabelMp = (Control)sender;
+                    m_LabelMp = sender;
                     break;
                 case "LabelAtk":
-                    m_LabelAtk = (Control)sender;
+                    m_LabelAtk = sender;
                     break;
                 case "LabelDef":
-                    m_LabelDef = (Control)sender;
+                    m_LabelDef = sender;
                     break;
                 case "LabelSpeed":
-                    m_LabelSpeed = (Control)sender;
+                    m_LabelSpeed = sender;
                     break;
                 case "LabelViolentP":
-                    m_LabelViolentP = (Control)sender;
+                    m_LabelViolentP = sender;
                     break;
                 case "LabelViolentM":
-                    m_LabelViolentM = (Control)sender;
+                    m_LabelViolentM = sender;
                     break;
                 case "LabelDodg":
-                    m_LabelDodg = (Control)sender;
+                    m_LabelDodg = sender;
                     break;
                 case "LabelHit":
-                    m_LabelHit = (Control)sender;
+                    m_LabelHit = sender;
                     break;
                 case "LabelResistance":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_LabelResistance[_Control.GetComponent<LabelIndex>().m_iIndex] = _Control;
                     break;
                 case "WugongEffectTooltip":
-                    m_WugongEffectTooltip = (Control)sender;
+                    m_WugongEffectTooltip = sender;
                     break;
                 case "LabelWugongEffect":
-                    m_LabelWugongEffect = (Control)sender;
+                    m_LabelWugongEffect = sender;
                     break;
 
                 case "TargetItemIcon":
-                    m_TargetItemIcon = (Control)sender;
+                    m_TargetItemIcon = sender;
                     m_TargetItemIcon.OnHover += TargetItemIconOnHover;
                     break;
                 case "PlayerItemIcon":
-                    m_PlayerItemIcon = (Control)sender;
+                    m_PlayerItemIcon = sender;
                     m_PlayerItemIcon.OnHover += PlayerItemIconOnHover;
                     m_PlayerItemIcon.OnClick += PlayerItemIconOnClick;
                     m_PlayerItem_UITexture = ((Component)sender).GetComponent<UITexture>();
                     break;
                 case "PlayerWugongEffect":
-                    m_PlayerWugongEffect = (Control)sender;
+                    m_PlayerWugongEffect = sender;
                     break;
                 case "TargetWugongEffect":
-                    m_TargetWugongEffect = (Control)sender;
+                    m_TargetWugongEffect = sender;
                     break;
                 case "ExplanationBase":
-                    m_ExplanationBase = (Control)sender;
+                    m_ExplanationBase = sender;
                     break;
                 case "PlayerWugongEffectBox":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     _Control.OnHover += PlayerWugongEffectBoxOnHover;
                     break;
                 case "TargetWugongEffectBox":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     _Control.OnHover += TargetWugongEffectBoxOnHover;
                     break;
 
                 case "LabelTooltip":
-                    m_LabelTooltip = (Control)sender;
+                    m_LabelTooltip = sender;
                     break;
                 case "LabelItemName":
-                    m_LabelItemName = (Control)sender;
+                    m_LabelItemName = sender;
                     break;
                 case "ItemTooltipGroup":
-                    m_ItemTooltipGroup = (Control)sender;
+                    m_ItemTooltipGroup = sender;
                     break;
                 case "WugongTooltip":
-                    m_WugongTooltip = (Control)sender;
+                    m_WugongTooltip = sender;
                     break;
                 case "LabelWugongName":
-                    m_LabelWugongName = (Control)sender;
+                    m_LabelWugongName = sender;
                     break;
                 case "LabelAttributes":
-                    m_LabelAttributes = (Control)sender;
+                    m_LabelAttributes = sender;
                     break;
                 case "LabelWugongMp":
-                    m_LabelWugongMp = (Control)sender;
+                    m_LabelWugongMp = sender;
                     break;
                 case "WugongTooltipBackgroud":
-                    m_WugongTooltipBackgroud = (Control)sender;
+                    m_WugongTooltipBackgroud = sender;
                     break;
 
                 case "BattleGroup":
-                    m_BattleGroup = (Control)sender;
+                    m_BattleGroup = sender;
                     break;
                 case "BattleBtnGroup":
-                    m_BattleBtnGroup = (Control)sender;
+                    m_BattleBtnGroup = sender;
                     break;
                 case "AccumulationBar":
                     m_AccumulationBar = ((Component)sender).GetComponent<UISprite>();
                     m_AccumulationSlider = ((Component)sender).GetComponent<UISlider>();
                     break;
                 case "PlayerHead":
-                    m_PlayerHead = (Control)sender;
+                    m_PlayerHead = sender;
                     break;
                 case "TargetAccumulationBar":
                     m_TargetAccumulationBar = ((Component)sender).GetComponent<UISprite>();
                     m_TargetAccumulationSlider = ((Component)sender).GetComponent<UISlider>();
                     break;
                 case "TargetHead":
-                    m_TargetHead = (Control)sender;
+                    m_TargetHead = sender;
                     break;
 
                 case "AtkBtn":
-                    m_AtkBtn = (Control)sender;
+                    m_AtkBtn = sender;
                     m_AtkBtnSprite = m_AtkBtn.GetComponent<UISprite>();
                     m_AtkBtn_BoxCollider = m_AtkBtn.GetComponent<BoxCollider>();
                     m_AtkBtn.OnPress += AtkBtnOnPress;
                     break;
                 case "BtnExplanation":
-                    m_BtnExplanation = (Control)sender;
+                    m_BtnExplanation = sender;
                     m_BtnExplanation.OnPress += BtnExplanationOnPress;
                     break;
                 case "BtnExplanationClose":
-                    m_BtnExplanationClose = (Control)sender;
+                    m_BtnExplanationClose = sender;
                     m_BtnExplanationClose.OnPress += BtnExplanationCloseOnPress;
                     break;
 
                 case "LabelPrompt":
-                    m_LabelPrompt = (Control)sender;
+                    m_LabelPrompt = sender;
                     m_LabelPrompt_TweenPosition = m_LabelPrompt.GetComponent<TweenPosition>();
                     m_LabelPrompt_TweenAlpha = m_LabelPrompt.GetComponent<TweenAlpha>();
                     break;
@@ -544,44 +544,44 @@ namespace OBRERIX.CW.UI
                     m_TargetHpBar = ((Component)sender).GetComponent<UISprite>();
                     break;
                 case "PlayerDeBuffIcon":
-                    m_PlayerDeBuffIcon = (Control)sender;
+                    m_PlayerDeBuffIcon = sender;
                     m_PlayerDeBuffIcon.OnHover += PlayerDeBuffIconOnHover;
                     break;
                 case "TargetDeBuffIcon":
-                    m_TargetDeBuffIcon = (Control)sender;
+                    m_TargetDeBuffIcon = sender;
                     m_TargetDeBuffIcon.OnHover += TargetDeBuffIconOnHover;
                     break;
                 case "TargetAtkBar":
                     m_TargetAtkBar = ((Component)sender).GetComponent<UISlider>();
                     break;
                 case "BtnStrategy":
-                    m_BtnStrategy = (Control)sender;
+                    m_BtnStrategy = sender;
                     m_BtnStrategy.OnPress += BtnStrategyOnPress;
                     break;
                 case "BtnAutomatic":
-                    m_BtnAutomatic = (Control)sender;
+                    m_BtnAutomatic = sender;
                     m_BtnAutomatic.OnClick += BtnAutomaticOnClick;
                     break;
                 case "RestraintImage":
-                    m_RestraintImage = (Control)sender;
+                    m_RestraintImage = sender;
                     m_RestraintImage_TweenScale = ((Component)sender).GetComponent<TweenScale>();
                     m_RestraintImage_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
                     break;
 
                 case "PlayerViolentWord":
-                    m_PlayerViolentWord = (Control)sender;
+                    m_PlayerViolentWord = sender;
                     m_PViolentWord_TweenScale = ((Component)sender).GetComponent<TweenScale>();
                     m_PViolentWord_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
                     m_PViolentWord_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
                     break;
                 case "PlayerViolentLight":
-                    m_PlayerViolentLight = (Control)sender;
+                    m_PlayerViolentLight = sender;
                     m_PViolentLight_TweenScale = ((Component)sender).GetComponent<TweenScale>();
                     m_PViolentLight_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
                     m_PViolentLight_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
                     break;
                 case "LabelPlayerValue":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     int iValueIndex = _Control.GetComponent<LabelIndex>().m_iIndex;
                     m_PlayerHurtValueList[iValueIndex].m_LabelValue = _Control.GetComponent<UILabel>();
                     m_PlayerHurtValueList[iValueIndex].m_Value_TweenAlpha = _Control.GetComponent<TweenAlpha>();
@@ -589,18 +589,18 @@ namespace OBRERIX.CW.UI
                     m_PlayerHurtValueList[iValueIndex].m_Value_TweenScale = _Control.GetComponent<TweenScale>();
                     break;
                 case "LabelPlayerValuePos":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     int iPosValueIndex = _Control.GetComponent<ImageIndex>().m_iIndex;
                     m_LabelPlayerValuePosList[iPosValueIndex] = _Control;
                     m_LabelPlayerValuePos_TweenPositionList[iPosValueIndex] = _Control.GetComponent<TweenPosition>();
                     m_LabelPlayerValuePos_TweenAlpha[iPosValueIndex] = _Control.GetComponent<TweenAlpha>();
                     break;
                 case "LabelPOtherValuePos":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_LabelPOtherValuePos[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     break;
                 case "LabelPOtherValue":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     int iPOtherIndex = _Control.GetComponent<LabelIndex>().m_iIndex;
                     m_LabelPOtherValue[iPOtherIndex].m_LabelValue = _Control.GetComponent<UILabel>();
                     m_LabelPOtherValue[iPOtherIndex].m_Value_TweenAlpha = _Control.GetComponent<TweenAlpha>();
@@ -609,19 +609,19 @@ namespace OBRERIX.CW.UI
                     break;
 
                 case "TargetViolentWord":
-                    m_TargetViolentWord = (Control)sender;
+                    m_TargetViolentWord = sender;
                     m_TViolentWord_TweenScale = ((Component)sender).GetComponent<TweenScale>();
                     m_TViolentWord_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
                     m_TViolentWord_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
                     break;
                 case "TargetViolentLight":
-                    m_TargetViolentLight = (Control)sender;
+                    m_TargetViolentLight = sender;
                     m_TViolentLight_TweenScale = ((Component)sender).GetComponent<TweenScale>();
                     m_TViolentLight_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
                     m_TViolentLight_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
                     break;
                 case "LabelTargetValue":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     iValueIndex = _Control.GetComponent<LabelIndex>().m_iIndex;
                     m_TargetHurtValueList[iValueIndex].m_LabelValue = _Control.GetComponent<UILabel>();
                     m_TargetHurtValueList[iValueIndex].m_Value_TweenAlpha = _Control.GetComponent<TweenAlpha>();
@@ -629,18 +629,18 @@ namespace OBRERIX.CW.UI
                     m_TargetHurtValueList[iValueIndex].m_Value_TweenScale = _Control.GetComponent<TweenScale>();
                     break;
                 case "LabelTargetValuePos":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     iPosValueIndex = _Control.GetComponent<ImageIndex>().m_iIndex;
                     m_LabelTargetValuePosList[iPosValueIndex] = _Control;
                     m_LabelTargetValuePos_TweenPositionList[iPosValueIndex] = _Control.GetComponent<TweenPosition>();
                     m_LabelTargetValuePos_TweenAlpha[iPosValueIndex] = _Control.GetComponent<TweenAlpha>();
                     break;
                 case "LabelTOtherValuePos":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_LabelTOtherValuePos[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     break;
                 case "LabelTOtherValue":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     iPOtherIndex = _Control.GetComponent<LabelIndex>().m_iIndex;
                     m_LabelTOtherValue[iPOtherIndex].m_LabelValue = _Control.GetComponent<UILabel>();
                     m_LabelTOtherValue[iPOtherIndex].m_Value_TweenAlpha = _Control.GetComponent<TweenAlpha>();
@@ -649,14 +649,14 @@ namespace OBRERIX.CW.UI
                     break;
 
                 case "StrategyGroup":
-                    m_StrategyGroup = (Control)sender;
+                    m_StrategyGroup = sender;
                     break;
                 case "BtnStrategyClose":
-                    m_BtnStrategyClose = (Control)sender;
+                    m_BtnStrategyClose = sender;
                     m_BtnStrategyClose.OnPress += BtnStrategyCloseOnPress;
                     break;
                 case "StrategyIcon":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     _Control.OnClick += StrategyIconOnClick;
                     m_StrategyIconList[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     break;
@@ -664,60 +664,60 @@ namespace OBRERIX.CW.UI
                     m_StrategySelectBox = sender;
                     break;
                 case "BtnStrategyOk":
-                    m_BtnStrategyOk = (Control)sender;
+                    m_BtnStrategyOk = sender;
                     m_BtnStrategyOk.OnPress += BtnStrategyOkOnPress;
                     break;
                 case "LabelStrategy":
-                    m_LabelStrategy = (Control)sender;
+                    m_LabelStrategy = sender;
                     break;
                 case "LabelStrategyOk":
                     m_LabelStrategyOk = ((Component)sender).GetComponent<UILabel>();
                     break;
 
                 case "EndGroupBase":
-                    m_EndGroupBase = (Control)sender;
+                    m_EndGroupBase = sender;
                     m_EndGroupBase.OnClick += EndGroupBaseOnClick;
                     break;
                 case "EndGroup":
-                    m_EndGroup = (Control)sender;
+                    m_EndGroup = sender;
                     break;
                 case "WinGroup":
-                    m_WinGroup = (Control)sender;
+                    m_WinGroup = sender;
                     break;
                 case "LoseGroup":
-                    m_LoseGroup = (Control)sender;
+                    m_LoseGroup = sender;
                     break;
                 case "EndBase":
                     m_EndBase_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
                     break;
                 case "WinIcon":
-                    m_WinIcon = (Control)sender;
+                    m_WinIcon = sender;
                     m_WinIcon_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
                     break;
                 case "WinBase":
                     m_WinBase_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
                     break;
                 case "RewardBase":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_RewardBaseList[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     // Tweens are added in scene order, not by ImageIndex.
                     m_RewardBase_TweenPositionList.Add(((Component)sender).GetComponent<TweenPosition>());
                     break;
                 case "RewardIcon":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_RewardIcon[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     break;
                 case "LabelRewardName":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_LabelRewardName[_Control.GetComponent<LabelIndex>().m_iIndex] = _Control;
                     break;
                 case "LabelRewardAmount":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_LabelRewardAmount[_Control.GetComponent<LabelIndex>().m_iIndex] = _Control;
                     break;
 
                 case "LoseIcon":
-                    m_LoseIcon = (Control)sender;
+                    m_LoseIcon = sender;
                     m_LoseIcon_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
                     break;
                 case "LoseBase":
@@ -727,13 +727,13 @@ namespace OBRERIX.CW.UI
                     m_LoseRewardBase_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
                     break;
                 case "LoseRewardIcon":
-                    m_LoseRewardIcon = (Control)sender;
+                    m_LoseRewardIcon = sender;
                     break;
                 case "LabelLoseRewardName":
-                    m_LabelLoseRewardName = (Control)sender;
+                    m_LabelLoseRewardName = sender;
                     break;
                 case "LabelLoseRewardAmount":
-                    m_LabelLoseRewardAmount = (Control)sender;
+                    m_LabelLoseRewardAmount = sender;
                     break;
             }
         }

@@ -359,12 +359,12 @@ namespace OBRERIX.CW.UI
             {
                 case "Group":
                     {
-                        this.m_Group = (Control)sender;
+                        this.m_Group = sender;
                         break;
                     }
                 case "MapImage":
                     {
-                        this.m_MapImage = (Control)sender;
+                        this.m_MapImage = sender;
 
                         // The map image, status button and break button register their tweens in
                         // InOutEffect's lists. Those tweens are what hide and show the main
@@ -375,45 +375,45 @@ namespace OBRERIX.CW.UI
                     }
                 case "BigMapPart":
                     {
-                        this.m_BigMapPart = (Control)sender;
+                        this.m_BigMapPart = sender;
                         break;
                     }
                 case "LabelDay":
                     {
-                        this.m_LabelDay = (Control)sender;
+                        this.m_LabelDay = sender;
                         break;
                     }
                 case "LabelReciprocal":
                     {
-                        this.m_LabelReciprocal = (Control)sender;
+                        this.m_LabelReciprocal = sender;
                         break;
                     }
                 case "BtnPractice":
                     {
-                        this.m_BtnPractice = (Control)sender;
+                        this.m_BtnPractice = sender;
                         m_BtnPractice.OnClick += this.BtnPracticeOnClick;
                         break;
                     }
                 case "LabelMoney":
                     {
-                        this.m_LabelMoney = (Control)sender;
+                        this.m_LabelMoney = sender;
                         m_LabelMoney.OnHover += this.LabelMoneyOnHover;
                         break;
                     }
                 case "LabelEssenceExp":
                     {
-                        this.m_LabelEssenceExp = (Control)sender;
+                        this.m_LabelEssenceExp = sender;
                         m_LabelEssenceExp.OnHover += this.LabelEssenceExpOnHover;
                         break;
                     }
                 case "LabelCurrencyTip":
                     {
-                        this.m_LabelCurrencyTip = (Control)sender;
+                        this.m_LabelCurrencyTip = sender;
                         break;
                     }
                 case "BtnStatus":
                     {
-                        this.m_BtnStatus = (Control)sender;
+                        this.m_BtnStatus = sender;
                         m_BtnStatus.OnClick += this.BtnStatusOnClick;
 
                         m_TweenPositionList.Add(m_BtnStatus.GetComponent<TweenPosition>());
@@ -422,7 +422,7 @@ namespace OBRERIX.CW.UI
                     }
                 case "BtnBreak":
                     {
-                        this.m_BtnBreak = (Control)sender;
+                        this.m_BtnBreak = sender;
 
                         m_TweenPositionList.Add(m_BtnBreak.GetComponent<TweenPosition>());
                         m_TweenAlphaList.Add(m_BtnBreak.GetComponent<TweenAlpha>());
@@ -432,33 +432,33 @@ namespace OBRERIX.CW.UI
                     }
                 case "MainGroup":
                     {
-                        this.m_MainGroup = (Control)sender;
+                        this.m_MainGroup = sender;
                         break;
                     }
                 case "MapBackground":
                     {
-                        this.m_MapBackground = (Control)sender;
+                        this.m_MapBackground = sender;
                         m_AudioSource = sender.GetComponent<AudioSource>();
                         break;
                     }
                 case "BigMapGroup":
                     {
-                        this.m_BigMapGroup = (Control)sender;
+                        this.m_BigMapGroup = sender;
                         break;
                     }
                 case "AdventureTip":
                     {
-                        this.m_AdventureTip = (Control)sender;
+                        this.m_AdventureTip = sender;
                         break;
                     }
                 case "LabelAdventureName":
                     {
-                        this.m_LabelAdventureName = (Control)sender;
+                        this.m_LabelAdventureName = sender;
                         break;
                     }
                 case "AdventureBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnPress += this.AdventureBtnOnPress;
                         Obj.OnHover += this.AdventureBtnOnHover;
                         // The index comes from BtnIndex on the object and must be 0 to 3.
@@ -467,32 +467,32 @@ namespace OBRERIX.CW.UI
                     }
                 case "NameBase":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         m_NameBase[Obj.GetComponent<ImageIndex>().m_iIndex] = Obj;
 
                         break;
                     }
                 case "TalkBubbieBase":
                     {
-                        this.m_TalkBubbieBase = (Control)sender;
+                        this.m_TalkBubbieBase = sender;
                         m_TalkBubbieBase.OnClick += this.TalkBubbieBaseOnClick;
                         break;
                     }
                 case "LabelTalkBubbie":
                     {
-                        this.m_LabelTalkBubbie = (Control)sender;
+                        this.m_LabelTalkBubbie = sender;
                         break;
                     }
                 case "Light":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         m_Light[Obj.GetComponent<ImageIndex>().m_iIndex] = Obj;
 
                         break;
                     }
                 case "MapBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnPress += this.BtnMapOnPress;
                         Obj.OnHover += this.MapBtnOnHover;
                         m_MapBtnList[Obj.GetComponent<BtnIndex>().m_iIndex] = Obj;
@@ -500,13 +500,13 @@ namespace OBRERIX.CW.UI
                     }
                 case "MapGroup":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         m_MapGroup[Obj.GetComponent<BtnIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map1WuxiaBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.MapWuxiaBtnOnClick;
                         // The character button tween lists are filled in assignment order, not by
                         // index.
@@ -517,54 +517,54 @@ namespace OBRERIX.CW.UI
                     }
                 case "Socialize1Image":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         m_Socialize1Image[Obj.GetComponent<ImageIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map1FacilityImage":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         m_Map1FacilityImage[Obj.GetComponent<ImageIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map1FacilityBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.Map1FacilityBtnOnClick;
                         m_Map1FacilityBtn[Obj.GetComponent<FacilityIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map1TalkBubbie":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.TalkBubbieOnClick;
                         m_Map1TalkBubbieList[Obj.GetComponent<CartoonBalloonsIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map2TalkBubbie":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.TalkBubbieOnClick;
                         m_Map2TalkBubbieList[Obj.GetComponent<CartoonBalloonsIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map3TalkBubbie":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.TalkBubbieOnClick;
                         m_Map3TalkBubbieList[Obj.GetComponent<CartoonBalloonsIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map6TalkBubbie":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.TalkBubbieOnClick;
                         m_Map6TalkBubbieList[Obj.GetComponent<CartoonBalloonsIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map2WuxiaBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.MapWuxiaBtnOnClick;
                         m_Map2WuxiaBtn[Obj.GetComponent<WuxiaBtnIndex>().m_iIndex] = Obj;
 
@@ -573,26 +573,26 @@ namespace OBRERIX.CW.UI
                     }
                 case "Socialize2Image":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         m_Socialize2Image[Obj.GetComponent<ImageIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map2FacilityImage":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         m_Map2FacilityImage[Obj.GetComponent<ImageIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map2FacilityBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.Map2FacilityBtnOnClick;
                         m_Map2FacilityBtn[Obj.GetComponent<FacilityIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map3WuxiaBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.MapWuxiaBtnOnClick;
                         m_Map3WuxiaBtn[Obj.GetComponent<WuxiaBtnIndex>().m_iIndex] = Obj;
 
@@ -601,24 +601,24 @@ namespace OBRERIX.CW.UI
                     }
                 case "Socialize3Image":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         m_Socialize3Image[Obj.GetComponent<ImageIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map3FacilityBtn":
                     {
-                        this.m_Map3FacilityBtn = (Control)sender;
+                        this.m_Map3FacilityBtn = sender;
                         m_Map3FacilityBtn.OnClick += this.Map3FacilityBtnOnClick;
                         break;
                     }
                 case "Map3FacilityImage":
                     {
-                        this.m_Map3FacilityImage = (Control)sender;
+                        this.m_Map3FacilityImage = sender;
                         break;
                     }
                 case "Map4WuxiaBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.MapWuxiaBtnOnClick;
                         m_Map4WuxiaBtn[Obj.GetComponent<WuxiaBtnIndex>().m_iIndex] = Obj;
 
@@ -627,26 +627,26 @@ namespace OBRERIX.CW.UI
                     }
                 case "Socialize4Image":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         m_Socialize4Image[Obj.GetComponent<ImageIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map4FacilityImage":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         m_Map4FacilityImage[Obj.GetComponent<ImageIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map4FacilityBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.Map4FacilityBtnOnClick;
                         m_Map4FacilityBtn[Obj.GetComponent<FacilityIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "Map5WuxiaBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.WildBtnOnClick;
                         m_Map5WuxiaBtn[Obj.GetComponent<WuxiaBtnIndex>().m_iIndex] = Obj;
 
@@ -655,7 +655,7 @@ namespace OBRERIX.CW.UI
                     }
                 case "Map6WuxiaBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnClick += this.WildBtnOnClick;
                         m_Map6WuxiaBtn[Obj.GetComponent<WuxiaBtnIndex>().m_iIndex] = Obj;
 
@@ -664,18 +664,18 @@ namespace OBRERIX.CW.UI
                     }
                 case "PromptGroup":
                     {
-                        m_PromptGroup = (Control)sender;
+                        m_PromptGroup = sender;
                         break;
                     }
                 case "BtnOk":
                     {
-                        this.m_BtnOk = (Control)sender;
+                        this.m_BtnOk = sender;
                         m_BtnOk.OnPress += this.BtnOkOnPress;
                         break;
                     }
                 case "BtnClose":
                     {
-                        this.m_BtnClose = (Control)sender;
+                        this.m_BtnClose = sender;
                         m_BtnClose.OnPress += this.BtnCloseOnPress;
                         break;
                     }
@@ -691,12 +691,12 @@ namespace OBRERIX.CW.UI
                     }
                 case "LabelMsg":
                     {
-                        this.m_LabelMsg = (Control)sender;
+                        this.m_LabelMsg = sender;
                         break;
                     }
                 case "BtnConfirm":
                     {
-                        this.m_BtnConfirm = (Control)sender;
+                        this.m_BtnConfirm = sender;
                         m_BtnConfirm.OnPress += this.BtnConfirmOnPress;
                         break;
                     }
@@ -707,12 +707,12 @@ namespace OBRERIX.CW.UI
                     }
                 case "ImperialCity":
                     {
-                        this.m_ImperialCity = (Control)sender;
+                        this.m_ImperialCity = sender;
                         break;
                     }
                 case "ObtainGroup":
                     {
-                        m_ObtainGroup = (Control)sender;
+                        m_ObtainGroup = sender;
                         break;
                     }
                 case "ItemBase":
@@ -723,68 +723,68 @@ namespace OBRERIX.CW.UI
                     }
                 case "ItemIcon":
                     {
-                        m_ItemIcon = (Control)sender;
+                        m_ItemIcon = sender;
                         break;
                     }
                 case "LabelTitel":
                     {
-                        m_LabelTitel = (Control)sender;
+                        m_LabelTitel = sender;
                         break;
                     }
                 case "LabelItemName":
                     {
-                        m_LabelItemName = (Control)sender;
+                        m_LabelItemName = sender;
                         break;
                     }
                 case "LabelAmount":
                     {
-                        m_LabelAmount = (Control)sender;
+                        m_LabelAmount = sender;
                         break;
                     }
                 case "ObtainBase":
                     {
-                        m_ObtainBase = (Control)sender;
+                        m_ObtainBase = sender;
                         break;
                     }
                 case "ChapterGroup":
                     {
-                        m_ChapterGroup = (Control)sender;
+                        m_ChapterGroup = sender;
                         break;
                     }
                 case "ChapterTitleGroup":
                     {
-                        m_ChapterTitleGroup = (Control)sender;
+                        m_ChapterTitleGroup = sender;
                         break;
                     }
                 case "LabelChapter":
                     {
-                        m_LabelChapter = (Control)sender;
+                        m_LabelChapter = sender;
                         break;
                     }
                 case "LabelChapterName":
                     {
-                        m_LabelChapterName = (Control)sender;
+                        m_LabelChapterName = sender;
                         break;
                     }
                 case "PlotExplanationBase":
                     {
-                        m_PlotExplanationBase = (Control)sender;
+                        m_PlotExplanationBase = sender;
                         break;
                     }
                 case "PlotSelectBtnGroup":
                     {
-                        m_PlotSelectBtnGroup = (Control)sender;
+                        m_PlotSelectBtnGroup = sender;
                         break;
                     }
                 case "SelectBox":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         m_SelectBoxList[Obj.GetComponent<ImageIndex>().m_iIndex] = Obj;
                         break;
                     }
                 case "PlotBtn":
                     {
-                        Control Obj = (Control)sender;
+                        Control Obj = sender;
                         Obj.OnHover += this.PlotBtnOnHover;
                         Obj.OnClick += this.PlotBtnOnClick;
                         m_PlotBtnList[Obj.GetComponent<BtnIndex>().m_iIndex] = Obj;
@@ -792,7 +792,7 @@ namespace OBRERIX.CW.UI
                     }
                 case "Test":
                     {
-                        m_BtnTest = (Control)sender;
+                        m_BtnTest = sender;
                         m_BtnTest.OnClick += this.BtnTestOnClick;
                         break;
                     }

@@ -66,62 +66,62 @@ namespace OBRERIX.CW.UI
             switch (sender.name)
             {
                 case "Group":
-                    m_Group = (Control)sender;
+                    m_Group = sender;
                     break;
                 case "BtnClose":
-                    m_BtnClose = (Control)sender;
+                    m_BtnClose = sender;
                     m_BtnClose.OnClick += BtnCloseOnClick;
                     break;
                 case "GoMap":
                     m_GoMap_TweenAlpha = sender.GetComponent<TweenAlpha>();
                     break;
                 case "BlackBase":
-                    m_BlackBase = (Control)sender;
+                    m_BlackBase = sender;
                     break;
                 case "DataBox":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     _Control.OnPress += DataBoxOnPress;
                     // The box's ImageIndex is also read back in DataBoxOnPress to tell which slot
                     // was pressed, so it must match the indices of that slot's labels and images.
                     m_DataBoxList[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     break;
                 case "PlayerImage":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_PlayerImageList[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     break;
                 case "LabelName":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_LabelNameList[_Control.GetComponent<LabelIndex>().m_iIndex] = _Control;
                     break;
                 case "LabelTurn":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_LabelTurnList[_Control.GetComponent<LabelIndex>().m_iIndex] = _Control;
                     break;
                 case "LabelDay":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_LabelDayList[_Control.GetComponent<LabelIndex>().m_iIndex] = _Control;
                     break;
                 case "LabelRound":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_LabelRoundList[_Control.GetComponent<LabelIndex>().m_iIndex] = _Control;
                     break;
                 case "LabelPlace":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_LabelPlaceList[_Control.GetComponent<LabelIndex>().m_iIndex] = _Control;
                     break;
                 case "LabelTime":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_LabelTimeList[_Control.GetComponent<LabelIndex>().m_iIndex] = _Control;
                     break;
                 case "PromptGroup":
-                    m_PromptGroup = (Control)sender;
+                    m_PromptGroup = sender;
                     break;
                 case "BtnYes":
-                    m_BtnYes = (Control)sender;
+                    m_BtnYes = sender;
                     m_BtnYes.OnPress += BtnYesOnPress;
                     break;
                 case "BtnNo":
-                    m_BtnNo = (Control)sender;
+                    m_BtnNo = sender;
                     m_BtnNo.OnPress += BtnNoOnPress;
                     break;
                 case "LabelYes":
@@ -131,10 +131,10 @@ namespace OBRERIX.CW.UI
                     m_LabelNo = sender.GetComponent<UILabel>();
                     break;
                 case "LabelMsg":
-                    m_LabelMsg = (Control)sender;
+                    m_LabelMsg = sender;
                     break;
                 case "PassImage":
-                    _Control = (Control)sender;
+                    _Control = sender;
                     m_PassImageList[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     break;
                 default:

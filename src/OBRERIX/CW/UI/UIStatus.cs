@@ -266,196 +266,196 @@ namespace OBRERIX.CW.UI
             switch (sender.name)
             {
                 case "Group":
-                    m_Group = (Control)sender;
+                    m_Group = sender;
                     break;
                 case "StatusGroup":
-                    m_StatusGroup = (Control)sender;
+                    m_StatusGroup = sender;
                     break;
                 case "StatusExplanationGroup":
-                    m_StatusExplanationGroup = (Control)sender;
+                    m_StatusExplanationGroup = sender;
                     break;
                 case "PlayerImage":
                     m_SkeletonAnimator = sender.GetComponent<Spine.Unity.SkeletonAnimator>();
                     break;
                 case "BtnTab":
-                    Control tempControl = (Control)sender;
+                    Control tempControl = sender;
                     tempControl.OnClick += BtnTabOnClick;
                     // Tab buttons are stored by the index on their BtnIndex, so scene indices must
                     // be 0 to 4.
                     m_BtnTabList[tempControl.GetComponent<BtnIndex>().m_iIndex] = tempControl;
                     break;
                 case "LabelTab":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelTabList[tempControl.GetComponent<LabelIndex>().m_iIndex] = tempControl;
                     break;
                 case "BtnClose":
-                    m_BtnClose = (Control)sender;
+                    m_BtnClose = sender;
                     m_BtnClose.OnClick += BtnCloseOnClick;
                     break;
                 case "LabelName":
-                    m_LabelName = (Control)sender;
+                    m_LabelName = sender;
                     break;
                 case "WeaponryBox":
-                    m_WeaponryBox = (Control)sender;
+                    m_WeaponryBox = sender;
                     m_WeaponryBox.OnDoubleClick += WeaponryBoxOnDoubleClick;
                     m_WeaponryBox.OnHover += WeaponryBoxOnHover;
                     break;
                 case "ArmorBox":
-                    m_ArmorBox = (Control)sender;
+                    m_ArmorBox = sender;
                     m_ArmorBox.OnDoubleClick += ArmorBoxOnDoubleClick;
                     m_ArmorBox.OnHover += ArmorBoxOnHover;
                     break;
                 case "AccessoriesBox":
-                    m_AccessoriesBox = (Control)sender;
+                    m_AccessoriesBox = sender;
                     m_AccessoriesBox.OnDoubleClick += AccessoriesBoxOnDoubleClick;
                     m_AccessoriesBox.OnHover += AccessoriesBoxOnHover;
                     break;
                 case "WeaponryImage":
-                    m_WeaponryImage = (Control)sender;
+                    m_WeaponryImage = sender;
                     break;
                 case "ArmorImage":
-                    m_ArmorImage = (Control)sender;
+                    m_ArmorImage = sender;
                     break;
                 case "AccessoriesImage":
-                    m_AccessoriesImage = (Control)sender;
+                    m_AccessoriesImage = sender;
                     break;
                 case "BtnChange":
-                    m_BtnChange = (Control)sender;
+                    m_BtnChange = sender;
                     m_BtnChange.OnPress += BtnChangeOnPress;
                     break;
                 case "LabelHp":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelHp = sender.GetComponent<UILabel>();
                     tempControl.OnHover += LabelStatusOnHover;
                     break;
                 case "LabelMp":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelMp = sender.GetComponent<UILabel>();
                     tempControl.OnHover += LabelStatusOnHover;
                     break;
                 case "LabelAtk":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelAtk = sender.GetComponent<UILabel>();
                     tempControl.OnHover += LabelStatusOnHover;
                     break;
                 case "LabelDef":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelDef = sender.GetComponent<UILabel>();
                     tempControl.OnHover += LabelStatusOnHover;
                     break;
                 case "LabelViolentM":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelViolentM = sender.GetComponent<UILabel>();
                     tempControl.OnHover += LabelStatusOnHover;
                     break;
                 case "LabelViolentP":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelViolentP = sender.GetComponent<UILabel>();
                     tempControl.OnHover += LabelStatusOnHover;
                     break;
                 case "LabelDodg":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelDodg = sender.GetComponent<UILabel>();
                     tempControl.OnHover += LabelStatusOnHover;
                     break;
                 case "LabelHit":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelHit = sender.GetComponent<UILabel>();
                     tempControl.OnHover += LabelStatusOnHover;
                     break;
                 case "LabelSpeed":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelSpeed = sender.GetComponent<UILabel>();
                     tempControl.OnHover += LabelStatusOnHover;
                     break;
                 case "LabelResistance":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelResistanceList[tempControl.GetComponent<LabelIndex>().m_iIndex] = tempControl.GetComponent<UILabel>();
                     tempControl.OnHover += LabelResistanceOnHover;
                     break;
                 case "LabelSavvy":
-                    m_LabelSavvy = (Control)sender;
+                    m_LabelSavvy = sender;
                     break;
                 case "LabelSmart":
-                    m_LabelSmart = (Control)sender;
+                    m_LabelSmart = sender;
                     break;
                 case "LabelCourage":
-                    m_LabelCourage = (Control)sender;
+                    m_LabelCourage = sender;
                     break;
                 case "LabelDingli":
-                    m_LabelDingli = (Control)sender;
+                    m_LabelDingli = sender;
                     break;
                 case "LabelCharm":
-                    m_LabelCharm = (Control)sender;
+                    m_LabelCharm = sender;
                     break;
                 case "LabelSavvyLv":
-                    m_LabelSavvyLv = (Control)sender;
+                    m_LabelSavvyLv = sender;
                     m_LabelSavvyLv.OnHover += AttributesOnHover;
                     break;
                 case "LabelSmartLv":
-                    m_LabelSmartLv = (Control)sender;
+                    m_LabelSmartLv = sender;
                     m_LabelSmartLv.OnHover += AttributesOnHover;
                     break;
                 case "LabelCourageLv":
-                    m_LabelCourageLv = (Control)sender;
+                    m_LabelCourageLv = sender;
                     m_LabelCourageLv.OnHover += AttributesOnHover;
                     break;
                 case "LabelDingliLv":
-                    m_LabelDingliLv = (Control)sender;                    
+                    m_LabelDingliLv = sender;                    
                     m_LabelDingliLv.OnHover += AttributesOnHover;
                     break;
                 case "LabelCharmLv":
-                    m_LabelCharmLv = (Control)sender;
+                    m_LabelCharmLv = sender;
                     m_LabelCharmLv.OnHover += AttributesOnHover;
                     break;
                 case "UpDownImage":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_UpDownImageList[tempControl.GetComponent<ImageIndex>().m_iIndex] = tempControl;
                     break;
                 case "LineImage":
-                    m_LineImage = (Control)sender;
+                    m_LineImage = sender;
                     break;
                 case "StatusTip":
-                    m_StatusTip = (Control)sender;
+                    m_StatusTip = sender;
                     break;
                 case "LabelStatusTip":
-                    m_LabelStatusTip = (Control)sender;
+                    m_LabelStatusTip = sender;
                     break;
                 case "LabelTooltip":
-                    m_LabelTooltip = (Control)sender;
+                    m_LabelTooltip = sender;
                     break;
                 case "LabelItemName":
-                    m_LabelItemName = (Control)sender;
+                    m_LabelItemName = sender;
                     break;
                 case "TooltipBackgroud":
-                    m_TooltipBackgroud = (Control)sender;
+                    m_TooltipBackgroud = sender;
                     break;
                 case "ItemTooltipGroup":
-                    m_ItemTooltipGroup = (Control)sender;
+                    m_ItemTooltipGroup = sender;
                     break;
                 case "ItemScrollView":
-                    m_ItemScrollView = (Control)sender;
+                    m_ItemScrollView = sender;
                     break;
                 case "ItemWrapContent":
-                    m_ItemWrapContent = (Control)sender;
+                    m_ItemWrapContent = sender;
                     m_ItemWrapContent.GetComponent<UIWrapContent>().onInitializeItem = OnInitScrollItem;
                     break;
                 case "ItemScrollBar":
-                    m_ItemScrollBar = (Control)sender;
+                    m_ItemScrollBar = sender;
                     m_ItemUISlider = sender.GetComponent<UISlider>();
                     break;
                 case "ItemRow":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_BackPackRowNodeList[tempControl.GetComponent<RowIndex>().m_iIndex].m_Row = tempControl;
                     break;
                 case "ItemBackgroud":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     // Cells join the row named by their own row index. Each row's lists grow in
                     // scene order, and their slot index is read from BackpackData.
                     m_BackPackRowNodeList[tempControl.GetComponent<BackpackData>().m_iRowIndex].m_ItemBackgroudList.Add(tempControl);
                     break;
                 case "ItemImage":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     tempControl.OnHover += ItemImageOnHover;
                     tempControl.OnPress += ItemImageOnPress;
                     tempControl.OnClick += ItemImageOnClick;
@@ -463,266 +463,266 @@ namespace OBRERIX.CW.UI
                     m_BackPackRowNodeList[tempControl.GetComponent<BackpackData>().m_iRowIndex].m_ItemImageList.Add(tempControl);
                     break;
                 case "LabelAmount":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_BackPackRowNodeList[tempControl.GetComponent<BackpackData>().m_iRowIndex].m_LabelAmountList.Add(tempControl);
                     break;
                 case "BtnKindGroup":
-                    m_BtnKindGroup = (Control)sender;
+                    m_BtnKindGroup = sender;
                     break;
                 case "BtnKind":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     tempControl.OnClick += BtnKindOnClick;                    
                     m_BtnKindList[tempControl.GetComponent<BtnIndex>().m_iIndex] = tempControl;
                     break;
                 case "LabelKind":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelKindList[tempControl.GetComponent<LabelIndex>().m_iIndex] = tempControl;
                     break;
                 case "AddIcon":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_AddIconList[tempControl.GetComponent<ImageIndex>().m_iIndex] = tempControl;
                     break;
                 case "LabelItemAdd":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelItemAddList[tempControl.GetComponent<LabelIndex>().m_iIndex] = tempControl;
                     break;
                 case "LabelEffect":
-                    m_LabelEffect = (Control)sender;
+                    m_LabelEffect = sender;
                     break;
                 case "KofuGroup":
-                     m_KofuGroup = (Control)sender;
+                     m_KofuGroup = sender;
                     break;
                 case "KofuBox":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     tempControl.OnDoubleClick += KofuBoxOnDoubleClick;
                     tempControl.OnHover += KofuBoxOnHover;
                     m_KofuBoxList[tempControl.GetComponent<ImageIndex>().m_iIndex] = tempControl;
                     break;
                 case "KofuIcon":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_KofuIconList[tempControl.GetComponent<ImageIndex>().m_iIndex] = tempControl;
                     break;
                 case "WugongScrollView":
-                    m_WugongScrollView = (Control)sender;
+                    m_WugongScrollView = sender;
                      break;
                 case "WugongWrapContent":
-                    m_WugongWrapContent = (Control)sender;
+                    m_WugongWrapContent = sender;
                     m_WugongWrapContent.GetComponent<UIWrapContent>().onInitializeItem = OnInitScrollItemWugong;
                     break;
                 case "WugongScrollBar":
-                    m_WugongScrollBar = (Control)sender;
+                    m_WugongScrollBar = sender;
                     m_WugongUISlider = sender.GetComponent<UISlider>();                   
                     break;
                 case "WugongRow":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_WugongRowList[tempControl.GetComponent<RowIndex>().m_iIndex].m_WugongRow = tempControl;
                     break;
                 case "WugongBackgroud":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_WugongRowList[tempControl.GetComponent<BackpackData>().m_iRowIndex].m_WugongBackgroudList.Add(tempControl);
                     break;
                 case "LabelLv":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_WugongRowList[tempControl.GetComponent<BackpackData>().m_iRowIndex].m_LabelLvList.Add(tempControl);
                     break;
                 case "WugongImage":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     tempControl.OnHover += WugongImageOnHover;
                     tempControl.OnPress += WugongImageOnPress; 
                     tempControl.OnClick += WugongImageOnClick;
                     m_WugongRowList[tempControl.GetComponent<BackpackData>().m_iRowIndex].m_WugongImageList.Add(tempControl);
                     break;
                 case "UpIcon":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                      m_WugongRowList[tempControl.GetComponent<BackpackData>().m_iRowIndex].m_UpIconList.Add(tempControl);
                     break;
                 case "WugongTooltip":
-                    m_WugongTooltip = (Control)sender;
+                    m_WugongTooltip = sender;
                     break;
                 case "WugongColorImage":
-                    m_WugongColorImage = (Control)sender;
+                    m_WugongColorImage = sender;
                     break;
                 case "LabelWugongName":
-                    m_LabelWugongName = (Control)sender;
+                    m_LabelWugongName = sender;
                     break;
                 case "WugongAddIcon":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_WugongAddIconList[tempControl.GetComponent<ImageIndex>().m_iIndex] = tempControl;
                     break;
                 case "LabelWugongAdd":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelWugongAddList[tempControl.GetComponent<LabelIndex>().m_iIndex] = tempControl;
                     break;
                 case "LabelAttributes":
-                    m_LabelAttributes = (Control)sender;
+                    m_LabelAttributes = sender;
                     break;
                 case "LabelAdd":
-                    m_LabelAdd = (Control)sender;
+                    m_LabelAdd = sender;
                     break;
                 case "LabelWugongMp":
-                    m_LabelWugongMp = (Control)sender;
+                    m_LabelWugongMp = sender;
                     break;
                 case "WugongTooltipBackgroud":
-                    m_WugongTooltipBackgroud = (Control)sender;
+                    m_WugongTooltipBackgroud = sender;
                     break;
                 case "UpWugongGroup":
-                    m_UpWugongGroup = (Control)sender;
+                    m_UpWugongGroup = sender;
                     break;
                 case "BtnCloseUpWugong":
-                    m_BtnCloseUpWugong = (Control)sender;
+                    m_BtnCloseUpWugong = sender;
                     m_BtnCloseUpWugong.OnClick += BtnCloseUpWugongOnClick;
                     break;
                 case "LabelUpWugongName":
-                    m_LabelUpWugongName = (Control)sender;
+                    m_LabelUpWugongName = sender;
                     break;
                 case "BtnPractice":
-                    m_BtnPractice = (Control)sender;
+                    m_BtnPractice = sender;
                     m_BtnPractice.OnPress += BtnPracticeOnPress;
                     break;
                 case "LabelPractice":
                     m_LabelPractice = sender.GetComponent<UILabel>();
                     break;
                 case "LabelNowLv":
-                    m_LabelNowLv = (Control)sender;
+                    m_LabelNowLv = sender;
                     break;
                 case "LabelUpLv":
-                    m_LabelUpLv = (Control)sender;
+                    m_LabelUpLv = sender;
                     break;
                 case "LabelLessExp":
-                    m_LabelLessExp = (Control)sender;
+                    m_LabelLessExp = sender;
                     break;
                 case "LabelNowExp":
-                    m_LabelNowExp = (Control)sender;
+                    m_LabelNowExp = sender;
                     break;
                 case "AttributesImage":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_AttributesImageList[tempControl.GetComponent<ImageIndex>().m_iIndex] = tempControl;
                     break;
                 case "LabelNowValue":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelNowValue[tempControl.GetComponent<LabelIndex>().m_iIndex] = tempControl;
                     break;
                 case "LabelUpDataValue":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_LabelUpDataValue[tempControl.GetComponent<LabelIndex>().m_iIndex] = tempControl;
                     break;
                 case "TalentGroup":
-                    m_TalentGroup = (Control)sender;
+                    m_TalentGroup = sender;
                      break;
                 case "LabelTalent":
-                    m_LabelTalent = (Control)sender;
+                    m_LabelTalent = sender;
                     break;
                 case "LabelTalentName":
-                    m_LabelTalentName = (Control)sender;
+                    m_LabelTalentName = sender;
                     break;
                 case "TalentScrollView":
-                    m_TalentScrollView = (Control)sender;
+                    m_TalentScrollView = sender;
                     break;
                 case "TalentWrapContent":
-                    m_TalentWrapContent = (Control)sender;
+                    m_TalentWrapContent = sender;
                     m_TalentWrapContent.GetComponent<UIWrapContent>().onInitializeItem = OnInitScrollItemTalent;
                     break;
                 case "TalentRow":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_TalentRowList[tempControl.GetComponent<RowIndex>().m_iIndex].m_TalentRow = tempControl;
                     break;
                 case "TalentBackgroud":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_TalentRowList[tempControl.GetComponent<BackpackData>().m_iRowIndex].m_TalentBackgroudList.Add(tempControl);
                     break;
                 case "TalentIcon":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     tempControl.OnClick += TalentIconOnClick;
                     m_TalentRowList[tempControl.GetComponent<BackpackData>().m_iRowIndex].m_TalentIconList.Add(tempControl);
                     break;
                 case "TalentScrollBar":
-                    m_TalentScrollBar = (Control)sender;
+                    m_TalentScrollBar = sender;
                     break;
                 case "WuxiaGroup":
-                    m_WuxiaGroup = (Control)sender;
+                    m_WuxiaGroup = sender;
                      break;
                 case "LabelWuxiaName":
-                    m_LabelWuxiaName = (Control)sender;
+                    m_LabelWuxiaName = sender;
                     break;
                 case "LabelPlace":
-                    m_LabelPlace = (Control)sender;
+                    m_LabelPlace = sender;
                     break;
                 case "LabelFriendly":
-                    m_LabelFriendly = (Control)sender;
+                    m_LabelFriendly = sender;
                     break;
                 case "LabelPersonality":
-                    m_LabelPersonality = (Control)sender;
+                    m_LabelPersonality = sender;
                     break;
                 case "LabelFeeling":
-                    m_LabelFeeling = (Control)sender;
+                    m_LabelFeeling = sender;
                     break;
                 case "BtnVoice":
-                    m_BtnVoice = (Control)sender;
+                    m_BtnVoice = sender;
                     m_BtnVoice.OnClick += BtnVoiceOnClick;
                     break;
                 case "BtnExplanation":
-                    m_BtnExplanation = (Control)sender;
+                    m_BtnExplanation = sender;
                     m_BtnExplanation.OnClick += BtnExplanationOnClick;
                     break;
                 case "WuxiaTooltipGroup":
-                    m_WuxiaTooltipGroup = (Control)sender;
+                    m_WuxiaTooltipGroup = sender;
                     break;
                 case "LabelWuxiaNarrative":
-                    m_LabelWuxiaNarrative = (Control)sender;
+                    m_LabelWuxiaNarrative = sender;
                     break;
                 case "BtnCloseWuxiaTooltip":
-                    m_BtnCloseWuxiaTooltip = (Control)sender;
+                    m_BtnCloseWuxiaTooltip = sender;
                     m_BtnCloseWuxiaTooltip.OnClick += OnClickBtnCloseWuxiaTooltip;
                     break;
                 case "WuxiaScrollView":
-                    m_WuxiaScrollView = (Control)sender;
+                    m_WuxiaScrollView = sender;
                     break;
                 case "WuxiaWrapContent":
-                    m_WuxiaWrapContent = (Control)sender;
+                    m_WuxiaWrapContent = sender;
                     m_WuxiaWrapContent.GetComponent<UIWrapContent>().onInitializeItem = OnInitScrollItemWuxia;
                     break;
                 case "WuxiaRow":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_WuxiaRowList[tempControl.GetComponent<RowIndex>().m_iIndex].m_WuxiaRow = tempControl;
                     break;
                 case "WuxiaBackgroud":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     m_WuxiaRowList[tempControl.GetComponent<BackpackData>().m_iRowIndex].m_WuxiaBackgroudList.Add(tempControl);
                     break;
                 case "WuxiaHead":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     tempControl.OnClick += WuxiaHeadOnClick;
                     m_WuxiaRowList[tempControl.GetComponent<BackpackData>().m_iRowIndex].m_WuxiaHeadList.Add(tempControl);
                     break;
                 case "WuxiaScrollBar":
-                    m_WuxiaScrollBar = (Control)sender;
+                    m_WuxiaScrollBar = sender;
                     break;
                 case "SystemGroup":
-                    m_SystemGroup = (Control)sender;
+                    m_SystemGroup = sender;
                      break;
                 case "BtnSave":
-                    m_BtnSave = (Control)sender;
+                    m_BtnSave = sender;
                     m_BtnSave.OnPress += BtnSaveOnPress;
                     break;
                 case "LabelSave":
                     m_LabelSave = sender.GetComponent<UILabel>();
                     break;
                 case "BtnLoad":
-                    m_BtnLoad = (Control)sender;
+                    m_BtnLoad = sender;
                     m_BtnLoad.OnPress += BtnLoadOnPress;
                     break;
                 case "LabelLoad":
                     m_LabelLoad = sender.GetComponent<UILabel>();
                     break;
                 case "BtnGoStart":
-                    m_BtnGoStart = (Control)sender;
+                    m_BtnGoStart = sender;
                     m_BtnGoStart.OnPress += BtnGoStartOnPress;
                     break;
                 case "LabelGoStart":
                     m_LabelGoStart = sender.GetComponent<UILabel>();
                     break;
                 case "BtnSaveSystem":
-                    m_BtnSaveSystem = (Control)sender;
+                    m_BtnSaveSystem = sender;
                     m_BtnSaveSystem.OnPress += BtnSaveSystemOnPress;
                     break;
                 case "LabelSaveSystem":
@@ -741,32 +741,32 @@ namespace OBRERIX.CW.UI
                     m_LabelSimplified = sender.GetComponent<UILabel>();
                     break;
                 case "BtnLeft":
-                    m_BtnLeft = (Control)sender;
+                    m_BtnLeft = sender;
                     m_BtnLeft.OnPress += BtnLeftOnPress;
                     break;
                 case "BtnRight":
-                    m_BtnRight = (Control)sender;
+                    m_BtnRight = sender;
                     m_BtnRight.OnPress += BtnRightOnPress;
                     break;
                 case "BtnWindows":
-                    m_BtnWindows = (Control)sender;
+                    m_BtnWindows = sender;
                     m_BtnWindows.OnClick += BtnWindowsOnClick;
                     break;
                 case "BtnTraditional":
-                    m_BtnTraditional = (Control)sender;
+                    m_BtnTraditional = sender;
                     m_BtnTraditional.OnClick += BtnTraditionalOnClick;
                     break;
                 case "BtnSimplified":
-                    m_BtnSimplified = (Control)sender;
+                    m_BtnSimplified = sender;
                     m_BtnSimplified.OnClick += BtnSimplifiedOnClick;
                     break;
                 case "MusicBar":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     tempControl.OnDrag += MusicBarOnDrag;
                     m_MusicBar = sender.GetComponent<UISlider>();
                     break;
                 case "SoundEffectBar":
-                    tempControl = (Control)sender;
+                    tempControl = sender;
                     tempControl.OnDrag += SoundEffectBarOnDrag;
                     m_SoundEffectBar = sender.GetComponent<UISlider>();
                     break;

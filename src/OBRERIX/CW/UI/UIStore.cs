@@ -126,27 +126,27 @@ namespace OBRERIX.CW.UI
             switch (sender.name)
             {
                 case "Group":
-                    m_Group = (Control)sender;
+                    m_Group = sender;
                     break;
                 case "LabelPlayerMoney":
-                    m_LabelPlayerMoney = (Control)sender;
+                    m_LabelPlayerMoney = sender;
                     break;
                 case "ItemScrollBar":
-                    m_ItemScrollBar = (Control)sender;
+                    m_ItemScrollBar = sender;
                     m_UISlider = sender.GetComponent<UISlider>();
                     break;
                 case "ItemScrollView":
-                    m_ItemScrollView = (Control)sender;
+                    m_ItemScrollView = sender;
                     break;
                 case "ItemWrapContent":
-                    m_ItemWrapContent = (Control)sender;
+                    m_ItemWrapContent = sender;
                     // The wrap content calls OnInitScrollItem whenever it repositions a recycled
                     // row.
                     m_ItemWrapContent.GetComponent<UIWrapContent>().onInitializeItem = OnInitScrollItem;
                     break;
                 case "ItemRow":
                     {
-                        Control objRow = (Control)sender;
+                        Control objRow = sender;
                         // Row parts pick their slot from an index component. BtnBuy and ItemIcon
                         // use BackpackData.m_iIndex for the slot, while its m_iBackpackIndex later
                         // holds the list position.
@@ -156,7 +156,7 @@ namespace OBRERIX.CW.UI
                     }                
                 case "BtnBuy":
                     {
-                        Control objBuy = (Control)sender;
+                        Control objBuy = sender;
                         objBuy.OnPress += BtnBuyOnPress;
                         int iRowIndex = objBuy.GetComponent<BackpackData>().m_iIndex;
                         m_BtnBuyList[iRowIndex] = objBuy;
@@ -164,45 +164,45 @@ namespace OBRERIX.CW.UI
                     }
                 case "LabelBuy":
                     {
-                        Control objLabelBuy = (Control)sender;
+                        Control objLabelBuy = sender;
                         int iRowIndex = objLabelBuy.GetComponent<LabelIndex>().m_iIndex;
                         m_LabelBuyList[iRowIndex] = objLabelBuy.GetComponent<UILabel>();
                         break;
                     }
                 case "LabelBuyMoney":
                     {
-                        Control objLabelBuyMoney = (Control)sender;
+                        Control objLabelBuyMoney = sender;
                         int iRowIndex = objLabelBuyMoney.GetComponent<LabelIndex>().m_iIndex;
                         m_LabelBuyMoneyList[iRowIndex] = objLabelBuyMoney;
                         break;
                     }
                 case "LabeltemName":
                     {
-                        Control objLabeltemName = (Control)sender;
+                        Control objLabeltemName = sender;
                         int iRowIndex = objLabeltemName.GetComponent<LabelIndex>().m_iIndex;
                         m_LabeltemNameList[iRowIndex] = objLabeltemName;
                         break;
                     }
                 case "ItemIcon":
                     {
-                        Control objIcon = (Control)sender;
+                        Control objIcon = sender;
                         objIcon.OnHover += ItemIconOnHover;
                         int iRowIndex = objIcon.GetComponent<BackpackData>().m_iIndex;
                         m_ItemIconList[iRowIndex] = objIcon;
                         break;
                     }
                 case "PromptGroup":
-                    m_PromptGroup = (Control)sender;
+                    m_PromptGroup = sender;
                     break;
                 case "BtnYes":
                     {
-                        m_BtnYes = (Control)sender;
+                        m_BtnYes = sender;
                         m_BtnYes.OnPress += BtnYesOnPress;
                         break;
                     }
                 case "BtnNo":
                     {
-                        m_BtnNo = (Control)sender;
+                        m_BtnNo = sender;
                         m_BtnNo.OnPress += BtnNoOnPress;
                         break;
                     }
@@ -213,31 +213,31 @@ namespace OBRERIX.CW.UI
                     m_LabelYes = sender.GetComponent<UILabel>();
                     break;
                 case "BtnClose":
-                    m_BtnClose = (Control)sender;
+                    m_BtnClose = sender;
                     m_BtnClose.OnClick += BtnCloseOnClick;
                     break;
                 case "TooltipGroup":
-                    m_TooltipGroup = (Control)sender;
+                    m_TooltipGroup = sender;
                     break;
                 case "LabelTooltip":
-                    m_LabelTooltip = (Control)sender;
+                    m_LabelTooltip = sender;
                     break;
                 case "TooltipBackgroud":
-                    m_TooltipBackgroud = (Control)sender;
+                    m_TooltipBackgroud = sender;
                     break;
                 case "LabelEffect":
-                    m_LabelEffect = (Control)sender;
+                    m_LabelEffect = sender;
                     break;
                 case "AddIcon":
                     {
-                        Control obj = (Control)sender;
+                        Control obj = sender;
                         int index = obj.GetComponent<ImageIndex>().m_iIndex;
                         m_AddIconList[index] = obj;
                         break;
                     }
                 case "LabelItemAdd":
                     {
-                        Control objLabelBuy = (Control)sender;
+                        Control objLabelBuy = sender;
                         int iRowIndex = objLabelBuy.GetComponent<LabelIndex>().m_iIndex;
                         m_LabelItemAddList[iRowIndex] = objLabelBuy;
                         break;

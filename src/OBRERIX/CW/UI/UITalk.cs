@@ -188,109 +188,109 @@ namespace OBRERIX.CW.UI
             switch (sender.name)
             {
                 case "Group":
-                    m_Group = (Control)sender;
+                    m_Group = sender;
                     break;
                 case "BaseGroup":
-                    m_BaseGroup = (Control)sender;
+                    m_BaseGroup = sender;
                     break;
                 case "LabelMsg":
-                    m_LabelMsg = (Control)sender;
+                    m_LabelMsg = sender;
                     break;
                 case "LabelName":
-                    m_LabelName = (Control)sender;
+                    m_LabelName = sender;
                     break;
                 case "MsgBackground":
-                    m_MsgBackground = (Control)sender;
+                    m_MsgBackground = sender;
                     // The voice player lives on the message background object.
                     m_AudioSource = m_MsgBackground.GetComponent<AudioSource>();
                     break;
                 case "NextImage":
-                    m_NextImage = (Control)sender;
+                    m_NextImage = sender;
                     break;
                 case "TalkGroup":
-                    m_TalkGroup = (Control)sender;
+                    m_TalkGroup = sender;
                     break;
                 case "TalkHead":
                     var index = sender.GetComponent<ImageIndex>().m_iIndex;
                     m_SkeletonAnimatorList[index] = sender.GetComponent<SkeletonAnimator>();
                     break;
                 case "TalkBackground":
-                    m_TalkBackground = (Control)sender;
+                    m_TalkBackground = sender;
                     m_TalkBackground.OnClick += TalkBackgroundOnClick;
                     break;
                 case "SelectBtnGroup":
-                    m_SelectBtnGroup = (Control)sender;
+                    m_SelectBtnGroup = sender;
                     break;
                 case "TalkSelectBase":
-                    var bc = (Control)sender;
+                    Control bc = sender;
                     bc.OnClick += TalkSelectBaseOnClick;
                     m_TalkSelectBaseList[bc.GetComponent<TalkBtnIndex>().m_iIndex] = bc;
                     break;
                 case "LabelTalkSelect":
-                    var tsl = (Control)sender;
+                    Control tsl = sender;
                     m_LabelTalkSelectList[tsl.GetComponent<LabelIndex>().m_iIndex] = tsl;
                     break;
                 case "MemoryGroup":
-                    m_MemoryGroup = (Control)sender;
+                    m_MemoryGroup = sender;
                     break;
                 case "MemoryBackground":
-                    m_MemoryBackground = (Control)sender;
+                    m_MemoryBackground = sender;
                     m_MemoryBackground.OnClick += MemoryBackgroundOnClick;
                     break;
                 case "MemoryBtnGroup":
-                    m_MemoryBtnGroup = (Control)sender;
+                    m_MemoryBtnGroup = sender;
                     break;
                 case "LabelSelect":
-                    var bl = (Control)sender;
+                    Control bl = sender;
                     int mindex = sender.GetComponent<LabelIndex>().m_iIndex;
                     m_LabelSelectList[mindex] = bl;
                     break;
                 case "MemorySelectBase":
-                    var msbl = (Control)sender;
+                    Control msbl = sender;
                     msbl.OnClick += LabelSelectOnClick;
                     m_MemorySelectBaseList[sender.GetComponent<BtnIndex>().m_iIndex] = msbl;
                     break;
                 case "DrinkTalkGroup":
-                    m_DrinkTalkGroup = (Control)sender;
+                    m_DrinkTalkGroup = sender;
                     break;
                 case "TalkSelect":
-                    var btsl = (Control)sender;
+                    Control btsl = sender;
                     m_TalkSelectList[sender.GetComponent<LabelIndex>().m_iIndex] = btsl;
                     break;
                 case "DrinkSelectBase":
-                    var btbl = (Control)sender;
+                    Control btbl = sender;
                     btbl.OnClick += TalkSelectOnClick;
                     m_DrinkSelectBaseList[sender.GetComponent<DrinkTalkBtn>().m_iIndex] = btbl;
                     break;
                 case "YizhuangBtnGroup":
-                    m_YizhuangBtnGroup = (Control)sender;
+                    m_YizhuangBtnGroup = sender;
                     break;
                 case "YizhuangBackground":
-                    m_YizhuangBackground = (Control)sender;
+                    m_YizhuangBackground = sender;
                     m_YizhuangBackground.OnClick += YizhuangBackgroundOnClick;
                     break;
                 case "YizhuangSelectBase":
-                    var btybl = (Control)sender;
+                    Control btybl = sender;
                     btybl.OnClick += YizhuangSelectBaseOnClick;
                     m_YizhuangSelectBase[sender.GetComponent<QuestionIndex>().m_iIndex] = btybl;
                     break;
                 case "YizhuangSelect":
-                    var btysl = (Control)sender;
+                    Control btysl = sender;
                     m_YizhuangSelect[sender.GetComponent<LabelIndex>().m_iIndex] = btysl;
                     break;
                 case "BtnReview":
-                    m_BtnReview = (Control)sender;
+                    m_BtnReview = sender;
                     m_BtnReview.OnPress += BtnReviewOnPress;
                     break;
                 case "ReviewGroup":
-                    m_ReviewGroup = (Control)sender;
+                    m_ReviewGroup = sender;
                     break;
                 case "BtnReviewClose":
-                    m_BtnReviewClose = (Control)sender;
+                    m_BtnReviewClose = sender;
                     m_BtnReviewClose.OnPress += BtnReviewCloseOnPress;
                     break;
                 case "LabelReview":
-                    m_LabelReview = (Control)sender;
+                    m_LabelReview = sender;
                     break;
                 case "ScrollBar":
                     m_ScrollBar = sender.GetComponent<UISlider>();
