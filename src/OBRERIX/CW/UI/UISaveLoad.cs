@@ -5,9 +5,10 @@ using System.IO;
 namespace OBRERIX.CW.UI
 {
     /// <summary>
-    /// Save and load screen with four slots. m_iOpenType selects the mode: 0 and 2 read a slot, 1
-    /// and 3 write one. Slot 0 is the autosave slot and cannot be picked in modes 1 and 3. Types 0
-    /// and 3 return to UIStart on close; the others return to the map.
+    /// Save and load screen with four slots. m_iOpenType selects the mode (SaveLoadMenu_State):
+    /// SL_LOAD and SL_MAP_LOAD read a slot, SL_SAVE and SL_END write one. Slot 0 is the autosave
+    /// slot and cannot be picked in SL_SAVE and SL_END. SL_LOAD and SL_END return to UIStart on
+    /// close; the others return to the map.
     /// </summary>
     public class UISaveLoad : UILayer
     {
@@ -152,7 +153,7 @@ namespace OBRERIX.CW.UI
             m_iSelectIndex = -1;
             m_iOpenType = iType;
             // Either branch refreshes the slot summaries from PlayerStatus.
-            if (m_iOpenType == 0 && m_bFirst)
+            if (m_iOpenType == (int)SaveLoadMenu_State.SL_LOAD && m_bFirst)
             {
                 SetSaveTitle();
             }
@@ -210,7 +211,7 @@ namespace OBRERIX.CW.UI
             }
             m_LabelTimeList[iIndex].Text = _SaveDataTitleNode.m_strTrueYear + " " +
                 _SaveDataTitleNode.m_strTrueTime;
-            // The ended marker is set when a slot is written in mode 3. Its sprite is only chosen
+            // The ended marker is set when a slot is written in SL_END. Its sprite is only chosen
             // for zh-cn and zh-tw. Any other language keeps whatever sprite the image already has.
             if (_SaveDataTitleNode.m_bEnd)
             {
@@ -240,19 +241,19 @@ namespace OBRERIX.CW.UI
             int iIndex = go.GetComponent<ImageIndex>().m_iIndex;
             // In the reading modes an empty slot, known by its hidden player image, cannot be
             // chosen.
-            if ((m_iOpenType == 0 ||
-                m_iOpenType == 2) &&
+            if ((m_iOpenType == (int)SaveLoadMenu_State.SL_LOAD ||
+                m_iOpenType == (int)SaveLoadMenu_State.SL_MAP_LOAD) &&
                 m_PlayerImageList[iIndex].GameObject.activeSelf == false)
             {
                 return;
             }
             // In the writing modes slot 0 is reserved for AutoSave and cannot be overwritten by
             // hand.
-            if (m_iOpenType == 1 && iIndex == 0)
+            if (m_iOpenType == (int)SaveLoadMenu_State.SL_SAVE && iIndex == 0)
             {
                 return;
             }
-            if (m_iOpenType == 3 && iIndex == 0)
+            if (m_iOpenType == (int)SaveLoadMenu_State.SL_END && iIndex == 0)
             {
                 return;
             }
@@ -286,13 +287,13 @@ namespace OBRERIX.CW.UI
         {
             // Word 176 is the prompt for reading modes and 177 for writing modes. No other mode
             // sets a message.
-            if (m_iOpenType == 0 ||
-                m_iOpenType == 2)
+            if (m_iOpenType == (int)SaveLoadMenu_State.SL_LOAD ||
+                m_iOpenType == (int)SaveLoadMenu_State.SL_MAP_LOAD)
             {
                 m_LabelMsg.Text = Game.StringData.GetWord(5, 176);
             }
-            else if (m_iOpenType == 1 ||
-                     m_iOpenType == 3)
+            else if (m_iOpenType == (int)SaveLoadMenu_State.SL_SAVE ||
+                     m_iOpenType == (int)SaveLoadMenu_State.SL_END)
             {
                 m_LabelMsg.Text = Game.StringData.GetWord(5, 177);
             }
@@ -303,8 +304,8 @@ namespace OBRERIX.CW.UI
         void BtnCloseOnClick(GameObject go)
         {
             m_Group.GameObject.SetActive(false);
-            if (m_iOpenType == 0 ||
-                m_iOpenType == 3)
+            if (m_iOpenType == (int)SaveLoadMenu_State.SL_LOAD ||
+                m_iOpenType == (int)SaveLoadMenu_State.SL_END)
             {
                 Game.UI.Get<UIStart>().Show();
             }
@@ -356,8 +357,8 @@ namespace OBRERIX.CW.UI
                 m_BtnYes.SpriteName = "UISaveLoadBtn1";
                 m_LabelYes.color = new Color(0.96f, 0.94f, 0.86f);
                 m_LabelYes.effectColor = new Color(0.24f, 0.18f, 0.14f);
-                if (m_iOpenType == 0 ||
-                    m_iOpenType == 2)
+                if (m_iOpenType == (int)SaveLoadMenu_State.SL_LOAD ||
+                    m_iOpenType == (int)SaveLoadMenu_State.SL_MAP_LOAD)
                 {
                     // A slot marked as ended is not loaded into play. Its player data goes to
                     // UICreatePlayer in mode 1, and the map is closed first. If the file is
@@ -414,9 +415,9 @@ namespace OBRERIX.CW.UI
         /// </summary>
         void LoadData()
         {
-            // Mode 2 is opened from the map, so the map's out effect runs first. Mode 0 has no map
-            // showing.
-            if (m_iOpenType == 2)
+            // SL_MAP_LOAD is opened from the map, so the map's out effect runs first. SL_LOAD has no
+            // map showing.
+            if (m_iOpenType == (int)SaveLoadMenu_State.SL_MAP_LOAD)
             {
                 Game.UI.Get<UIMap>().InOutEffect(false, 1);
             }
@@ -690,9 +691,9 @@ namespace OBRERIX.CW.UI
             _SaveDataTitleNode.m_strTrueYear = System.DateTime.Now.ToString("yyyy/MM/dd");
             // The time uses a full-width colon, for example 14：05, and is only shown as text.
             _SaveDataTitleNode.m_strTrueTime = System.DateTime.Now.ToString("HH：mm");
-            // Only a save made in mode 3 marks the slot as ended; the autosave slot 0 never is.
+            // Only a save made in SL_END marks the slot as ended; the autosave slot 0 never is.
             // Loading such a slot later goes to UICreatePlayer instead of the game.
-            if (m_iOpenType == 3 && m_iSelectIndex != 0)
+            if (m_iOpenType == (int)SaveLoadMenu_State.SL_END && m_iSelectIndex != 0)
             {
                 _SaveDataTitleNode.m_bEnd = true;
             }

@@ -380,9 +380,9 @@ namespace OBRERIX.CW.UI
             }
             else
             {
-                // Opens the save/load screen with mode 0; the hover state is reset because the
+                // Opens the save/load screen in SL_LOAD; the hover state is reset because the
                 // menu is hidden before any hover-out event can arrive.
-                Game.UI.Get<UISaveLoad>().Show(0);
+                Game.UI.Get<UISaveLoad>().Show((int)SaveLoadMenu_State.SL_LOAD);
 
                 m_BtnLoad.SpriteName = "UIStartBtn1";
                 m_Group.GameObject.SetActive(false);

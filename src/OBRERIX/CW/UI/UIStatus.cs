@@ -3662,7 +3662,7 @@ namespace OBRERIX.CW.UI
                 }
                 else
                 {
-                    Game.UI.Get<UISaveLoad>().Show(1);
+                    Game.UI.Get<UISaveLoad>().Show((int)SaveLoadMenu_State.SL_SAVE);
                 }
 
                 AudioSourceController.Singleton.PlayUISource("Sys16");
@@ -3681,7 +3681,7 @@ namespace OBRERIX.CW.UI
             {
                 m_BtnLoad.SpriteName = "UIStatusBtn33";
                 m_Group.GameObject.SetActive(false);
-                Game.UI.Get<UISaveLoad>().Show(2);
+                Game.UI.Get<UISaveLoad>().Show((int)SaveLoadMenu_State.SL_MAP_LOAD);
                 AudioSourceController.Singleton.PlayUISource("Sys16");
                 m_SystemGroup.GameObject.SetActive(false);
             }
