@@ -8,7 +8,7 @@ using OBRERIX.CW.UI;
 using Xunit;
 
 /// <summary>
-/// UIBattle (issue 9): starting a battle, the hand fight, auto battle, the opponent, items, the
+/// UIBattle: starting a battle, the hand fight, auto battle, the opponent, items, the
 /// panels and the end, driven through the screen's handlers. Clips() plays what the fighters'
 /// animation clips would call (attack hit frame, return, hit and dodge ends).
 /// </summary>
@@ -27,7 +27,7 @@ public class BattleTests : IDisposable
         Assert.Empty(TestGame.Log.Skip(m_iLog).Where(l => l.StartsWith("Error")));
     }
 
-    // ---------------------------------------------------------------- 1. start
+    // ---------------------------------------------------------------- start
 
     [Fact]
     public void StoryBattleShowsOpponentAndIntroStartsTheGauges()
@@ -129,7 +129,7 @@ public class BattleTests : IDisposable
         Assert.True(Gathering(b));
     }
 
-    // ---------------------------------------------------------------- 2. hand fight
+    // ---------------------------------------------------------------- hand fight
 
     [Fact]
     public void PlainAttackByButtonAndBySpaceHitsTheOpponent()
@@ -234,7 +234,7 @@ public class BattleTests : IDisposable
         Assert.InRange(lowered, 0.1f, plain - 0.01f);   // a cost of 0 or less would open it on the gauge's first frame
     }
 
-    // ---------------------------------------------------------------- 3. auto battle
+    // ---------------------------------------------------------------- auto battle
 
     [Fact]
     public void AutoBattleFightsAloneAndTheStrategyWindowChangesIt()
@@ -301,7 +301,7 @@ public class BattleTests : IDisposable
         if (strategy == 5) Assert.True(seen.Contains(20) && seen.Any(c => c != 20));
     }
 
-    // ---------------------------------------------------------------- 4. the opponent
+    // ---------------------------------------------------------------- the opponent
 
     [Fact]
     public void OpponentAttacksAndUsesSkillsOnThePlayerNeverFivePlainInARow()
@@ -389,7 +389,7 @@ public class BattleTests : IDisposable
         Assert.Equal(150, Foe(b).m_iNowHp);
     }
 
-    // ---------------------------------------------------------------- 5. items
+    // ---------------------------------------------------------------- items
 
     [Fact]
     public void EquippedMedicineHealsAndTheStatusScreenBringsNewGear()
@@ -437,7 +437,7 @@ public class BattleTests : IDisposable
         Assert.False(Me(b).m_bHaveAccessories);
     }
 
-    // ---------------------------------------------------------------- 6. panels
+    // ---------------------------------------------------------------- panels
 
     [Fact]
     public void PanelsShowTheOpponentAndTooltipsAndStopTime()
@@ -483,7 +483,7 @@ public class BattleTests : IDisposable
         Assert.Equal(Game.StringData.GetWord(5, 207), C<UILabel>(b, "LabelWugongEffect").text);
     }
 
-    // ---------------------------------------------------------------- 7. the end
+    // ---------------------------------------------------------------- the end
 
     [Fact]
     public void WinPaysEssenceAndRewardsThenChainsToTheNextBattleAndItsWinTalk()

@@ -6,7 +6,7 @@ using UnityEngine;
 using OBRERIX.CW;
 using Xunit;
 
-/// <summary>Issue 2: Game's boot, the language tables and the managers' lookups.</summary>
+/// <summary>Game's boot, the language tables and the managers' lookups.</summary>
 public class BootTests
 {
     [Fact]

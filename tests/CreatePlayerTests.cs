@@ -7,7 +7,7 @@ using OBRERIX.CW.UI;
 using Xunit;
 
 /// <summary>
-/// Character creation (issue 4 jobs 1 and 2): UICreatePlayer driven through its buttons, handing
+/// Character creation: UICreatePlayer driven through its buttons, handing
 /// over to UIMap.GameStart.
 /// </summary>
 public class CreatePlayerTests

@@ -155,7 +155,7 @@ public class MapTests : IDisposable
         foreach (MainDataNode m in ps.m_FixedMainData.Concat(ps.m_FreeMainData)) m.m_bOpen = true;
     }
 
-    // ---- Jobs -------------------------------------------------------------------------------
+    // ---- Play -------------------------------------------------------------------------------
 
     [Fact]
     public void GameStart_ShowsDateAndRoundsLeft_PlaysChapterAndPlotTalk_Autosaves_ThenTheTutorialBattle()

@@ -4,7 +4,7 @@ using OBRERIX.CW;
 using Xunit;
 
 /// <summary>
-/// The rules of PlayerStatus (issue 4), each on a run of its own (not PlayerStatus.m_Instance).
+/// The rules of PlayerStatus, each on a run of its own (not PlayerStatus.m_Instance).
 /// </summary>
 public class PlayerStatusTests
 {

@@ -10,7 +10,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>
-/// Save, load, new game+ and the endings (issue 10): UISaveLoad and UIEnd driven through their
+/// Save, load, new game+ and the endings: UISaveLoad and UIEnd driven through their
 /// handlers, with the map, store, title and battle screens they reach.
 /// </summary>
 public class SaveLoadEndTests
@@ -89,7 +89,7 @@ public class SaveLoadEndTests
         TestGame.Frames(160);
     }
 
-    // ---- Jobs -------------------------------------------------------------------------------
+    // ---- Play -------------------------------------------------------------------------------
 
     [Fact]
     public void Save_SlotAsksThenYesWritesBothFilesAndShowsTheTitle_Slot0OnlyByAutoSave()

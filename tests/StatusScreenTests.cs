@@ -11,7 +11,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>
-/// Issue 8: the status screen (UIStatus) opened from the map or from battle: gear and items,
+/// The status screen (UIStatus) opened from the map or from battle: gear and items,
 /// martial arts, talents, characters and the system tab, driven through its handlers.
 /// </summary>
 public class StatusScreenTests : IDisposable
@@ -88,7 +88,7 @@ public class StatusScreenTests : IDisposable
         TestGame.Frames(1);
     }
 
-    // ---- 1. open and close ----
+    // ---- open and close ----
 
     [Fact]
     public void Open_FillsStatsGearAndItems_TabsSwitch_TutorialsOnce_CloseAndEscapeBackToMap()
@@ -167,7 +167,7 @@ public class StatusScreenTests : IDisposable
         Assert.All(Enumerable.Range(0, 5), t => Assert.True(On(Status, "BtnTab", t)));
     }
 
-    // ---- 2. items ----
+    // ---- items ----
 
     [Fact]
     public void Items_KindFilters_Tooltip_CompareArrows_EquipByDoubleClickAndDrop_UnequipBySlot()
@@ -236,7 +236,7 @@ public class StatusScreenTests : IDisposable
         Assert.Equal(new[] { "Item2001", "Item2002" }, Shown().OrderBy(s => s));
     }
 
-    // ---- 3. martial arts ----
+    // ---- martial arts ----
 
     [Fact]
     public void MartialArts_LevelsAndUpMark_Tooltip_PractiseSpendsEssence_DropEquipsAndDoubleClickEmpties()
@@ -289,7 +289,7 @@ public class StatusScreenTests : IDisposable
         Assert.False(On(Status, "KofuIcon", 4));
     }
 
-    // ---- 4. talents ----
+    // ---- talents ----
 
     [Fact]
     public void Talents_ListAndEachExplanation()
@@ -305,7 +305,7 @@ public class StatusScreenTests : IDisposable
         Assert.Equal(("堅甲護身", "防具防禦效果提升。"), (Text(Status, "LabelTalentName"), Text(Status, "LabelTalent")));
     }
 
-    // ---- 5. characters ----
+    // ---- characters ----
 
     [Fact]
     public void Characters_FriendsShownInUi_DetailsNarrativeAndVoice()
@@ -344,7 +344,7 @@ public class StatusScreenTests : IDisposable
         Assert.Equal(("npc3_voice", true), (voice.clip.name, voice.isPlaying));
     }
 
-    // ---- 6. system ----
+    // ---- system ----
 
     [Fact]
     public void System_SaveAndLoadOpenSaveLoad_FieldSaveTalks_BackToTitleAsksFirst()

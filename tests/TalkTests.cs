@@ -9,7 +9,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>
-/// UITalk (issue 6): dialogue, choices, the endings of a talk, the memory game, the drink chat, the
+/// UITalk: dialogue, choices, the endings of a talk, the memory game, the drink chat, the
 /// Yizhuang quiz, the condition check and the communication event, driven through Show, clicks and
 /// TalkEnd, with the screens they reach built beside it. Talk groups 60001 and 60118 (tests/Rows) are rows
 /// only these tests need; the others are the shipped rows play reaches.
@@ -62,7 +62,7 @@ public class TalkTests : IDisposable
     private int m_iLog;
 
     /// <summary>
-    /// Every job runs on the shipped rows: nothing may log an error (a missing talk, reward or asset).
+    /// Nothing a test plays may log an error (a missing talk, reward or asset).
     /// The screens go after each test.
     /// </summary>
     public void Dispose()

@@ -9,7 +9,7 @@ using OBRERIX.CW.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the start (GameOpen's licence check), the opening (UIStartMovie) and the title
+/// The start (GameOpen's licence check), the opening (UIStartMovie) and the title
 /// (UIStart: menu, maker menu, settings panel).
 /// </summary>
 public class TitleTests
