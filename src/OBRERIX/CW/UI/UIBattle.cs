@@ -344,14 +344,14 @@ namespace OBRERIX.CW.UI
                     m_Group = sender;
                     break;
                 case "PlayerImage":
-                    m_PlayerBattleControl = ((Component)sender).GetComponent<PlayerBattleControl>();
-                    m_PSkeletonAnimator = ((Component)sender).GetComponent<SkeletonAnimator>();
-                    m_PlayerSource = ((Component)sender).GetComponent<AudioSource>();
+                    m_PlayerBattleControl = sender.GetComponent<PlayerBattleControl>();
+                    m_PSkeletonAnimator = sender.GetComponent<SkeletonAnimator>();
+                    m_PlayerSource = sender.GetComponent<AudioSource>();
                     break;
                 case "TargetImage":
-                    m_TargetBattleControl = ((Component)sender).GetComponent<TargetBattleControl>();
-                    m_TSkeletonAnimator = ((Component)sender).GetComponent<SkeletonAnimator>();
-                    m_TargetSource = ((Component)sender).GetComponent<AudioSource>();
+                    m_TargetBattleControl = sender.GetComponent<TargetBattleControl>();
+                    m_TSkeletonAnimator = sender.GetComponent<SkeletonAnimator>();
+                    m_TargetSource = sender.GetComponent<AudioSource>();
                     break;
                 case "PlayerAtkAfterimage":
                     m_PlayerAtkAfterimage = sender;
@@ -363,18 +363,18 @@ namespace OBRERIX.CW.UI
                     m_StartGroup = sender;
                     break;
                 case "UpBase":
-                    m_UpBase_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
+                    m_UpBase_TweenPosition = sender.GetComponent<TweenPosition>();
                     break;
                 case "BottomBase":
-                    m_BottomBase_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
+                    m_BottomBase_TweenPosition = sender.GetComponent<TweenPosition>();
                     break;
                 case "LeftImage":
                     m_LeftImage = sender;
-                    m_LeftImage_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
+                    m_LeftImage_TweenPosition = sender.GetComponent<TweenPosition>();
                     break;
                 case "RightImage":
                     m_RightImage = sender;
-                    m_RightImage_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
+                    m_RightImage_TweenPosition = sender.GetComponent<TweenPosition>();
                     break;
                 case "ExplanationGroup":
                     m_ExplanationGroup = sender;
@@ -445,7 +445,7 @@ namespace OBRERIX.CW.UI
                     m_PlayerItemIcon = sender;
                     m_PlayerItemIcon.OnHover += PlayerItemIconOnHover;
                     m_PlayerItemIcon.OnClick += PlayerItemIconOnClick;
-                    m_PlayerItem_UITexture = ((Component)sender).GetComponent<UITexture>();
+                    m_PlayerItem_UITexture = sender.GetComponent<UITexture>();
                     break;
                 case "PlayerWugongEffect":
                     m_PlayerWugongEffect = sender;
@@ -497,15 +497,15 @@ namespace OBRERIX.CW.UI
                     m_BattleBtnGroup = sender;
                     break;
                 case "AccumulationBar":
-                    m_AccumulationBar = ((Component)sender).GetComponent<UISprite>();
-                    m_AccumulationSlider = ((Component)sender).GetComponent<UISlider>();
+                    m_AccumulationBar = sender.GetComponent<UISprite>();
+                    m_AccumulationSlider = sender.GetComponent<UISlider>();
                     break;
                 case "PlayerHead":
                     m_PlayerHead = sender;
                     break;
                 case "TargetAccumulationBar":
-                    m_TargetAccumulationBar = ((Component)sender).GetComponent<UISprite>();
-                    m_TargetAccumulationSlider = ((Component)sender).GetComponent<UISlider>();
+                    m_TargetAccumulationBar = sender.GetComponent<UISprite>();
+                    m_TargetAccumulationSlider = sender.GetComponent<UISlider>();
                     break;
                 case "TargetHead":
                     m_TargetHead = sender;
@@ -532,16 +532,16 @@ namespace OBRERIX.CW.UI
                     m_LabelPrompt_TweenAlpha = m_LabelPrompt.GetComponent<TweenAlpha>();
                     break;
                 case "PlayerHpBar":
-                    m_PlayerHpBar = ((Component)sender).GetComponent<UISprite>();
+                    m_PlayerHpBar = sender.GetComponent<UISprite>();
                     break;
                 case "PlayerMpBar":
-                    m_PlayerMpBar = ((Component)sender).GetComponent<UISprite>();
+                    m_PlayerMpBar = sender.GetComponent<UISprite>();
                     break;
                 case "TargetMpBar":
-                    m_TargetMpBar = ((Component)sender).GetComponent<UISprite>();
+                    m_TargetMpBar = sender.GetComponent<UISprite>();
                     break;
                 case "TargetHpBar":
-                    m_TargetHpBar = ((Component)sender).GetComponent<UISprite>();
+                    m_TargetHpBar = sender.GetComponent<UISprite>();
                     break;
                 case "PlayerDeBuffIcon":
                     m_PlayerDeBuffIcon = sender;
@@ -552,7 +552,7 @@ namespace OBRERIX.CW.UI
                     m_TargetDeBuffIcon.OnHover += TargetDeBuffIconOnHover;
                     break;
                 case "TargetAtkBar":
-                    m_TargetAtkBar = ((Component)sender).GetComponent<UISlider>();
+                    m_TargetAtkBar = sender.GetComponent<UISlider>();
                     break;
                 case "BtnStrategy":
                     m_BtnStrategy = sender;
@@ -564,21 +564,21 @@ namespace OBRERIX.CW.UI
                     break;
                 case "RestraintImage":
                     m_RestraintImage = sender;
-                    m_RestraintImage_TweenScale = ((Component)sender).GetComponent<TweenScale>();
-                    m_RestraintImage_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
+                    m_RestraintImage_TweenScale = sender.GetComponent<TweenScale>();
+                    m_RestraintImage_TweenAlpha = sender.GetComponent<TweenAlpha>();
                     break;
 
                 case "PlayerViolentWord":
                     m_PlayerViolentWord = sender;
-                    m_PViolentWord_TweenScale = ((Component)sender).GetComponent<TweenScale>();
-                    m_PViolentWord_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
-                    m_PViolentWord_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
+                    m_PViolentWord_TweenScale = sender.GetComponent<TweenScale>();
+                    m_PViolentWord_TweenPosition = sender.GetComponent<TweenPosition>();
+                    m_PViolentWord_TweenAlpha = sender.GetComponent<TweenAlpha>();
                     break;
                 case "PlayerViolentLight":
                     m_PlayerViolentLight = sender;
-                    m_PViolentLight_TweenScale = ((Component)sender).GetComponent<TweenScale>();
-                    m_PViolentLight_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
-                    m_PViolentLight_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
+                    m_PViolentLight_TweenScale = sender.GetComponent<TweenScale>();
+                    m_PViolentLight_TweenPosition = sender.GetComponent<TweenPosition>();
+                    m_PViolentLight_TweenAlpha = sender.GetComponent<TweenAlpha>();
                     break;
                 case "LabelPlayerValue":
                     _Control = sender;
@@ -610,15 +610,15 @@ namespace OBRERIX.CW.UI
 
                 case "TargetViolentWord":
                     m_TargetViolentWord = sender;
-                    m_TViolentWord_TweenScale = ((Component)sender).GetComponent<TweenScale>();
-                    m_TViolentWord_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
-                    m_TViolentWord_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
+                    m_TViolentWord_TweenScale = sender.GetComponent<TweenScale>();
+                    m_TViolentWord_TweenPosition = sender.GetComponent<TweenPosition>();
+                    m_TViolentWord_TweenAlpha = sender.GetComponent<TweenAlpha>();
                     break;
                 case "TargetViolentLight":
                     m_TargetViolentLight = sender;
-                    m_TViolentLight_TweenScale = ((Component)sender).GetComponent<TweenScale>();
-                    m_TViolentLight_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
-                    m_TViolentLight_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
+                    m_TViolentLight_TweenScale = sender.GetComponent<TweenScale>();
+                    m_TViolentLight_TweenPosition = sender.GetComponent<TweenPosition>();
+                    m_TViolentLight_TweenAlpha = sender.GetComponent<TweenAlpha>();
                     break;
                 case "LabelTargetValue":
                     _Control = sender;
@@ -671,7 +671,7 @@ namespace OBRERIX.CW.UI
                     m_LabelStrategy = sender;
                     break;
                 case "LabelStrategyOk":
-                    m_LabelStrategyOk = ((Component)sender).GetComponent<UILabel>();
+                    m_LabelStrategyOk = sender.GetComponent<UILabel>();
                     break;
 
                 case "EndGroupBase":
@@ -688,20 +688,20 @@ namespace OBRERIX.CW.UI
                     m_LoseGroup = sender;
                     break;
                 case "EndBase":
-                    m_EndBase_TweenAlpha = ((Component)sender).GetComponent<TweenAlpha>();
+                    m_EndBase_TweenAlpha = sender.GetComponent<TweenAlpha>();
                     break;
                 case "WinIcon":
                     m_WinIcon = sender;
-                    m_WinIcon_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
+                    m_WinIcon_TweenPosition = sender.GetComponent<TweenPosition>();
                     break;
                 case "WinBase":
-                    m_WinBase_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
+                    m_WinBase_TweenPosition = sender.GetComponent<TweenPosition>();
                     break;
                 case "RewardBase":
                     _Control = sender;
                     m_RewardBaseList[_Control.GetComponent<ImageIndex>().m_iIndex] = _Control;
                     // Tweens are added in scene order, not by ImageIndex.
-                    m_RewardBase_TweenPositionList.Add(((Component)sender).GetComponent<TweenPosition>());
+                    m_RewardBase_TweenPositionList.Add(sender.GetComponent<TweenPosition>());
                     break;
                 case "RewardIcon":
                     _Control = sender;
@@ -718,13 +718,13 @@ namespace OBRERIX.CW.UI
 
                 case "LoseIcon":
                     m_LoseIcon = sender;
-                    m_LoseIcon_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
+                    m_LoseIcon_TweenPosition = sender.GetComponent<TweenPosition>();
                     break;
                 case "LoseBase":
-                    m_LoseBase_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
+                    m_LoseBase_TweenPosition = sender.GetComponent<TweenPosition>();
                     break;
                 case "LoseRewardBase":
-                    m_LoseRewardBase_TweenPosition = ((Component)sender).GetComponent<TweenPosition>();
+                    m_LoseRewardBase_TweenPosition = sender.GetComponent<TweenPosition>();
                     break;
                 case "LoseRewardIcon":
                     m_LoseRewardIcon = sender;
