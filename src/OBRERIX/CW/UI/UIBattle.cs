@@ -291,22 +291,18 @@ namespace OBRERIX.CW.UI
             }
             for (int i = 0; i < 3; i++)
             {
-                LabelValueNode _LabelValueNode = new LabelValueNode();
-                m_PlayerHurtValueList.Add(_LabelValueNode);
+                m_PlayerHurtValueList.Add(new LabelValueNode());
                 m_LabelPlayerValuePosList.Add(null);
                 m_LabelPlayerValuePos_TweenPositionList.Add(null);
                 m_LabelPlayerValuePos_TweenAlpha.Add(null);
                 m_LabelPOtherValuePos.Add(null);
-                LabelValueNode _LabelValueNode_2 = new LabelValueNode();
-                m_LabelPOtherValue.Add(_LabelValueNode_2);
-                LabelValueNode _LabelValueNode_3 = new LabelValueNode();
-                m_TargetHurtValueList.Add(_LabelValueNode_3);
+                m_LabelPOtherValue.Add(new LabelValueNode());
+                m_TargetHurtValueList.Add(new LabelValueNode());
                 m_LabelTargetValuePosList.Add(null);
                 m_LabelTargetValuePos_TweenPositionList.Add(null);
                 m_LabelTargetValuePos_TweenAlpha.Add(null);
                 m_LabelTOtherValuePos.Add(null);
-                LabelValueNode _LabelValueNode_4 = new LabelValueNode();
-                m_LabelTOtherValue.Add(_LabelValueNode_4);
+                m_LabelTOtherValue.Add(new LabelValueNode());
             }
             for (int i = 0; i < 6; i++)
             {
@@ -873,9 +869,7 @@ namespace OBRERIX.CW.UI
 
         private void SetBattleHead(SkeletonAnimator _SkeletonAnimator, string strName)
         {
-            SkeletonDataAsset _SkeletonDataAsset;
-            _SkeletonDataAsset = ResourceManager.LoadCharacter(strName);
-            _SkeletonAnimator.skeletonDataAsset = _SkeletonDataAsset;
+            _SkeletonAnimator.skeletonDataAsset = ResourceManager.LoadCharacter(strName);
             _SkeletonAnimator.skeletonDataAsset.Clear();
             _SkeletonAnimator.Initialize(true);
         }
@@ -4224,8 +4218,7 @@ namespace OBRERIX.CW.UI
                 float fYLimit = _Vector3.y - _UISprite.height;
                 if (fYLimit < 0)
                 {
-                    Vector3 ceoos = Camera.main.ScreenToWorldPoint(new Vector3(_Vector3.x, 0, _Vector3.z));
-                    m_WugongTooltip.GameObject.transform.position = ceoos;
+                    m_WugongTooltip.GameObject.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(_Vector3.x, 0, _Vector3.z));
                     m_WugongTooltip.GameObject.transform.localPosition = new Vector3(m_WugongTooltip.GameObject.transform.localPosition.x, m_WugongTooltip.GameObject.transform.localPosition.y + _UISprite.height, m_WugongTooltip.GameObject.transform.localPosition.z);
                 }
                 m_WugongTooltip.GameObject.SetActive(true);
