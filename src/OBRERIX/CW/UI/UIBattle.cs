@@ -1119,12 +1119,12 @@ namespace OBRERIX.CW.UI
             {
                 // This bonus is added after the fraction scaling, so it must already be a
                 // fraction.
-                float fValueHit = m_PlayerTalentList[43].m_fValue1 * PlayerStatus.m_Instance.CheckFriend();
-                m_PlayerUseData.m_fResistance1 += fValueHit;
-                m_PlayerUseData.m_fResistance2 += fValueHit;
-                m_PlayerUseData.m_fResistance3 += fValueHit;
-                m_PlayerUseData.m_fResistance4 += fValueHit;
-                m_PlayerUseData.m_fResistance5 += fValueHit;
+                float fResistanceValue = m_PlayerTalentList[43].m_fValue1 * PlayerStatus.m_Instance.CheckFriend();
+                m_PlayerUseData.m_fResistance1 += fResistanceValue;
+                m_PlayerUseData.m_fResistance2 += fResistanceValue;
+                m_PlayerUseData.m_fResistance3 += fResistanceValue;
+                m_PlayerUseData.m_fResistance4 += fResistanceValue;
+                m_PlayerUseData.m_fResistance5 += fResistanceValue;
             }
 
             if (PlayerStatus.m_Instance.m_Accessories != null)
@@ -1875,11 +1875,11 @@ namespace OBRERIX.CW.UI
                 }
                 else
                 {
-                    int iRandom_2 = UnityEngine.Random.Range(0, _List.Count);
+                    int iRandomIndex = UnityEngine.Random.Range(0, _List.Count);
 
-                    m_WuGongNode = PlayerStatus.m_Instance.GetKofu(m_EquipWugong[_List[iRandom_2]]);
+                    m_WuGongNode = PlayerStatus.m_Instance.GetKofu(m_EquipWugong[_List[iRandomIndex]]);
                     m_bSkill = true;
-                    m_iPlayerSkillIndex = _List[iRandom_2];
+                    m_iPlayerSkillIndex = _List[iRandomIndex];
                 }
             }
         }
@@ -4189,16 +4189,16 @@ namespace OBRERIX.CW.UI
                 m_LabelWugongName.Text = _KofuDataNode.m_strName;
                 m_LabelWugongMp.Text = _WuGongNode.m_iMp.ToString();
                 string strTooltip = string.Empty;
-                string iHurt = string.Empty;
+                string strHurt = string.Empty;
                 if (_WuGongNode.m_iUseType == 1)
                 {
-                    iHurt = (_WuGongNode.m_fHurt * 100).ToString("0");
-                    strTooltip = string.Format(Game.StringData.GetWord(5, 153), iHurt);
+                    strHurt = (_WuGongNode.m_fHurt * 100).ToString("0");
+                    strTooltip = string.Format(Game.StringData.GetWord(5, 153), strHurt);
                 }
                 else
                 {
-                    iHurt = (_WuGongNode.m_fHurt * 100).ToString("0");
-                    strTooltip = string.Format(Game.StringData.GetWord(5, 152), iHurt);
+                    strHurt = (_WuGongNode.m_fHurt * 100).ToString("0");
+                    strTooltip = string.Format(Game.StringData.GetWord(5, 152), strHurt);
                 }
                 m_WugongTooltip.Text = strTooltip;
                 m_LabelAttributes.Text = Game.StringData.GetWord(5, 39 + _KofuDataNode.m_iAttributes);
