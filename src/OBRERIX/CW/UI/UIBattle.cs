@@ -4764,7 +4764,7 @@ namespace OBRERIX.CW.UI
                 {
                     if (m_BattleDataNode.m_iLoseTalk == 0)
                     {
-                        Game.UI.Get<UIEnd>().Show(1);
+                        Game.UI.Get<UIEnd>().Show((int)EndIndex.EndIndex_End1);
                     }
                     else
                     {
