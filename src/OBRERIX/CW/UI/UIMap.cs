@@ -1761,8 +1761,7 @@ namespace OBRERIX.CW.UI
                     // pool.
                     if (OneAdventureList.Count != 0)
                     {
-                        int iTemp = Random.Range(0, 101);
-                        if (iTemp <= 75)
+                        if (Random.Range(0, 101) <= 75)
                         {
                             AdvactureTemp = OneAdventureList;
                             AdventureIconTemp = OneAdventureIconList;
@@ -2492,8 +2491,7 @@ namespace OBRERIX.CW.UI
                 return;
             }
 
-            FacilityIndex _Index = go.GetComponent<FacilityIndex>();
-            int iIndex = _Index.m_iIndex;
+            int iIndex = go.GetComponent<FacilityIndex>().m_iIndex;
 
             InOutEffect(true, 0);
 
@@ -2530,8 +2528,7 @@ namespace OBRERIX.CW.UI
                 return;
             }
 
-            FacilityIndex _Index = go.GetComponent<FacilityIndex>();
-            int iIndex = _Index.m_iIndex;
+            int iIndex = go.GetComponent<FacilityIndex>().m_iIndex;
             if (iIndex == 0)
             {
                 AudioSourceController.Singleton.PlayUISource("Sys20");
