@@ -420,27 +420,27 @@ namespace OBRERIX.CW.UI
 
                 // m_strHeadImageList must hold at least three entries. "0" hides that slot, but
                 // its skeleton is still loaded from the name "0" below.
-                string str2 = thisNode.m_strHeadImageList[i];
-                if (str2.Equals("0"))
+                string strHeadName = thisNode.m_strHeadImageList[i];
+                if (strHeadName.Equals("0"))
                 {
                     m_SkeletonAnimatorList[i].gameObject.SetActive(false);
                 }
                 //玩家头像
-                else if (str2.Equals("char0"))
+                else if (strHeadName.Equals("char0"))
                 {
                     m_SkeletonAnimatorList[i].gameObject.SetActive(true);
-                    str2 = PlayerStatus.m_Instance.m_PlayerIconName;
+                    strHeadName = PlayerStatus.m_Instance.m_PlayerIconName;
                 }
-                else if (str2.Equals("char8888"))
+                else if (strHeadName.Equals("char8888"))
                 {
                     m_SkeletonAnimatorList[i].gameObject.SetActive(true);
-                    str2 = "char" + PlayerStatus.m_Instance.m_iOpenWuxiaID.ToString();
+                    strHeadName = "char" + PlayerStatus.m_Instance.m_iOpenWuxiaID.ToString();
                 }
                 else
                 {
                     m_SkeletonAnimatorList[i].gameObject.SetActive(true);
                 }
-                var skeletonDataAsset = ResourceManager.LoadCharacter(str2);
+                var skeletonDataAsset = ResourceManager.LoadCharacter(strHeadName);
                 if (skeletonDataAsset != null)
                 {
                     m_SkeletonAnimatorList[i].skeletonDataAsset = skeletonDataAsset;
@@ -1614,11 +1614,11 @@ namespace OBRERIX.CW.UI
                 // With base a, per answer b and talent bonus t, the relationship reward is a +
                 // right * (b + t). For example, 10 + 3 * (5 + 2) = 31. The type 1 reward has no
                 // talent term.
-                float X = pdn.m_ParameterList[0] + iRightAmount * (pdn.m_ParameterList[1] + iFeelingLv);
-                float Y = pdn.m_ParameterList[2] + iRightAmount * pdn.m_ParameterList[3];
+                float fFeelingReward = pdn.m_ParameterList[0] + iRightAmount * (pdn.m_ParameterList[1] + iFeelingLv);
+                float fMoneyReward = pdn.m_ParameterList[2] + iRightAmount * pdn.m_ParameterList[3];
 
-                m_UIMap.AddRewardTitle(iTypeId, X);
-                m_UIMap.AddRewardTitle(1, Y);
+                m_UIMap.AddRewardTitle(iTypeId, fFeelingReward);
+                m_UIMap.AddRewardTitle(1, fMoneyReward);
                 m_MemoryGroup.GameObject.SetActive(false);
                 m_MemoryBtnGroup.GameObject.SetActive(false);
                 m_UIMap.ShowObtainUI();
@@ -1761,9 +1761,9 @@ namespace OBRERIX.CW.UI
             // question repeats.
             for (int i = 0; i < 3; i++)
             {
-                int num = lis[UnityEngine.Random.Range(0, lis.Count)];
-                m_YizhuangQuestion[i] = num;
-                lis.Remove(num);
+                int iQuestionID = lis[UnityEngine.Random.Range(0, lis.Count)];
+                m_YizhuangQuestion[i] = iQuestionID;
+                lis.Remove(iQuestionID);
             }
             m_iQuestionIndex = 0;
             SetYizhuangBtnMsg();
@@ -1811,17 +1811,17 @@ namespace OBRERIX.CW.UI
             }
             else
             {
-                float X = 0;
+                float fTalentBonus = 0;
                 if (PlayerStatus.m_Instance.CheckTalent(28))
                 {
                     var td = Game.TalentData.GetTalentDataNode(28);
-                    X = td.m_fValue2;
+                    fTalentBonus = td.m_fValue2;
                 }
 
                 var pdn = Game.ParameterData.GetParameterDataNode(12);
                 // Each correct answer adds the per-answer parameter plus the talent-28 bonus. For
                 // example, 2 right with 10 + 2 * (4 + 1) gives 20.
-                float iValue1 = pdn.m_ParameterList[0] + m_iRightAmount * (pdn.m_ParameterList[1] + X);
+                float iValue1 = pdn.m_ParameterList[0] + m_iRightAmount * (pdn.m_ParameterList[1] + fTalentBonus);
                 float iValue2 = pdn.m_ParameterList[2] + m_iRightAmount * pdn.m_ParameterList[3];
 
                 m_UIMap.AddRewardTitle(5, iValue1);
