@@ -567,34 +567,34 @@ namespace OBRERIX.CW.UI
                 // index 4. IDs 23, 26 and 35 map to 21, 22 and 23. Any other ID unlocks nothing.
                 for (int i = 0; i < PlayerStatus.m_Instance.m_NpcStatusNodeList.Count; i++)
                 {
-                    int n = PlayerStatus.m_Instance.m_NpcStatusNodeList[i].m_iID;
+                    int iNpcID = PlayerStatus.m_Instance.m_NpcStatusNodeList[i].m_iID;
                     if (PlayerStatus.m_Instance.m_NpcStatusNodeList[i].m_iFeelingLv >= 6)
                     {
                         int iAchievementIndex = -1;
-                        if (n == 1) iAchievementIndex = 0;
-                        else if (n == 2) iAchievementIndex = 1;
-                        else if (n == 3) iAchievementIndex = 2;
-                        else if (n == 4) iAchievementIndex = 3;
-                        else if (n == 5) iAchievementIndex = 4;
-                        else if (n == 6) iAchievementIndex = 5;
-                        else if (n == 7) iAchievementIndex = 6;
-                        else if (n == 8) iAchievementIndex = 7;
-                        else if (n == 9) iAchievementIndex = 8;
-                        else if (n == 10) iAchievementIndex = 9;
-                        else if (n == 11) iAchievementIndex = 10;
-                        else if (n == 12) iAchievementIndex = 11;
-                        else if (n == 13) iAchievementIndex = 12;
-                        else if (n == 14) iAchievementIndex = 13;
-                        else if (n == 15) iAchievementIndex = 14;
-                        else if (n == 16) iAchievementIndex = 15;
-                        else if (n == 17) iAchievementIndex = 16;
-                        else if (n == 18) iAchievementIndex = 17;
-                        else if (n == 19) iAchievementIndex = 18;
-                        else if (n == 20) iAchievementIndex = 19;
-                        else if (n == 21) iAchievementIndex = 20;
-                        else if (n == 23) iAchievementIndex = 21;
-                        else if (n == 26) iAchievementIndex = 22;
-                        else if (n == 35) iAchievementIndex = 23;
+                        if (iNpcID == 1) iAchievementIndex = 0;
+                        else if (iNpcID == 2) iAchievementIndex = 1;
+                        else if (iNpcID == 3) iAchievementIndex = 2;
+                        else if (iNpcID == 4) iAchievementIndex = 3;
+                        else if (iNpcID == 5) iAchievementIndex = 4;
+                        else if (iNpcID == 6) iAchievementIndex = 5;
+                        else if (iNpcID == 7) iAchievementIndex = 6;
+                        else if (iNpcID == 8) iAchievementIndex = 7;
+                        else if (iNpcID == 9) iAchievementIndex = 8;
+                        else if (iNpcID == 10) iAchievementIndex = 9;
+                        else if (iNpcID == 11) iAchievementIndex = 10;
+                        else if (iNpcID == 12) iAchievementIndex = 11;
+                        else if (iNpcID == 13) iAchievementIndex = 12;
+                        else if (iNpcID == 14) iAchievementIndex = 13;
+                        else if (iNpcID == 15) iAchievementIndex = 14;
+                        else if (iNpcID == 16) iAchievementIndex = 15;
+                        else if (iNpcID == 17) iAchievementIndex = 16;
+                        else if (iNpcID == 18) iAchievementIndex = 17;
+                        else if (iNpcID == 19) iAchievementIndex = 18;
+                        else if (iNpcID == 20) iAchievementIndex = 19;
+                        else if (iNpcID == 21) iAchievementIndex = 20;
+                        else if (iNpcID == 23) iAchievementIndex = 21;
+                        else if (iNpcID == 26) iAchievementIndex = 22;
+                        else if (iNpcID == 35) iAchievementIndex = 23;
 
                         if (iAchievementIndex != -1)
                             AchievementManager.instance.UnlockAchievement(iAchievementIndex);
