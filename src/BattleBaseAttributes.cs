@@ -83,7 +83,7 @@ public class BattleBaseAttributes : MonoBehaviour
         {
             // Destroying while keeping the list length lets the index loop cover every entry; the
             // list is cleared afterwards.
-            GameObject.Destroy((Object)m_EffectList[i]);
+            GameObject.Destroy(m_EffectList[i]);
             m_EffectList[i] = null;
         }
         m_EffectList.Clear();

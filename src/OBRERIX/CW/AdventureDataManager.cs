@@ -112,7 +112,7 @@ namespace OBRERIX.CW
 					AdventureDataNode cAdventureDataNode = new AdventureDataNode();
 					cAdventureDataNode.m_iEventID = int.Parse (everyData[1]);
 					cAdventureDataNode.m_iTalkID = int.Parse (everyData[2]);
-					if(int.Parse (everyData[3].ToString())==0)
+					if(int.Parse (everyData[3])==0)
 					{
 						cAdventureDataNode.m_bChangeScene = true;
 					}
@@ -123,7 +123,7 @@ namespace OBRERIX.CW
 					// Conditions look like "(a,b,c)*(d,e,f)". The '\r' is cut off, ")*(" becomes
 					// "*" and the outer parentheses are stripped, which gives "a,b,c*d,e,f". A
 					// field shorter than 2 characters throws.
-					String strCanditionNodeList = everyData[5] as String;
+					String strCanditionNodeList = everyData[5];
 					int iIndex = strCanditionNodeList.IndexOf("\r");
 					if(iIndex>-1)
 					{
