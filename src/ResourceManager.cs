@@ -29,9 +29,7 @@ public class ResourceManager
     }
     public static Texture LoadBattleTexture(string strName)
     {
-        string strItem = string.Empty;
-        strItem = strName;
-        return Game.g_GameTextureBundle.LoadAsset(strItem) as Texture;
+        return Game.g_GameTextureBundle.LoadAsset(strName) as Texture;
     }
     public static Texture LoadTalentTexture(float fID)
     {

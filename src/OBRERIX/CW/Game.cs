@@ -382,11 +382,9 @@ namespace OBRERIX.CW
 				return null;
 			}
             data = g_TextFiles.LoadAsset(fileName) as TextAsset;
-			String[] splitData = null;
 			if (data)
             {
-                splitData = data.text.Split('\n');
-                return splitData;
+                return data.text.Split('\n');
             }
             else
 			{

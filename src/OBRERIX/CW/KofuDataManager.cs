@@ -242,8 +242,7 @@ namespace OBRERIX.CW
                     // Column 25 is the last one. The carriage return left by CRLF line endings is
                     // removed before parsing. Rows need at least 26 columns, or they are logged
                     // and skipped.
-                    string strData = readData[25].Replace("\r", System.String.Empty);
-                    tempData.m_iCameraSake = int.Parse(strData);
+                    tempData.m_iCameraSake = int.Parse(readData[25].Replace("\r", System.String.Empty));
 
                     m_KofuDataNodeList.Add(tempData);
 

@@ -302,8 +302,7 @@ namespace OBRERIX.CW
                     }
 
                     // "<br>" in the table becomes a line break in the narrative.
-                    string tempNarrative = BaseData[25].Replace("<br>", "\n");
-                    newNode.m_strNarrative = tempNarrative;
+                    newNode.m_strNarrative = BaseData[25].Replace("<br>", "\n");
 
                     // Voice names are kept exactly as written. A field of "0" gives the single
                     // entry "0".
@@ -383,8 +382,7 @@ namespace OBRERIX.CW
                     newNode.m_strAtkAudio = BaseData[35];
 
                     //閃避音效名稱：UImanager file name
-                    string dodgeStr = BaseData[36].Replace("\r", string.Empty);
-                    string[] arrayDodgeAudio = dodgeStr.Split(',');
+                    string[] arrayDodgeAudio = BaseData[36].Replace("\r", string.Empty).Split(',');
                     for (int i = 0; i < arrayDodgeAudio.Length; ++i)
                     {
                         if (!arrayDodgeAudio[i].Equals("0"))

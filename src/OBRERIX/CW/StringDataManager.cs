@@ -122,8 +122,7 @@ namespace OBRERIX.CW
                     StringDataNode _DataNode = new StringDataNode();
                     _DataNode.m_iID = int.Parse(temp[1]);
                     // "<br>" in the table becomes a line break, e.g. "A<br>B" is stored as "A\nB".
-                    string strWord = temp[2].Replace("<br>", "\n");
-                    _DataNode.m_strMessage = strWord;
+                    _DataNode.m_strMessage = temp[2].Replace("<br>", "\n");
 
                     // Duplicate IDs within a kind are all kept; GetWord returns the first one
                     // read.

@@ -134,8 +134,7 @@ namespace OBRERIX.CW
                     TalkNode _TalkNode = new TalkNode();
                     _TalkNode.m_iTalkID = int.Parse(temp[1]);
                     // "<br>" becomes a line break, as in StringData.
-                    string strWord = temp[2].Replace("<br>", "\n");
-                    _TalkNode.m_strMsg = strWord;
+                    _TalkNode.m_strMsg = temp[2].Replace("<br>", "\n");
                     _TalkNode.m_strAudioName = temp[3];
                     _TalkNode.m_strEffect = temp[4];
                     _TalkNode.m_strMiddleIcon = temp[5];

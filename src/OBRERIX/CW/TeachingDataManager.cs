@@ -180,8 +180,7 @@ namespace OBRERIX.CW
                     }
 
                     // The last column loses any carriage return, so the UI name compares exactly.
-                    string strtemp = temp[32].Replace("\r", string.Empty);
-                    _TeachingDataNode.m_CallUIName = strtemp;
+                    _TeachingDataNode.m_CallUIName = temp[32].Replace("\r", string.Empty);
 
                     _TeachingGroup.m_TeachingDataList.Add(_TeachingDataNode);
                 }
@@ -224,12 +223,10 @@ namespace OBRERIX.CW
             TeachingImageNode _Image = new TeachingImageNode();
             _Image.m_strImageName = strImageName;
             string[] temp = strPos.Split(","[0]);
-            Vector3 vPos = new Vector3(int.Parse(temp[0]), int.Parse(temp[1]), int.Parse(temp[2]));
-            _Image.m_ImagePos = vPos;
+            _Image.m_ImagePos = new Vector3(int.Parse(temp[0]), int.Parse(temp[1]), int.Parse(temp[2]));
 
             string[] temp2 = strRot.Split(","[0]);
-            Vector3 vRot = new Vector3(int.Parse(temp2[0]), int.Parse(temp2[1]), int.Parse(temp2[2]));
-            _Image.m_ImageRot = vRot;
+            _Image.m_ImageRot = new Vector3(int.Parse(temp2[0]), int.Parse(temp2[1]), int.Parse(temp2[2]));
             _TeachingDataNode.m_TeachingImageNodeList.Add(_Image);
         }
 
@@ -241,12 +238,10 @@ namespace OBRERIX.CW
             TeachingMsgNode _Msg = new TeachingMsgNode();
             _Msg.m_strMsg = strMsg;
             string[] temp = strPos.Split(","[0]);
-            Vector3 vPos = new Vector3(int.Parse(temp[0]), int.Parse(temp[1]), int.Parse(temp[2]));
-            _Msg.m_MsgPos = vPos;
+            _Msg.m_MsgPos = new Vector3(int.Parse(temp[0]), int.Parse(temp[1]), int.Parse(temp[2]));
 
             string[] temp2 = strSize.Split(","[0]);
-            Vector2 vRot = new Vector2(int.Parse(temp2[0]), int.Parse(temp2[1]));
-            _Msg.m_MsgSize = vRot;
+            _Msg.m_MsgSize = new Vector2(int.Parse(temp2[0]), int.Parse(temp2[1]));
             _TeachingDataNode.m_TeachingMsgNodeList.Add(_Msg);
         }
 

@@ -149,8 +149,7 @@ namespace OBRERIX.CW
                     }
 
                     // The last column loses any carriage return so the final clip name is exact.
-                    string strTemp = temp[13].Replace("\r", string.Empty);
-                    string[] temp7 = strTemp.Split(","[0]);
+                    string[] temp7 = temp[13].Replace("\r", string.Empty).Split(","[0]);
                     for (int i = 0; i < temp7.Length; i++)
                     {
                         if (!temp7[i].Equals("0"))
