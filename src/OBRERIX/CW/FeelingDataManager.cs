@@ -154,26 +154,25 @@ namespace OBRERIX.CW
 
                     tempNpc.m_FeelingNodeList.Add(tempData3);
 
-                    // This is the fourth level, columns 13 to 16, and it is added fourth
-                    // regardless of its local name.
-                    FeelingDataNode tempData5 = new FeelingDataNode();
-
-                    tempData5.m_iFeeling = int.Parse(readData[13]);
-                    tempData5.m_iPlayerTalkID = int.Parse(readData[14]);
-                    tempData5.m_strChangeIcon = readData[15];
-                    tempData5.m_iMarkID = int.Parse(readData[16]);
-
-                    tempNpc.m_FeelingNodeList.Add(tempData5);
-
-                    // This is the fifth level, columns 17 to 20, so it becomes the last entry.
+                    // This is the fourth level, columns 13 to 16, and it is added fourth.
                     FeelingDataNode tempData4 = new FeelingDataNode();
 
-                    tempData4.m_iFeeling = int.Parse(readData[17]);
-                    tempData4.m_iPlayerTalkID = int.Parse(readData[18]);
-                    tempData4.m_strChangeIcon = readData[19];
-                    tempData4.m_iMarkID = int.Parse(readData[20]);
+                    tempData4.m_iFeeling = int.Parse(readData[13]);
+                    tempData4.m_iPlayerTalkID = int.Parse(readData[14]);
+                    tempData4.m_strChangeIcon = readData[15];
+                    tempData4.m_iMarkID = int.Parse(readData[16]);
 
                     tempNpc.m_FeelingNodeList.Add(tempData4);
+
+                    // This is the fifth level, columns 17 to 20, so it becomes the last entry.
+                    FeelingDataNode tempData5 = new FeelingDataNode();
+
+                    tempData5.m_iFeeling = int.Parse(readData[17]);
+                    tempData5.m_iPlayerTalkID = int.Parse(readData[18]);
+                    tempData5.m_strChangeIcon = readData[19];
+                    tempData5.m_iMarkID = int.Parse(readData[20]);
+
+                    tempNpc.m_FeelingNodeList.Add(tempData5);
 
                     //九夜祭相關
                     tempNpc.m_iTanabataMissionID = int.Parse(readData[23]);
