@@ -1280,9 +1280,8 @@ namespace OBRERIX.CW.UI
         private void OnInitScrollItemGoodTalent(GameObject go, int wrapIndex, int realIndex)
         {
             // The wrap content gives rows realIndex values 0, -1, -2 and so on, down to minIndex =
-            // -(count-1). Negating realIndex gives the list position: realIndex -3 becomes
-            // iLineIndex 4, then 4 - 1 + ... the call passes 3? No: -(-3) + 1 = 4, and 4 - 1 = 3
-            // is passed. So realIndex -3 maps to m_GoodTalentList[3].
+            // -(count-1). Negating realIndex gives the list position: realIndex -3 gives
+            // iLineIndex -(-3) + 1 = 4, and 4 - 1 = 3 is passed, so it maps to m_GoodTalentList[3].
             int iLineIndex = -realIndex + 1;
             this.SetGoodTalentData(go, iLineIndex - 1);
         }
